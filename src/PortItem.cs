@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PortItem : InventoryItem
+{
+    public GameObject prefab;
+}

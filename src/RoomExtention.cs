@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RoomExtention : MonoBehaviour
+{
+    void Start ()
+    {
+	
+	}
+	
+	void Update ()
+    {
+	
+	}
+}
