@@ -593,7 +593,7 @@ public class BoatAvatar : BaseNetworkAvatar
                 }
             }
             float ncurrRot = transform.rotation.eulerAngles.y;
-            if (Mathf.DeltaAngle(ncurrRot, networkRotation) > 5)
+            if (Mathf.Abs(Mathf.DeltaAngle(ncurrRot, networkRotation)) > 5)
             {
                 transform.rotation = Quaternion.Euler(0, networkRotation, 0);
             }

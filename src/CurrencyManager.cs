@@ -332,8 +332,7 @@ public class CurrencyManager: SingletonObject<CurrencyManager>, ISerializableObj
 
 	public virtual void SpendCurrencyValue(CurrencyType type, int value, bool save = true)
 	{
-		// Passes the amount through unchanged, so callers give a negative amount to spend.
-		AddCurrencyValue(type, value, save);
+		AddCurrencyValue(type, -value, save);
 	}
 
 	public virtual void SpendCurrencyCost(CurrencyCost cost, bool save = true)

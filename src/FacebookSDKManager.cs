@@ -4,7 +4,7 @@ using System.Threading;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Events;
-using CodeStage.Anticheat.ObscuredTypes;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Toy;
 
 

@@ -118,7 +118,7 @@ public class RewardedVideoButton : MonoBehaviour {
 			SingletonObject<MessageBoxManager>.Instance.ShowCurrencyReward(ScriptLocalization.Get("common/Reward"), adRewardInfo.rewards, null, "common/OK");
 			foreach(var cost in adRewardInfo.rewards)
 				SingletonObject<CurrencyManager>.Instance.AddCurrency(cost);
-        });
+        }, null);
     }
 
     public void ShowRewardedAdOrOpenWindowFirst()

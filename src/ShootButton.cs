@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 
-public class ShootButton : MonoBehaviour {
+public class ShootButton : UnityEngine.MonoBehaviour {
     public int slot;
     bool isMain;
     public bool isActive;

@@ -192,7 +192,7 @@ public class DefaultWeaponShopItem
         {
             cost = new CurrencyOffer
             {
-                costList = new[] { new CurrencyCost(CurrencyType.Soft) }
+                costList = new[] { new CurrencyCost(CurrencyType.Soft, 0) }
             },
             item = this.item,
             slots = new []{ this.slot },

@@ -262,7 +262,7 @@ namespace Achievements
                 achievementFromBank.ForEachProgressionConfig(progressionConfig => { 
                     resultAchievementList.Add(new AchievementsOverlay.AchievementInUI()
                     {
-                        achievement = GetAchievement(achievementFromBank),
+                        achievement = GetOrCreateAchievement(achievementFromBank),
                         progressionConfig = progressionConfig
                     });
                 });

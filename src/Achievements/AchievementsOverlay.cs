@@ -53,14 +53,12 @@ namespace Achievements
         public void CheckIfNeedToAnnounceProgressOrUnlock(AchievementBase achievement, AchievementTemplate.ProgressionConfig progressionConfig, int previousProgress)
         {
             int currentProgress = achievement.GetCounter();
-            // Crossing the unlock threshold always shows the first progression config, whatever
-            // config was passed in.
             if(previousProgress < progressionConfig.progressValueToUnlock && currentProgress >= progressionConfig.progressValueToUnlock)
             {
                 achievementsToShow.Enqueue(new AchievementInUI()
                 {
                     achievement = achievement,
-                    progressionConfig = achievement.template.progressionConfigs[0]
+                    progressionConfig = progressionConfig
                 });
                 if (analyticsEnabled) AnalyticsHelper.AddEvent("ACHIEVEMENT_UNLOCKED", "name", achievement.template.localizeNameKey);
             }
