@@ -1,0 +1,6 @@
+/// <summary>Look of a briefing message.</summary>
+public enum BriefingTypeEnum
+{
+    Info,
+    Warning
+}

@@ -1,0 +1,7 @@
+/// <summary>Kind of a chest.</summary>
+public enum ChestType
+{
+    Common,
+    Rare,
+    Epic
+}

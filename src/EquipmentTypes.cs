@@ -1,0 +1,8 @@
+/// <summary>Kinds of ship equipment.</summary>
+public enum EquipmentTypes
+{
+    MainCannon,
+    SubCannons,
+    Torpedo,
+    Ability
+}

@@ -1,0 +1,5 @@
+/// <summary>Battle events raised through GameEventManager.</summary>
+public enum GameEventTypeEnum
+{
+    LocalPlayerCapture
+}

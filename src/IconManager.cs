@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Editor scene-view icons; outside the editor there is nothing to draw, so every call does nothing.
+/// </summary>
+public static class IconManager
+{
+    public enum LabelIcon { None, Gray, Blue, Teal, Green, Yellow, Orange, Red, Purple }
+
+    public enum Icon { None, CircleGray, CircleBlue, CircleTeal, CircleGreen, CircleYellow, CircleOrange, CircleRed, CirclePurple }
+
+    public static void SetIcon(GameObject gObj, LabelIcon icon) { }
+
+    public static void SetIcon(GameObject gObj, Icon icon) { }
+
+    public static void SetIcon(GameObject gObj, Texture2D texture) { }
+
+    public static void RemoveIcon(GameObject gObj) { }
+}

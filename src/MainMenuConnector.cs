@@ -1,0 +1,29 @@
+using System;
+
+/// <summary>Connects the menu to the game server when an action needs it, then runs the action.</summary>
+public class MainMenuConnector : SingletonObject<MainMenuConnector>
+{
+    private Action pendingAction;
+
+    public void JoinPhotonAndExecute(Action action)
+    {
+        if (PhotonNetwork.connectedAndReady)
+        {
+            action();
+            return;
+        }
+        pendingAction = action;
+        if (PhotonNetwork.connectionState == ConnectionState.Disconnected)
+            PhotonNetwork.ConnectUsingSettings(SingletonDontDestroy<Constants>.Instance.photonVersion);
+    }
+
+    void Update()
+    {
+        if (pendingAction != null && PhotonNetwork.connectedAndReady)
+        {
+            var action = pendingAction;
+            pendingAction = null;
+            action();
+        }
+    }
+}

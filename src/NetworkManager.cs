@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>Players in the battle room, the local one among them, and the room's game mode.</summary>
+public class NetworkManager : SingletonObject<NetworkManager>
+{
+    /// <summary>Room property holding the mode as an int (as the room browser reads it).</summary>
+    public const string ModeKey = "C1";
+
+    public List<BaseNetworkPlayer> Players = new List<BaseNetworkPlayer>();
+    public BaseNetworkPlayer LocalPlayer;
+    public GameModeEnum CurrentMode = GameModeEnum.TeamDeathmatch;
+    /// <summary>Local player object made on Start when the scene holds none (its ship is spawned later).</summary>
+    public GameObject playerPrefab;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        // The room created by the menus carries the mode; without a room the inspector value stays.
+        if (PhotonNetwork.room != null)
+        {
+            CurrentMode = (GameModeEnum)PhotonNetwork.room.CustomProperties.GetValue<int>(ModeKey, (int)CurrentMode);
+        }
+    }
+
+    void Start()
+    {
+        if (playerPrefab != null && LocalPlayer == null)
+        {
+            Instantiate(playerPrefab);
+        }
+    }
+
+    public BaseNetworkPlayer GetPlayerFromPhoton(PhotonPlayer player)
+    {
+        return Players.FirstOrDefault(p => !p.isBot() && p.photonView.ownerId == player.ID);
+    }
+
+    public BaseNetworkPlayer GetPlayerByViewId(int viewId)
+    {
+        return Players.FirstOrDefault(p => p.photonView.viewID == viewId);
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>Player statistics kept by PlayerInfo.</summary>
+public enum PlayerStatsEnum
+{
+    Level,
+    TotalBattles,
+    Wins,
+    Loose,
+    PlayerKills,
+    PlayerDeaths
+}

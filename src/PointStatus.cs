@@ -1,0 +1,7 @@
+/// <summary>Owner of a capture point.</summary>
+public enum PointStatus
+{
+    Neutral,
+    Blue,
+    Red
+}

@@ -1,0 +1,4 @@
+/// <summary>A port skin in the port shop.</summary>
+public class PortItemDrawable : BaseItemDrawable
+{
+}

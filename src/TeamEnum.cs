@@ -1,0 +1,6 @@
+/// <summary>Battle teams.</summary>
+public enum TeamEnum
+{
+    Blue,
+    Red
+}

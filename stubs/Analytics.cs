@@ -1,0 +1,26 @@
+// Stand-in for Unity Analytics: records the custom events it is sent.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+    public static class Analytics
+    {
+        /// <summary>Stand-in record: every event sent, in order.</summary>
+        public static readonly List<KeyValuePair<string, IDictionary<string, object>>> SentEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
+
+        static Analytics() { Engine.Resetting += () => SentEvents.Clear(); }
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            SentEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
+            return AnalyticsResult.Ok;
+        }
+
+        public static AnalyticsResult CustomEvent(string customEventName)
+        {
+            return CustomEvent(customEventName, null);
+        }
+    }
+}

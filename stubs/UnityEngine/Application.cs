@@ -1,0 +1,49 @@
+// Stand-in for the Unity engine: Application (version, product name, recorded OpenURL, Quit).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => false;
+        public static bool isPlaying => Engine.IsRunning;
+        public static string version { get; set; } = "1.0.0";
+        public static string productName { get; set; } = "Game";
+        public static string companyName { get; set; } = "";
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static string persistentDataPath => Engine.DataFolder;
+        public static int targetFrameRate { get; set; } = -1;
+
+        /// <summary>The URLs passed to OpenURL, in order.</summary>
+        public static List<string> OpenedUrls { get; } = new List<string>();
+
+        public static void OpenURL(string url)
+        {
+            OpenedUrls.Add(url);
+            Debug.Log("OpenURL " + url);
+        }
+
+        /// <summary>Sends OnApplicationQuit to the active behaviours and ends the loop (Engine.IsRunning false).</summary>
+        public static void Quit()
+        {
+            if (!Engine.IsRunning) return;
+            Engine.Broadcast("OnApplicationQuit", false);
+            Engine.IsRunning = false;
+        }
+
+        internal static void Reset()
+        {
+            OpenedUrls.Clear();
+            logMessageReceived = null;
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
+    }
+}

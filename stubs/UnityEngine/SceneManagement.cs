@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine: SceneManager loading scenes that the host registers as builder actions.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+        public bool isLoaded => name != null;
+        public bool IsValid() => name != null;
+    }
+
+    public static class SceneManager
+    {
+        static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
+        static Scene active = new Scene { name = "", buildIndex = -1 };
+        static (int index, LoadSceneMode mode)? pending;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        public static int sceneCount => 1;
+
+        /// <summary>Host: names a scene (its build index is the order of registration) and the action that builds its objects.</summary>
+        public static void RegisterScene(string name, Action build)
+        {
+            int i = scenes.FindIndex(s => s.name == name);
+            if (i >= 0) scenes[i] = (name, build);
+            else scenes.Add((name, build));
+        }
+
+        public static Scene GetActiveScene() => active;
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(scenes.FindIndex(s => s.name == sceneName), mode, sceneName);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(sceneBuildIndex, mode, sceneBuildIndex.ToString());
+
+        /// <summary>Called from a frame, the load happens at the end of that frame; called by the host between frames, at once.</summary>
+        static void LoadScene(int index, LoadSceneMode mode, string label)
+        {
+            if (index < 0 || index >= scenes.Count)
+            {
+                Debug.LogError("Scene '" + label + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
+            pending = (index, mode);
+            if (!Engine.inStep) LoadPending();
+        }
+
+        internal static void LoadPending()
+        {
+            if (pending == null) return;
+            var (index, mode) = pending.Value;
+            pending = null;
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (GameObject go in Engine.objects.ToArray())
+                    if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) Engine.DestroyGameObject(go);
+                active = new Scene { name = scenes[index].name, buildIndex = index };
+            }
+            scenes[index].build();
+            Engine.Broadcast("OnLevelWasLoaded", false, index);
+            sceneLoaded?.Invoke(new Scene { name = scenes[index].name, buildIndex = index }, mode);
+        }
+
+        internal static void Reset()
+        {
+            active = new Scene { name = "", buildIndex = -1 };
+            pending = null;
+            sceneLoaded = null;
+        }
+    }
+}

@@ -1,0 +1,122 @@
+// Stand-in for the Unity engine: UnityEngine.UI components that keep their values (no drawing, no layout).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+        public virtual bool raycastTarget { get; set; } = true;
+        public RectTransform rectTransform => transform as RectTransform;
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public virtual string text { get; set; } = "";
+        public int fontSize { get; set; } = 14;
+        public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        float fill = 1f;
+
+        public Sprite sprite { get; set; }
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+
+        public virtual void Select()
+        {
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        /// <summary>A click presses the button only while it is active and interactable.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && interactable) onClick.Invoke();
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public string text { get; set; } = "";
+        public bool isFocused { get; private set; }
+
+        public void ActivateInputField() { isFocused = true; }
+
+        /// <summary>Ends editing: sends onEndEdit with the text.</summary>
+        public void DeactivateInputField()
+        {
+            if (!isFocused) return;
+            isFocused = false;
+            onEndEdit.Invoke(text);
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        float min, max = 1f, current;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public float minValue { get => min; set { min = value; Set(current); } }
+        public float maxValue { get => max; set { max = value; Set(current); } }
+        public float value { get => current; set => Set(value); }
+
+        void Set(float input)
+        {
+            float v = Mathf.Clamp(input, min, max);
+            if (current == v) return;
+            current = v;
+            onValueChanged.Invoke(v);
+        }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content;
+        public Vector2 normalizedPosition { get; set; }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class LayoutElement : UIBehaviour
+    {
+        public float minWidth { get; set; } = -1f;
+        public float minHeight { get; set; } = -1f;
+        public float preferredWidth { get; set; } = -1f;
+        public float preferredHeight { get; set; } = -1f;
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+
+        public FitMode horizontalFit { get; set; }
+        public FitMode verticalFit { get; set; }
+    }
+}

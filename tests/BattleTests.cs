@@ -1,0 +1,372 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class BattleTests : EngineTest
+{
+    static T[] Live<T>() where T : Object => Object.FindObjectsOfType<T>();
+
+    static BoxCollider Terrain(Vector3 pos, Vector3 size)
+    {
+        var t = BattleScene.Add<BoxCollider>("Terrain");
+        t.gameObject.layer = LayerMask.NameToLayer("Terrain");
+        t.size = size;
+        t.transform.position = pos;
+        return t;
+    }
+
+    [Fact]
+    public void B1_OwnShip_InputRampsSpeedTurnsAvoidsEdgeAndTerrain()
+    {
+        var s = new BattleScene();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var boat = me.GetComponent<BoatAvatar>();
+        Input.SetAxis("Vertical", 1f);
+        Input.SetAxis("Horizontal", 0.5f);
+        Engine.RunFor(2f);
+        // Forward builds at 0.05 a second; the rudder follows at ManeuverSpeed/100 = 0.4 a second.
+        Assert.InRange(boat.currentSpeedRatio, 0.09f, 0.11f);
+        Assert.InRange(boat.currentTurnSpeedRatio, 0.49f, 0.51f);
+        Assert.True(me.transform.position.z > 0.1f);
+
+        // Past the map radius and heading outward: the ship turns back whatever the rudder says.
+        SingletonObject<RespawnManager>.Instance.mapRadius = 0.01f;
+        Engine.RunFor(1f);
+        Assert.True(boat.currentTurnSpeedRatio < 0.2f);
+
+        // Terrain ahead: the warning shows.
+        SingletonObject<RespawnManager>.Instance.mapRadius = 3000f;
+        boat.TerrainLayer = 1 << LayerMask.NameToLayer("Terrain");
+        Terrain(me.transform.position + me.transform.forward * 150f + Vector3.down * 5f, new Vector3(300, 30, 10));
+        Engine.RunFor(0.1f);
+        Assert.True(SingletonObject<BattleManager>.Instance.collisionWarning.activeSelf);
+    }
+
+    [Fact]
+    public void B2_RemoteShip_FollowsNetworkStateAndSendsTurnAndSpeed()
+    {
+        var s = new BattleScene();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var remote = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 500), 10f);
+        Assert.False(remote.photonView.isMine);
+        var boat = me.GetComponent<BoatAvatar>();
+        Input.SetAxis("Vertical", 1f);
+        Engine.RunFor(1f);
+
+        var written = new PhotonStream(true, null);
+        boat.OnPhotonSerializeView(written, new PhotonMessageInfo());
+        var data = written.ToArray();
+        Assert.Equal(6, data.Length);
+        Assert.IsType<float>(data[4]);
+        Assert.InRange((short)data[5], (short)190, (short)200); // 0.05 of 40 = 2 units, sent in hundredths
+
+        var remoteBoat = remote.GetComponent<BoatAvatar>();
+        // Heading 3 degrees behind: kept. Heading leading the network one by 10: corrected (the mended check).
+        remoteBoat.OnPhotonSerializeView(new PhotonStream(false, new object[] { new Vector3(0, 0, 500), 7f, Vector3.forward, PhotonNetwork.time, 0f, (short)0 }), new PhotonMessageInfo());
+        Engine.Step();
+        Assert.InRange(remote.transform.eulerAngles.y, 9.5f, 10.5f);
+        remoteBoat.OnPhotonSerializeView(new PhotonStream(false, new object[] { new Vector3(0, 0, 520), 0f, Vector3.forward, PhotonNetwork.time, 0f, (short)1000 }), new PhotonMessageInfo());
+        Engine.RunFor(1f);
+        float heading = remote.transform.eulerAngles.y;
+        Assert.True(heading < 1f || heading > 359f);
+        Assert.True(remote.transform.position.z > 500.5f);
+
+        // More than 100 units off: snapped to the network position.
+        remoteBoat.OnPhotonSerializeView(new PhotonStream(false, new object[] { new Vector3(300, 0, 900), 0f, Vector3.forward, PhotonNetwork.time, 0f, (short)0 }), new PhotonMessageInfo());
+        Engine.Step();
+        Assert.Equal(300f, remote.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void B3_Death_ExplodesKeepsWreckForReconnectAndTerrainHitShakesCamera()
+    {
+        var s = new BattleScene();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var target = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
+        target.TakeDamage(20000f, me);
+        Assert.False(target.isLife);
+        Engine.RunFor(2.2f);
+        // Section 1 explodes 2 s after death: its effect and sound.
+        Assert.Single(QuickPool.PoolsManager.PlayedSounds);
+        Assert.Contains(Live<GameObject>(), g => g.name.StartsWith("explosion"));
+
+        var model = target.CurrentShip.gameObject;
+        target.GetComponent<BoatAvatar>().OnPhotonPlayerDisconnected(new PhotonPlayer(false, 2, "P2"));
+        Assert.Null(model.transform.parent);
+        Assert.Equal("P2", model.GetComponent<DestroyOnPlayerReconnect>().playerNickname);
+        PhotonNetwork.SendMonoMessage("OnPhotonPlayerConnected", new PhotonPlayer(false, 3, "P2"));
+        Engine.Step();
+        Assert.True(model == null);
+
+        Engine.RunFor(0.5f);
+        var rest = s.Camera.transform.localPosition;
+        Terrain(me.transform.position, new Vector3(50, 50, 50));
+        Engine.RunFor(0.1f);
+        Assert.NotEqual(rest, s.Camera.transform.localPosition);
+    }
+
+    [Fact]
+    public void B4_Ballistic_ElevationFromDistanceMainOneGunSubsBarrageAndBearingCount()
+    {
+        var s = new BattleScene();
+        var sub = BattleScene.Add<Subcaliber>("Subcaliber");
+        s.Buttons();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var ec = me.GetComponent<EquipmentController>();
+        s.AimAt(new Vector3(0, 0, 1000));
+        Engine.RunFor(0.5f);
+
+        ec.Shoot(0);
+        var shells = Live<CannonBullet>();
+        Assert.Equal(2, shells.Length); // one turret (the one that bears), two barrels
+        foreach (var shell in shells)
+        {
+            // d = 970 and speed 350: asin(970 * 30 / (2 * 350^2)) - asin(5 / 970) = 6.5 degrees.
+            float elevation = Mathf.Asin(shell.transform.forward.y) * Mathf.Rad2Deg;
+            Assert.InRange(elevation, 6.3f, 6.8f);
+            Assert.InRange(Mathf.DeltaAngle(0, shell.transform.eulerAngles.y), -0.7f, 0.7f);
+        }
+        ec.Shoot(0);
+        Assert.Equal(2, Live<CannonBullet>().Length); // the other turret still turns, the first reloads
+
+        // Sub-guns on the right: all three bear on a target to the right and fire together.
+        var count = SingletonObject<BattleManager>.Instance.shootButtons[1].SubCanonCountText;
+        Engine.Step();
+        Assert.False(count.enabled);
+        s.AimAt(new Vector3(800, 0, 0));
+        Engine.Step();
+        Assert.True(count.enabled);
+        Assert.Equal("3", count.text);
+        ec.Shoot(1);
+        Assert.Equal(5, Live<CannonBullet>().Length);
+    }
+
+    [Fact]
+    public void B5_Torpedo_FirstPressSelectsSecondLaunchesFan()
+    {
+        var s = new BattleScene();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var ec = me.GetComponent<EquipmentController>();
+        s.AimAt(new Vector3(600, 0, 0));
+        Engine.RunFor(0.2f);
+        ec.Shoot(2);
+        Assert.Empty(Live<TorpedoBullet>());
+        Assert.True(SingletonObject<CameraControl>.Instance.TorpedoModActive);
+        Assert.Equal(ec.slots[2].weapons[0], ec.slots[2].selected); // the starboard tube
+        ec.Shoot(2);
+        var yaws = Live<TorpedoBullet>().Select(t => t.transform.eulerAngles.y).OrderBy(y => y).ToArray();
+        Assert.Equal(3, yaws.Length);
+        Assert.Equal(87.5f, yaws[0], 1);
+        Assert.Equal(90f, yaws[1], 1);
+        Assert.Equal(92.5f, yaws[2], 1);
+    }
+
+    [Fact]
+    public void B6_ShellHit_DamagesTargetHullSkipsOwnShipPlaysHitEffect()
+    {
+        var s = new BattleScene();
+        var fx = new GameObject("hitfx");
+        fx.transform.SetParent(s.Prefabs.transform);
+        var clip = new AudioClip();
+        s.Bullet.GetComponent<CannonBullet>().shipHitEffects = new[] { new BaseBullet.HitOptions { distance = 5000, hitEffects = new[] { fx }, hitSounds = new[] { clip } } };
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var target = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 600));
+        s.AimAt(new Vector3(0, 0, 600));
+        Engine.RunFor(0.5f);
+        me.GetComponent<EquipmentController>().Shoot(0);
+        Engine.RunFor(4f);
+        Assert.Equal(10000f - 2 * 100f, target.CurrentHp);
+        Assert.Equal(10000f, me.CurrentHp);
+        Assert.Contains(QuickPool.PoolsManager.PlayedSounds, p => p.Key == clip);
+    }
+
+    /// <summary>A shell fired by owner from 50 units in front of the target's bow, straight at its middle.</summary>
+    static CannonBullet Fire(BattleScene s, BaseNetworkPlayer owner, BaseNetworkPlayer target, float crit)
+    {
+        var shell = Object.Instantiate(s.Bullet, target.transform.position + new Vector3(0, 0, -100), Quaternion.identity).GetComponent<CannonBullet>();
+        shell.Init(owner, s.Cannon, 300f, 100f, 0f, 10f, 1f, crit, 0f, 0f);
+        return shell;
+    }
+
+    [Fact]
+    public void B6_HitRules_CriticalBlockTakesApShellOwnAndRemoteCopiesDealNone()
+    {
+        var s = new BattleScene();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var target = s.Player(2, TeamEnum.Red, new Vector3(500, 0, 500));
+        Fire(s, me, target, 1f);
+        Engine.RunFor(1f);
+        Assert.Equal(9900f, target.CurrentHp); // hull: damage x base multiplier
+        Fire(s, me, target, 3f);
+        Engine.RunFor(1f);
+        Assert.Equal(9600f, target.CurrentHp); // AP shell: the critical block behind the hull, x3
+        Fire(s, target, target, 1f);
+        Fire(s, target, target, 3f);
+        Engine.RunFor(1f);
+        Assert.Equal(9600f, target.CurrentHp); // own ship: skipped (and the copy of a remote owner is not Activated)
+    }
+
+    [Fact]
+    public void B7_WeaponSlots_FireButtonReloadBarAndFireRules()
+    {
+        var s = new BattleScene();
+        var buttons = s.Buttons();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var ec = me.GetComponent<EquipmentController>();
+        s.AimAt(new Vector3(0, 0, 1000));
+        ec.ActivateMainCannonAimongHUDDecals();
+        Engine.RunFor(0.5f);
+        var hud = SingletonObject<HudManager>.Instance;
+        Assert.True(buttons[0].gameObject.activeSelf);
+        Assert.Equal(1f, hud.reloadBars[0].fillImage.fillAmount);
+        Assert.False(hud.reloadBars[0].timerCounter.gameObject.activeSelf);
+
+        buttons[0].OnButton();
+        Assert.Equal(2, Live<CannonBullet>().Length);
+        Engine.RunFor(1f);
+        Assert.InRange(hud.reloadBars[0].fillImage.fillAmount, 0.15f, 0.25f); // 1 s of a 5 s reload
+        Assert.True(hud.reloadBars[0].timerCounter.gameObject.activeSelf);
+        Assert.Equal(SingletonObject<MainCannonAimingHUD>.Instance.reloadColor, hud.reloadBars[0].fillImage.color);
+        // Rear turret: 180 degrees to turn at 30 a second, so it bears after 6 s; the front one is loaded by then.
+        buttons[0].OnButton();
+        Assert.Equal(2, Live<CannonBullet>().Length);
+        Engine.RunFor(5f);
+        Assert.Equal(SingletonObject<MainCannonAimingHUD>.Instance.completeColor, hud.reloadBars[1].fillImage.color);
+        buttons[0].OnButton();
+        Assert.Equal(4, Live<CannonBullet>().Length);
+
+        // Under water: no fire.
+        me.IsUnderWater = true;
+        Engine.RunFor(6f);
+        buttons[0].OnButton();
+        Assert.False(buttons[0].button.interactable);
+        Assert.Empty(Live<CannonBullet>());
+    }
+
+    [Fact]
+    public void B8_CapturePoint_MeterOwnerScoreAndEvent()
+    {
+        var s = new BattleScene();
+        var manager = BattleScene.Add<CheckPointManager>("Points");
+        manager.blueScoreText = BattleScene.Add<Text>("blue");
+        manager.redScoreText = BattleScene.Add<Text>("red");
+        manager.fillPanel = new GameObject("fill");
+        manager.fillImage = BattleScene.Add<Image>("fillImage");
+        var map = s.Managers.AddComponent<MiniMap>();
+        map.pointDecals = new[] { BattleScene.Add<Image>("decal") };
+        SignalParams raised = null;
+        SingletonObject<GameEventManager>.Instance.OnGameEvent += (type, p) => raised = p;
+        var me = s.Player(1, TeamEnum.Blue, new Vector3(0, 0, 0));
+
+        var go = new GameObject("Point");
+        go.AddComponent<PhotonView>();
+        go.AddComponent<MeshRenderer>();
+        var point = go.AddComponent<CheckPoint>();
+        point.PointGameMode = GameModeEnum.TeamDeathmatch;
+        point.CheckPointMark = new GameObject("mark");
+        point.CheckPointMark.AddComponent<UIAnimationAlpha>();
+        BattleScene.Add<Image>("icon", point.CheckPointMark.transform);
+        go.transform.position = new Vector3(0, 0, 50);
+
+        Engine.RunFor(5.5f);
+        Assert.True(manager.fillPanel.activeSelf);
+        Assert.InRange(manager.fillImage.fillAmount, 0.3f, 0.6f);
+        Assert.Equal(PointStatus.Neutral, point.Status);
+        Engine.RunFor(6f);
+        Assert.Equal(PointStatus.Blue, point.Status);
+        Assert.Equal("ship1", ((SignalCaptureParams)raised).shipId);
+        Assert.Equal(0, manager.BluePointCount);
+        Engine.RunFor(7.5f);
+        Assert.Equal(5, manager.BluePointCount);
+        Assert.Equal("5", manager.blueScoreText.text);
+        Assert.Equal(SingletonObject<HudManager>.Instance.alliesColor, map.pointDecals[0].color);
+    }
+
+    [Fact]
+    public void B9_Chat_MessageToAllAndKillFeed()
+    {
+        var s = new BattleScene();
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var enemy = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
+        var chat = ChatController.Instance;
+        chat.inputField.text = "hello";
+        chat.SendChatMessage();
+        var lines = chat.messageLayer.GetComponentsInChildren<Text>();
+        Assert.Equal("P1: hello", lines.Single().text);
+        Assert.Equal(SingletonObject<HudManager>.Instance.alliesColor, lines.Single().color);
+        Assert.Equal(string.Empty, chat.inputField.text);
+
+        enemy.TakeDamage(20000f, me);
+        var kill = chat.messageLayer.GetComponentsInChildren<Text>().Last();
+        Assert.Contains("P1", kill.text);
+        Assert.Contains("P2", kill.text);
+        Engine.RunFor(7.5f);
+        Assert.Empty(chat.messageLayer.GetComponentsInChildren<Text>());
+    }
+
+    [Fact]
+    public void B10_HpBar_OffScreenArrow_CameraFollow()
+    {
+        var s = new BattleScene();
+        var bar = BattleScene.Add<HpBar>("HpBar");
+        bar.parentObject = BattleScene.Add<Image>("back");
+        bar.filImage = BattleScene.Add<Image>("fill");
+        bar.hpText = BattleScene.Add<Text>("hp");
+        bar.types = new HpBar.HpBarTypes[0];
+        var arrow = BattleScene.Add<OffScreenTarget>("Offscreen");
+        arrow.Arrow = new GameObject("arrow");
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var enemy = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
+        var follow = s.Camera.AddComponent<SmoothFollow>();
+        follow.target = me.transform;
+
+        me.TakeDamage(2500f, enemy);
+        Engine.Step();
+        Assert.Equal("HP: 7500/10000", bar.hpText.text);
+        Assert.Equal(0.75f, bar.filImage.fillAmount, 3);
+
+        arrow.setTarget(BattleScene.Add<Transform>("behind").transform);
+        arrow.transform.position = Vector3.zero;
+        Engine.Step();
+        Assert.True(arrow.Arrow.activeSelf);
+
+        var before = Vector3.Distance(s.Camera.transform.position, me.transform.TransformPoint(0, 3, -3));
+        Engine.RunFor(1f);
+        Assert.True(Vector3.Distance(s.Camera.transform.position, me.transform.TransformPoint(0, 3, -3)) < before / 2);
+
+        me.TakeDamage(10000f, enemy);
+        Engine.Step();
+        Assert.False(bar.parentObject.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void B11_Hud_StartsHiddenShownAndHiddenOnCall()
+    {
+        var s = new BattleScene();
+        var ui = BattleScene.Add<UIElementsViewer>("HUD");
+        foreach (var f in typeof(UIElementsViewer).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+            f.SetValue(ui, new GameObject(f.Name));
+        var special = s.Managers.AddComponent<SpecialUIElementsManager>();
+        special.OxygenBar = new GameObject("oxygen");
+        var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
+        Engine.Step();
+        Assert.False(ui.ShootButton.activeSelf);
+        Assert.False(ui.ShipControls.activeSelf);
+        Assert.False(special.OxygenBar.activeSelf);
+
+        ui.setActiveShootButton(true);
+        ui.setActiveShipControls(true);
+        me.IsUnderWater = true;
+        Engine.Step();
+        Assert.True(ui.ButtonsFire.activeSelf && ui.ShootButton.activeSelf && ui.ShipControls.activeSelf);
+        Assert.True(SingletonObject<HudManager>.Instance.mainCannonDecals.activeSelf);
+        Assert.True(special.OxygenBar.activeSelf);
+
+        ui.setActiveAllFireButtons(false);
+        ui.setActiveShipControls(false);
+        me.IsUnderWater = false;
+        Engine.Step();
+        Assert.False(ui.ShootButton.activeSelf || ui.SniperButton.activeSelf || ui.ShipControls.activeSelf || special.OxygenBar.activeSelf);
+    }
+}

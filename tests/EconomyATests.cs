@@ -1,0 +1,506 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
+using Xunit;
+using static EconomyAScene;
+
+public class EconomyATests : EngineTest
+{
+    [Fact]
+    public void E1_Balances_SpendLowersAndSaves()
+    {
+        Clock();
+        var manager = Currencies(soft: 100);
+        var events = new List<(CurrencyType, int)>();
+        manager.eventCurrencyValueChange += (t, v) => events.Add((t, v));
+
+        manager.AddCurrencyValue(CurrencyType.Soft, 50);
+        manager.SpendCurrencyCost(new CurrencyCost(CurrencyType.Soft, 30));
+
+        Assert.Equal(120, (int)manager.GetCurrency(CurrencyType.Soft).Value);
+        Assert.Equal(new[] { (CurrencyType.Soft, 150), (CurrencyType.Soft, 120) }, events);
+        Assert.True(manager.HaveMoneyForCost(CurrencyType.Soft, 120));
+        Assert.False(manager.HaveMoneyForCost(new CurrencyCost(CurrencyType.Soft, 121)));
+        Assert.Contains("\"Soft\"", ObscuredPrefs.GetString(CurrencyManager.CurrencysKey, ""));
+        Assert.NotEmpty(Directory.GetFiles(Path.Combine(Engine.DataFolder, "cloud")));
+
+        Engine.Reset();
+        Clock();
+        var reloaded = Currencies(soft: 0);
+        Assert.Equal(120, (int)reloaded.GetCurrency(CurrencyType.Soft).Value);
+    }
+
+    [Fact]
+    public void E1_Balances_MissingCurrencyAndOverspend()
+    {
+        Clock();
+        var manager = Currencies(soft: 10);
+
+        Assert.False(manager.HaveMoneyForCost(CurrencyType.FreeSpin, 0));
+        manager.AddCurrencyValue(CurrencyType.FreeSpin, 5);
+        Assert.Null(manager.GetCurrency(CurrencyType.FreeSpin));
+
+        manager.SpendCurrencyValue(CurrencyType.Soft, 25);
+        Assert.Equal(0, (int)manager.GetCurrency(CurrencyType.Soft).Value);
+    }
+
+    [Fact]
+    public void E2_Rank_LevelFromExperience()
+    {
+        Clock();
+        var manager = Currencies();
+        Assert.Equal(0, manager.CurrentLevel);
+
+        manager.AddCurrencyValue(CurrencyType.Expirience, 120);
+        Assert.Equal(1, manager.CurrentLevel);
+        Assert.Equal(2, manager.MaxLevel);
+        Assert.Equal("Mate", manager.GetRankInfo().rankNameTerm);
+        Assert.Equal("Captain", manager.GetNextRankInfo().rankNameTerm);
+
+        manager.AddCurrencyValue(CurrencyType.Expirience, 500);
+        Assert.True(manager.isMaxLevel);
+        Assert.Equal("Captain", manager.GetNextRankInfo().rankNameTerm);
+
+        var row = Add<ExpLevelUI>(ui =>
+        {
+            ui.level = Child<Text>(ui, "Level");
+            ui.desc = Child<Text>(ui, "Desc");
+            ui.arrow = Child<Image>(ui, "Arrow");
+            ui.learnedColor = Color.green;
+            ui.defaultColor = Color.black;
+        }, ui: true);
+        var rank = manager.GetRankInfo(1);
+        row.Draw(1, rank.RankName, manager.CurrentLevel >= 1);
+        Assert.Equal("1", row.level.text);
+        Assert.Equal(rank.RankName, row.desc.text);
+        Assert.Equal(Color.green, row.arrow.color);
+    }
+
+    [Fact]
+    public void E3_Premium_ActivateExtendExpire()
+    {
+        var clock = Clock();
+        var manager = Currencies();
+        var events = new List<bool>();
+        manager.eventPremiumChange += start => events.Add(start);
+
+        Add<PremiumReward>(r => r.dayCount = 2).CompleteReward();
+        Assert.True(manager.PremiumIsActive);
+        manager.AddCurrencyValue(CurrencyType.Premium, 1);
+        Assert.Equal(3, manager.premiumDaysCount);
+        Assert.Equal(new[] { true }, events);
+        Assert.InRange(manager.PremiumLeft.TotalDays, 2.99, 3.0);
+
+        clock.timeOffset = TimeSpan.FromDays(3.5);
+        Assert.False(manager.PremiumIsActive);
+        Assert.Equal(0, manager.premiumDaysCount);
+
+        clock.timeOffset = TimeSpan.Zero;
+        manager.ActivatePremium(5);
+        manager.StopPremium();
+        Assert.False(manager.PremiumIsActive);
+        Assert.Equal(new[] { true, true, false }, events);
+    }
+
+    [Fact]
+    public void E3_Premium_ShipVipSlotFollowsPremium()
+    {
+        Clock();
+        var manager = Currencies();
+        var vip = new ShipSlot(3) { isVIP = true };
+        Assert.True(new ShipSlot(0).isUnlocked());
+        Assert.False(vip.isUnlocked());
+        manager.ActivatePremium(1);
+        Assert.True(vip.isUnlocked());
+
+        Engine.Reset();
+        var clock = Clock();
+        Currencies();
+        Assert.True(vip.isUnlocked());
+        clock.isInitilized = false;
+        Assert.False(vip.isUnlocked());
+    }
+
+    [Fact]
+    public void E5_CurrencyChips_DrawFadeRestore()
+    {
+        Clock();
+        var manager = Currencies();
+        var chip = Add<CurrencyDrawable>(d =>
+        {
+            d.icon = Child<Image>(d, "Icon");
+            d.value = Child<Text>(d, "Value");
+        }, ui: true);
+
+        chip.Draw(new CurrencyCost(CurrencyType.Hard, 25));
+        Assert.Equal("25", chip.value.text);
+        Assert.Same(manager.GetCurrency(CurrencyType.Hard).icon, chip.icon.sprite);
+
+        chip.Draw(new CurrencyCost(CurrencyType.Default, 0));
+        Assert.Equal("OPEN", chip.value.text);
+        Assert.False(chip.icon.gameObject.activeSelf);
+
+        chip.Draw(CurrencyType.Premium, 3);
+        Assert.Equal(string.Format(I2.Loc.ScriptLocalization.Get("common/days_left"), 3), chip.value.text);
+
+        var color = chip.value.color;
+        chip.FadeSwitch(true);
+        Assert.NotEqual(color, chip.value.color);
+        chip.FadeSwitch(false);
+        Assert.Equal(color, chip.value.color);
+
+        chip.Draw((CurrencyCost)null);
+        Assert.False(chip.gameObject.activeSelf);
+
+        // The bonus panel draws its chip but keeps the panel's own active state.
+        var panel = chip.gameObject.AddComponent<BonusUIPanel>();
+        panel.Init(new CurrencyCost(CurrencyType.Soft, 7));
+        Assert.False(chip.gameObject.activeSelf);
+        Assert.Equal("7", chip.value.text);
+    }
+
+    [Fact]
+    public void E6_Offers_CopyLookupSortRequirements()
+    {
+        Clock();
+        var manager = Currencies();
+        var offer = new CurrencyOffer
+        {
+            costList = new[]
+            {
+                new CurrencyCost(CurrencyType.Soft, 300),
+                new CurrencyCost(CurrencyType.Level, 2),
+                new CurrencyCost(CurrencyType.Flag, 40),
+                new CurrencyCost(CurrencyType.Expirience, 1000),
+            }
+        };
+        var copy = new CurrencyOffer(offer);
+        copy.costList[0].cost = 1;
+        Assert.Equal(300, (int)offer.GetCost(CurrencyType.Soft).cost);
+        Assert.Null(offer.GetCost(CurrencyType.Hard));
+        Assert.Equal(342, offer.GetCostMagnitude());
+        Assert.Equal(CurrencyType.Flag, offer.GetResourceCost().type);
+        Assert.True(offer.HaveRequirements());
+
+        var hardOnly = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Hard, 5) } };
+        Assert.False(hardOnly.HaveRequirements());
+        Assert.Equal(new[] { 300, 50000 }, new[] { hardOnly, offer }.OrderBy(o => o.GetOrder()).Select(o => o.GetOrder()).ToArray());
+
+        var steps = new CurrencyOffer
+        {
+            priceType = CurrencyOffer.CurrencyOfferType.IncreasePrice,
+            costList = new[] { new CurrencyCost(CurrencyType.Hard, 10), new CurrencyCost(CurrencyType.Hard, 20) }
+        };
+        Assert.Equal(20, (int)steps.GetCost(CurrencyType.Hard, 1).cost);
+        Assert.Throws<IndexOutOfRangeException>(() => steps.GetCost(CurrencyType.Hard, 2));
+
+        manager.devDisablePriceCheck = true;
+        Assert.False(offer.HaveRequirements());
+
+        var pref = Add<CurrencyCostPref>(p => p.cost = new CurrencyCost(CurrencyType.Soft, 15));
+        Assert.Equal(23, (int)pref.cost.MultCopy(1.5f).cost);
+        Assert.Equal(22, (int)new CurrencyCost(pref.cost, 1.5f).cost);
+    }
+
+    [Fact]
+    public void E9_Loot_RollGrantsCurrencyShipAndItem()
+    {
+        Clock();
+        var currencies = Currencies(soft: 0);
+        currencies.AddCurrencyValue(CurrencyType.Expirience, 300); // level 2
+        var player = Add<PlayerInfo>();
+        var ship = Item<ShipInventoryItem>("ship1");
+        var gun = Item<MainCannon>("gun1");
+        var flag = Item<FlagInventoryItem>("flag1", ItemTypeEnum.Flag, f => f.values = new UpgradeInfo[0]);
+        Shop(ShopShip(ship, false, new DefaultWeaponShopItem { item = gun, slot = SlotTypes.slot1 }));
+        var inventory = Inventory(ship, gun, flag);
+        Engine.Step();
+
+        var shipLoot = Add<WeightedLootShip>(l => l.ship = ship);
+        var flagLoot = Add<WeightedLootItem>(l => l.item = flag);
+        var table = Add<WeightedLootTable>(t =>
+        {
+            t.LevelMult = 0.5f;
+            t.groups = new[]
+            {
+                new WeightedLootGroup { elements = new[] { new WeightedLootElement { currency = CurrencyType.Soft, minDrop = 10, maxDrop = 10 } } },
+                new WeightedLootGroup { elements = new[] { new WeightedLootElement { dropContent = shipLoot, dropWeight = 1 } } },
+                new WeightedLootGroup { elements = new[] { new WeightedLootElement { dropContent = flagLoot } } },
+            };
+        });
+
+        var drop = table.Drop();
+        Assert.Equal(2, player.GetPlayerStat(PlayerStatsEnum.Level));
+        Assert.Equal(0.5f, table.LevelMult);
+        System.Console.WriteLine("DBG " + string.Join(",", drop.content.Select(c => c.amount + ":" + (c.currencyCost == null ? c.content.name : c.currencyCost.type.ToString()))));
+        Assert.Equal(20, (int)drop.content[0].amount); // 10 + 10 * 0.5 * level 2
+        drop.ClaimReward();
+
+        Assert.Equal(20, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
+        var owned = inventory.GetPlayerInfoItem(ship);
+        var fittedGun = owned.GetInsideItem(gun);
+        Assert.True(fittedGun.isUsed);
+        Assert.Equal(SlotTypes.slot1, fittedGun.Slot);
+        Assert.NotNull(owned.GetInsideItem(flag));
+
+        // An owned ship no longer drops: the roll passes to nothing in that group.
+        Assert.False(shipLoot.CanDrop());
+        Assert.Equal(2, table.Drop().content.Count);
+    }
+
+    [Fact]
+    public void E9_Loot_DropChanceListMergesAcrossGroups()
+    {
+        Clock();
+        Currencies();
+        var table = Add<WeightedLootTable>(t => t.groups = new[]
+        {
+            new WeightedLootGroup { elements = new[]
+            {
+                new WeightedLootElement { currency = CurrencyType.Soft, dropWeight = 50, maxDrop = 5 },
+                new WeightedLootElement { currency = CurrencyType.Hard, dropWeight = 50, maxDrop = 1 },
+            } },
+            new WeightedLootGroup { elements = new[]
+            {
+                new WeightedLootElement { currency = CurrencyType.Soft, dropWeight = 20, maxDrop = 7 },
+                new WeightedLootElement { currency = CurrencyType.Paint, dropWeight = 80, maxDrop = 2 },
+            } },
+        });
+
+        var chances = table.GetDropChanceList().content;
+        Assert.Equal(3, chances.Count);
+        var soft = chances.Single(c => c.currencyCost.type == CurrencyType.Soft);
+        Assert.Equal(0.6f, soft.DropChance, 3);
+        Assert.Equal(12, (int)soft.currencyCost.cost);
+    }
+
+    [Fact]
+    public void E14_ShopCatalogue_LocksAndTierCosts()
+    {
+        Clock();
+        var currencies = Currencies();
+        var destroyer = Item<ShipInventoryItem>("dd", setup: s => { s.classType = ShipClassEnum.Type1; s.tier = 1; });
+        var cruiser = Item<ShipInventoryItem>("ca", setup: s => { s.classType = ShipClassEnum.Type2; s.tier = 3; });
+        var armor = Upgrade("armor", CharacteristicsEnum.Armor, 0.1f);
+        var ddShop = ShopShip(destroyer, true);
+        ddShop.branchId = ddShop.branchStartId = 1;
+        var caShop = ShopShip(cruiser);
+        caShop.branchId = 2;
+        caShop.branchStartId = 1;
+        caShop.cost = new CurrencyOffer { costList = new[]
+        {
+            new CurrencyCost(CurrencyType.Level, 1),
+            new CurrencyCost(CurrencyType.Specialization, 2),
+            new CurrencyCost(CurrencyType.SpecDestroyer, 2),
+        } };
+        var shop = Shop(ddShop, caShop, null);
+        shop.upgrades = new[] { new UpgradeShopItem { item = armor, cost = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Soft, 100) } } } };
+        var inventory = Inventory(destroyer, cruiser, armor);
+        inventory.branches = new List<InventoryManager.BranchInfo> { new InventoryManager.BranchInfo { index = 1 } };
+        Engine.Step();
+
+        Assert.Equal(2, shop.ships.Length);
+        Assert.Equal(new[] { cruiser }, shop.GetAvailableShips(1).Select(s => s.item));
+        Assert.True(inventory.HasItem(destroyer)); // the default ship is given at start
+        Assert.Equal(1, caShop.GetRequestedBranchInfo().index);
+        Assert.Null(caShop.GetMyBranchInfo());
+
+        Assert.True(caShop.IsLocalLocked());
+        currencies.AddCurrencyValue(CurrencyType.Expirience, 100);
+        inventory.AddItemToShip(destroyer, armor, 1);
+        Assert.True(caShop.IsLocalLocked());
+        inventory.AddItemToShip(destroyer, armor, 1);
+        Assert.False(caShop.IsLocalLocked());
+        Assert.True(caShop.IsNew(ddShop));
+
+        Assert.Equal(200, (int)shop.GetSubsystemCurrencyCost("armor", CurrencyType.Soft, 0, cruiser).cost);
+        Assert.Equal(100, (int)shop.GetSubsystemCurrencyCost("armor", CurrencyType.Soft, 0, destroyer).cost);
+        Assert.Equal(400, shop.GetSubsystemExpCost(1, cruiser));
+        Assert.Same(ddShop.cost, shop.GetCostItem(destroyer));
+    }
+
+    [Fact]
+    public void E15_ShipStats_BaseUpgradedFlagAndLevelUp()
+    {
+        Clock();
+        Currencies();
+        var ship = Item<ShipInventoryItem>("bb", setup: s => s.subsystemMaxLevel = 1);
+        var other = Item<ShipInventoryItem>("other");
+        var engine = Upgrade("engine", CharacteristicsEnum.Speed, 0.05f);
+        var flag = Item<FlagInventoryItem>("flag", ItemTypeEnum.Flag, f => f.values = new[]
+        {
+            new UpgradeInfo { type = CharacteristicsEnum.RewardSoftBonus, valuePerCount = 0.1f },
+            new UpgradeInfo { type = CharacteristicsEnum.Speed, valuePerCount = 0.1f },
+        });
+        Shop(ShopShip(ship, true));
+        var inventory = Inventory(ship, other, engine, flag);
+        Engine.Step();
+
+        Assert.Equal(40f, other.GetValueСharacteristics(CharacteristicsEnum.Speed));
+        inventory.AddItemToShip(ship, engine, 2);
+        Assert.Equal(44f, ship.GetValueСharacteristics(CharacteristicsEnum.Speed), 3);
+        Assert.Equal(46f, ship.GetValueСharacteristics(CharacteristicsEnum.Speed, null, engine, 1), 3);
+        Assert.Equal(0f, ship.GetValueСharacteristics(CharacteristicsEnum.ShellDamage));
+        Assert.Equal(2f, ship.GetValueСharacteristics(CharacteristicsEnum.TechUpgradeCount));
+
+        inventory.AddItemToShip(ship, flag).isUsed = true;
+        Assert.Equal(1.1f, ship.GetValueСharacteristics(CharacteristicsEnum.RewardSoftBonus), 3);
+        Assert.Equal(48f, ship.GetValueСharacteristics(CharacteristicsEnum.Speed), 3);
+
+        ship.Init(inventory.GetPlayerInfoItem(ship));
+        Assert.Equal(48f, ship.CachedCharacteristics[CharacteristicsEnum.Speed], 3);
+
+        var info = inventory.GetPlayerInfoItem(ship);
+        Assert.False(ship.IsLevelUp());
+        info.exp = 300; // two tech upgrades in: the next needs 300 exp
+        Assert.True(ship.IsLevelUp());
+        inventory.AddItemToShip(ship, engine, 2);
+        Assert.False(ship.IsLevelUp()); // four tech upgrades reach the cap of one subsystem level
+        Assert.True(info.IsEliteShip());
+    }
+
+    [Fact]
+    public void Inventory_SaveAndLoadKeepsShipsFittedItemsAndPorts()
+    {
+        Clock();
+        Currencies();
+        var ship = Item<ShipInventoryItem>("s1");
+        var ship2 = Item<ShipInventoryItem>("s2");
+        var camo = Item<CamoInventoryItem>("c1", ItemTypeEnum.Camo);
+        var port = Item<PortItem>("p1");
+        var inventory = Inventory(ship, ship2, camo, port);
+        Engine.Step();
+        Assert.Null(inventory.GetCurrentShip());
+
+        var owned = inventory.AddPlayerItem(ship);
+        owned.exp = 70;
+        var fitted = inventory.AddItemToShip(ship, camo, 1, level: 1);
+        fitted.isUsed = true;
+        fitted.Slot = SlotTypes.slot2;
+        inventory.AddPlayerItem(ship2);
+        inventory.SetCurrentShip(ship2);
+        inventory.AddPlayerItem(port).isUsed = true;
+        inventory.SavePlayerItems();
+
+        Engine.Reset();
+        var reloaded = Inventory(ship, camo, port); // s2 left the catalogue
+        Assert.Equal(new[] { "s1" }, reloaded.GetAllPlayerShipsItems().Select(s => s.ItemId));
+        Assert.Same(ship, reloaded.GetCurrentShip());
+        var info = reloaded.GetPlayerInfoItem(ship);
+        Assert.Equal(70, (int)info.exp);
+        Assert.True(info.GetInsideItem(camo).isUsed);
+        Assert.Equal(SlotTypes.slot2, info.GetInsideItem(camo).Slot);
+        Assert.True(reloaded.GetAllPlayerPorts().Single().isUsed);
+    }
+
+    [Fact]
+    public void E21_Saves_MergedIntoOneJsonAndLoadedBack()
+    {
+        Clock();
+        var root = new GameObject("Saves");
+        root.SetActive(false);
+        var saves = root.AddComponent<JsonSaveLoadManager>();
+        saves.additionalSerizableObjects = new GameObject[0];
+        var currencies = Currencies(soft: 100);
+        currencies.transform.SetParent(root.transform);
+        var upgrades = Add<UpgradesManager>();
+        upgrades.transform.SetParent(root.transform);
+        root.SetActive(true);
+        Engine.Step();
+
+        currencies.ActivatePremium(2);
+        string json = saves.GetDataInJson();
+        var sections = (Dictionary<string, object>)MiniJson.Json.Deserialize(json);
+        Assert.Equal(new[] { "CurrencyManager", "UpgradesManager" }, sections.Keys.OrderBy(k => k));
+
+        currencies.SpendCurrencyValue(CurrencyType.Soft, 100);
+        currencies.premiumDaysCount = 0;
+        Assert.True(saves.LoadDataFromJson(json));
+        Assert.Equal(100, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
+        Assert.Equal(2, currencies.premiumDaysCount);
+        Assert.False(saves.LoadDataFromJson(""));
+    }
+
+    [Fact]
+    public void E21_JsonHelper_ReadsTopLevelArray()
+    {
+        var costs = JsonHelper.getJsonArray<int>("[3, 5, 8]");
+        Assert.Equal(new[] { 3, 5, 8 }, costs);
+    }
+
+    [Fact]
+    public void E22_ABTest_GroupKeptAndTaggedOnEvents()
+    {
+        var ab = Add<ABTest>(a => a.availableNumbers = new[] { 7, 8 });
+        int group = ab.currentNumber;
+        Assert.Contains(group, new[] { 7, 8 });
+        Assert.Equal(group, PlayerPrefs.GetInt("abtest"));
+
+        Engine.Reset();
+        Assert.Equal(group, Add<ABTest>(a => a.availableNumbers = new[] { 9 }).currentNumber);
+
+        AnalyticsHelper.AddEvent("battle_end", "result", "win");
+        var sent = Analytics.SentEvents.Single();
+        Assert.Equal("battle_end", sent.Key);
+        Assert.Equal(group, sent.Value["ab"]);
+        Assert.Equal(Application.version, sent.Value["Version"]);
+        Assert.Equal("win", sent.Value["result"]);
+    }
+
+    [Fact]
+    public void E22_ABTest_OldGroupRewrittenOnlyWhenAllowed()
+    {
+        PlayerPrefs.SetInt("abtest", 2);
+        Assert.Equal(2, Add<ABTest>(a => a.availableNumbers = new[] { 5 }).currentNumber);
+        Engine.Reset();
+        PlayerPrefs.SetInt("abtest", 2);
+        Assert.Equal(5, Add<ABTest>(a => { a.availableNumbers = new[] { 5 }; a.canRewriteOld = true; }).currentNumber);
+        Assert.Equal(5, PlayerPrefs.GetInt("abtest"));
+    }
+
+    [Theory]
+    [InlineData("ab", false)]
+    [InlineData("Captain_7", true)]
+    [InlineData("bad name!", false)]
+    [InlineData("ThisNameIsFarTooLong", false)]
+    public void E25_Rename_NicknameRules(string nickname, bool valid)
+    {
+        var player = Add<PlayerInfo>();
+        Assert.Equal(valid, player.CheckNewNickaname(nickname, out string error));
+        Assert.Equal(valid, error == null);
+    }
+
+    [Fact]
+    public void E25_RateUsAndTerms_OpenPagesAndRemember()
+    {
+        var player = Add<PlayerInfo>();
+        var constants = Add<Constants>(c => { c.googlePlayUrl = "market://store"; c.gameTag = "ships"; });
+        var rate = Add<WindowRateUs>();
+
+        rate.OpenShop();
+        Assert.True(player.RateUs);
+        Assert.Equal("market://store", Application.OpenedUrls.Last());
+        rate.OpenFeedback();
+        Assert.Contains("/feedback/ships?ver=", Application.OpenedUrls.Last());
+
+        var window = new GameObject("Tos");
+        var agreement = Add<AgreementUI>(a => a.tosWindow = window);
+        Assert.True(window.activeSelf);
+        agreement.AcceptToS();
+        Assert.False(window.activeSelf);
+        Assert.True(AgreementUI.AcceptedToS);
+        AgreementUI.OpenPrivacyPage();
+        Assert.EndsWith("/privacy", Application.OpenedUrls.Last());
+
+        Engine.Reset();
+        window = new GameObject("Tos");
+        Add<AgreementUI>(a => a.tosWindow = window);
+        Assert.False(window.activeSelf);
+        Assert.True(Add<PlayerInfo>().RateUs);
+    }
+}

@@ -1,0 +1,644 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Achievements;
+using BralaVik.SaveCloud;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using static EconomyBScene;
+
+public class EconomyBTests : EngineTest
+{
+    public EconomyBTests() { SantaClaus.HidePresents = false; }
+
+    public override void Dispose()
+    {
+        SantaClaus.HidePresents = false;
+        base.Dispose();
+    }
+
+    static ServerTiming Clock { get { return SingletonDontDestroy<ServerTiming>.Instance; } }
+
+    static void Promo(PromoCodesManager promo, string code)
+    {
+        promo.OpenPromoCodes();
+        SingletonObject<MessageBoxManager>.Instance.inputField.text = code;
+        SingletonObject<MessageBoxManager>.Instance.OkButton();
+    }
+
+    // ---------- E7 daily calendar ----------
+
+    [Fact]
+    public void E7_Daily_OneClaimPerDayWithAdMultiplierAndNotification()
+    {
+        Economy();
+        Add<Constants>("Constants");
+        Add<AdsManager>("Ads");
+        Add<AdsVideo>("AdsVideo");
+        Add<WindowRotator>("Rotator");
+        var days = new GameObject("days");
+        var daily = Add<DailyManager>("Daily", d => d.rewards = new DailyRewardBase[]
+        {
+            Add<CurrencyReward>(days, r => r.currency = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Soft, 100) } }),
+            Add<CurrencyReward>(new GameObject("d2"), r => r.currency = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Soft, 200) } }),
+        });
+        Engine.Step();
+
+        Assert.True(daily.DailyRewardAvailable);
+        daily.Reward();
+        daily.Reward();
+        Assert.Equal(100, Balance(CurrencyType.Soft));
+        Assert.False(daily.DailyRewardAvailable);
+        Assert.True(LocalNotification.Notifications.ContainsKey((int)OSNotificationManager.TaskId.dailyReward));
+        Assert.Contains("\"daily.currentDay\":\"1\"", ObscuredPrefs.GetString(DailyManager.DailyManagerKey));
+
+        Clock.timeOffset = TimeSpan.FromDays(1);
+        Assert.True(daily.CanMultReward());
+        daily.ShowADS();
+        Engine.Step();
+        Assert.Equal(100 + 2 * 200, Balance(CurrencyType.Soft));
+        Assert.Equal(0, daily.CurrentDay);
+    }
+
+    // ---------- E8 timed upgrades ----------
+
+    static UpgradeItem UpgradeScene(out ShipInventoryItem ship)
+    {
+        Economy(hard: 50);
+        ship = Item<ShipInventoryItem>("ship1");
+        var upgrade = Item<UpgradeItem>("armor");
+        var s = ship;
+        Add<InventoryManager>("Inventory", i => i.allItems = new List<InventoryItem> { s, upgrade });
+        Add<ShopManager>("Shop", m => m.upgrades = new[]
+        {
+            new UpgradeShopItem { item = upgrade, upgradeTimeCost = new[] { new UpgradeTimeCost { timeToUpgrade = 60, cost = new CurrencyCost(CurrencyType.Hard, 40) } } }
+        });
+        Add<NotificationManager>("Notifications");
+        return upgrade;
+    }
+
+    [Fact]
+    public void E8_Upgrades_PersistFinishOnTimeAndAtOnceForAPrice()
+    {
+        ShipInventoryItem ship;
+        var upgrade = UpgradeScene(out ship);
+        var upgrades = Add<UpgradesManager>("Upgrades");
+        Engine.Step();
+        var cost = SingletonObject<ShopManager>.Instance.upgrades[0].GetUpgradeCost(0);
+        upgrades.AddUpgradeInProcess(ship, upgrade, cost);
+        Assert.Contains("ship1_armor", PlayerPrefs.GetString(UpgradesManager.UpgradesInProcessKey));
+
+        // A restarted manager loads the running upgrade back.
+        UnityEngine.Object.Destroy(upgrades.gameObject);
+        Engine.Step();
+        upgrades = Add<UpgradesManager>("Upgrades2");
+        var completed = new List<UpgradeProcess>();
+        upgrades.eventCompleteUpgrade += p => completed.Add(p);
+        Engine.Step();
+        Assert.Equal("ship1_armor", upgrades.CurrentUpgrade.UpgradeKey);
+        Assert.Empty(completed);
+
+        Clock.timeOffset = TimeSpan.FromSeconds(61);
+        Engine.Step();
+        Assert.Single(completed);
+        Assert.False(upgrades.UpgradeInProcess);
+        Assert.True(LocalNotification.Notifications.ContainsKey(SingletonObject<NotificationManager>.Instance.notificationId));
+
+        // Finished at once: the price is the share of time left (30 of 60 s of 40 hard = 20).
+        upgrades.AddUpgradeInProcess(ship, upgrade, cost);
+        Clock.timeOffset += TimeSpan.FromSeconds(30);
+        var price = upgrades.CurrentUpgrade.AccelerateCost;
+        SingletonObject<CurrencyManager>.Instance.SpendCurrencyCost(price);
+        upgrades.ComplteCurrentUpgrade();
+        Assert.InRange((int)price.cost, 19, 20);
+        Assert.Equal(2, completed.Count);
+        Assert.Equal(50 - (int)price.cost, Balance(CurrencyType.Hard));
+        Assert.Equal("{}", PlayerPrefs.GetString(UpgradesManager.UpgradesInProcessKey));
+    }
+
+    // ---------- E10 chest ----------
+
+    static WeightedLootTable Table(params WeightedLootElement[] elements)
+    {
+        return Add<WeightedLootTable>("table", t => t.groups = new[] { new WeightedLootGroup { elements = elements } });
+    }
+
+    static WeightedLootElement Coins(CurrencyType type, int amount, float weight = 100)
+    {
+        return new WeightedLootElement { currency = type, minDrop = amount, maxDrop = amount, dropWeight = weight };
+    }
+
+    static GameObject Row(string name)
+    {
+        var row = new GameObject(name);
+        row.AddComponent<Image>();
+        Child<Text>(row.transform, "Text");
+        Child<Image>(row.transform, "Icon");
+        Child<Text>(row.transform, "NameText");
+        return row;
+    }
+
+    [Fact]
+    public void E10_Chest_GrantsLootRevealsItAndShowsOdds()
+    {
+        Economy(hard: 100);
+        Menu("ChestOpenWindow");
+        var window = Add<ChestOpenWindowViewer>("ChestWindow", w =>
+        {
+            w.LootPanel = new GameObject("loot").transform;
+            w.BigItemLootPanel = new GameObject("big").transform;
+            w.LootPref = Row("lootPref");
+            w.BigItemLootPref = Row("bigPref");
+            w.ChestTransform = new GameObject("chest").transform;
+            w.ChestIcon = Child<Image>(w.transform, "icon");
+            w.GlowStar = Child<Image>(w.transform, "glow");
+        });
+        var shop = Add<ShopChestViewer>("ChestShop", s =>
+        {
+            s.BasicTimeDelay = 0.5f;
+            s.InfoPanel = new GameObject("info");
+            s.InfoSpawnPanel = new GameObject("rows", typeof(RectTransform));
+            s.InfoRowPref = Row("rowPref");
+            s.ItemInfoRowPref = Row("itemRowPref");
+            s.DropInfoText = Child<Text>(s.transform, "dropInfo");
+            s.scrollRect = Child<ScrollRect>(s.transform, "scroll");
+        });
+        var chest = Add<Chest>("Chest", c => c.LootTable = Table(Coins(CurrencyType.Soft, 50, 1), Coins(CurrencyType.Soft, 50, 3)));
+        Engine.Step();
+
+        shop.OpenChest(chest);
+        Assert.Equal(50, Balance(CurrencyType.Soft));
+        Assert.Equal("ChestOpenWindow", CurrentWindow());
+        Assert.Equal(0, window.LootPanel.childCount);
+        Engine.RunFor(0.6f);
+        Assert.Equal(1, window.LootPanel.childCount);
+        Assert.Equal("50", window.LootPanel.GetChild(0).GetComponentInChildren<Text>().text);
+
+        shop.ShowDropInfo(chest);
+        Assert.True(shop.InfoPanel.activeSelf);
+        Assert.Equal("100%", shop.InfoSpawnPanel.transform.GetChild(0).GetComponentInChildren<Text>().text);
+    }
+
+    // ---------- E11 lucky wheel ----------
+
+    [Fact]
+    public void E11_Roulette_FreeSpinGrantsPrizeUnderArrowPaidSpinStaysUnpaid()
+    {
+        Economy();
+        SingletonObject<CurrencyManager>.Instance.AddCurrencyValue(CurrencyType.FreeSpin, 1);
+        MessageBox();
+        Menu();
+        var lucky = Add<IAPItem>("lucky", i => i.IAPKey = "lucky_spin");
+        Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { lucky });
+        var amounts = new[] { 10, 20, 30, 40 };
+        var wheel = Add<RouletteManager>("Roulette", r =>
+        {
+            r.Arrow = new GameObject("arrow").transform;
+            r.Lever = new GameObject("lever").transform;
+            r.RuletteGO = new GameObject("wheel").transform;
+            r.ItemPref = Row("sector");
+            r.RouletteChest = Table(amounts.Select(a => Coins(CurrencyType.Soft, a)).ToArray());
+            r.SpinButton = Drawable(r.transform, "spin").GetComponent<Button>();
+            r.BlockerPanel = new GameObject("blocker");
+            r.BlinkingButtonBack = new GameObject("blink");
+            r.RouletteButtonOnMain = new GameObject("onMain");
+            r.RouletteButtonInPanelSwitcher = Child<Button>(r.transform, "switcher");
+            r.IAPLucky = lucky;
+        });
+        Engine.Step();
+        Add<RouletteViewer>("RouletteWindow");
+
+        wheel.BuyIapButton();
+        Assert.Equal(0, Balance(CurrencyType.FreeSpin));
+        Engine.RunFor(20f);
+        Assert.True(wheel.SpinButton.interactable);
+        float z = wheel.RuletteGO.rotation.eulerAngles.z;
+        int prize = amounts[(int)(z / 90f)];
+        SingletonObject<MessageBoxManager>.Instance.OkButton();
+        Assert.Equal(prize, Balance(CurrencyType.Soft));
+
+        // Without a free spin the button asks the store, which leaves it unpaid: no spin.
+        wheel.BuyIapButton();
+        Assert.Equal(new[] { "lucky_spin" }, StandInStore.RequestedPurchases);
+        Assert.False(wheel.BlockerPanel.activeSelf);
+        Assert.Equal("0.99 USD", wheel.SpinButton.GetComponent<CurrencyDrawable>().value.text);
+    }
+
+    // ---------- E16 offer packs ----------
+
+    [Fact]
+    public void E16_SpecialPackage_UnpaidGrantsNothingPaidAndVerifiedGrantsPack()
+    {
+        Economy();
+        MessageBox();
+        Menu("RotateWindows");
+        Add<PlayerInfo>("Player");
+        var rotator = Add<WindowRotator>("Rotator", r => r.packIds = new List<int> { 0 });
+        var pack = Add<PackIAPItem>("pack", p =>
+        {
+            p.IAPKey = "pack_hard";
+            p.fakePercent = 100;
+            p.currencies = new[] { new CurrencyCost(CurrencyType.Hard, 100) };
+        });
+        Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { pack });
+        var window = new GameObject("window");
+        var price = Child<Text>(window.transform, "price");
+        var crossed = Child<Text>(window.transform, "CrossedPrice");
+        var item = new SpecialPackage.PackItem { item = pack, description = string.Empty, window = window, menuShortcut = new GameObject("shortcut"), buyButton = Child<Button>(window.transform, "buy") };
+        var packs = Add<SpecialPackage>("Packs", s => s.items = new[] { item });
+        Engine.Step();
+
+        Assert.True(packs.IsPackAvailable(0));
+        packs.OpenWindow(0);
+        Assert.True(window.activeSelf);
+        Assert.Equal("0.99 USD", price.text);
+        Assert.Equal("1.98 USD", crossed.text);
+
+        item.buyButton.onClick.Invoke();
+        Assert.Equal(new[] { "pack_hard" }, StandInStore.RequestedPurchases);
+        Assert.Equal(0, Balance(CurrencyType.Hard));
+        Assert.False(SingletonObject<PlayerInfo>.Instance.isIAPBought("pack_hard"));
+
+        StandInStore.CompletePurchase("pack_hard", "receipt-1", "tx-1");
+        Assert.Equal(100, Balance(CurrencyType.Hard));
+        Assert.True(SingletonObject<PlayerInfo>.Instance.isIAPBought("pack_hard"));
+        Assert.Equal(new[] { "pack_hard" }, StandInStore.ConfirmedPurchases);
+        Assert.False(packs.IsPackAvailable(0));
+        Assert.Empty(rotator.packIds);
+    }
+
+    [Fact]
+    public void IAP_PurchaseTest_NeedsSuccessAndAKnownReceipt()
+    {
+        Economy();
+        var item = Add<IAPItem>("i", i => i.IAPKey = "gems");
+        var iap = Add<IAPManager>("IAP", m => { m.IAPItems = new List<IAPItem> { item }; m.defaultPrice = "-"; });
+        var results = new List<bool>();
+        iap.OnPurchase += (p, ok, info) => { string id; results.Add(IAPManager.OnPurchaseTest(p, ok, info, out id)); };
+
+        Assert.False(iap.BuyProductID("unknown"));
+        Assert.Equal("-", iap.GetProductPrice("unknown"));
+        Assert.True(iap.BuyProductID("gems"));
+        StandInStore.CompletePurchase("gems", "r-7", "t-7");
+        Assert.Equal(new[] { false, true }, results);
+        Assert.True(PurchaseValidator.IsValidReceipt("r-7"));
+        Assert.False(PurchaseValidator.IsValidReceipt("r-8"));
+
+        // The records outlive a restart.
+        Engine.Reset();
+        Assert.True(PurchaseValidator.IsValidTransactionID("t-7"));
+        Assert.False(PurchaseValidator.IsValidTransactionID("t-8"));
+    }
+
+    // ---------- E17 promo codes ----------
+
+    static PromoCodesManager PromoScene()
+    {
+        Economy();
+        MessageBox();
+        Add<PlatformBuildSettings>("Platform");
+        var gift = Add<PackIAPItem>("gift", p => { p.IAPKey = "gift_pack"; p.promoCode = "GIFTPACK"; p.currencies = new[] { new CurrencyCost(CurrencyType.Hard, 30) }; });
+        Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { gift });
+        return Add<PromoCodesManager>("Promo", p =>
+        {
+            p.defaultReward = new CurrencyCost(CurrencyType.Soft, 500);
+            p.generatedCodeHashes = new List<string> { "TEST-CODE-1".ToLower().MD5() };
+        });
+    }
+
+    [Fact]
+    public void E17_PromoCodes_OneTimeRewardThenExpiredUnknownRefused()
+    {
+        var promo = PromoScene();
+        var box = SingletonObject<MessageBoxManager>.Instance;
+
+        Promo(promo, "XXXYYZZZ");
+        box.OkButton();
+        Assert.Equal(500, Balance(CurrencyType.Soft));
+
+        Promo(promo, "xxxyyzzz");
+        Assert.Equal(I2.Loc.ScriptLocalization.Get(promo.expiredTerm), box.errorText.text);
+        Assert.Equal(500, Balance(CurrencyType.Soft));
+
+        Promo(promo, "NOSUCHCODE");
+        Assert.Equal(I2.Loc.ScriptLocalization.Get(promo.wrongCodeTerm), box.errorText.text);
+        Assert.Equal(500, Balance(CurrencyType.Soft));
+    }
+
+    [Fact]
+    public void PromoCodes_GivenOutCodeOnceAcrossRestartAndStoreCodeGrantsPack()
+    {
+        var promo = PromoScene();
+        var box = SingletonObject<MessageBoxManager>.Instance;
+        Promo(promo, "test-code-1");
+        box.OkButton();
+        Assert.Equal(500, Balance(CurrencyType.Soft));
+        Assert.DoesNotContain("test-code-1", PlayerPrefs.GetString("promo.usedCodes"), StringComparison.OrdinalIgnoreCase);
+
+        Engine.Reset();
+        promo = PromoScene();
+        box = SingletonObject<MessageBoxManager>.Instance;
+        Promo(promo, "TEST-CODE-1");
+        Assert.Equal(I2.Loc.ScriptLocalization.Get(promo.expiredTerm), box.errorText.text);
+        Assert.Equal(0, Balance(CurrencyType.Soft));
+
+        Promo(promo, "giftpack");
+        Assert.Equal(30, Balance(CurrencyType.Hard));
+    }
+
+    // ---------- E18 rewarded video ----------
+
+    [Fact]
+    public void E18_RewardedVideo_TieredRewardFiveADayRefillAndForcedAd()
+    {
+        Economy();
+        MessageBox();
+        Menu("WindowRewardedAd", "WindowRewardedAdOver");
+        Add<AdsManager>("Ads");
+        var ads = Add<AdsVideo>("AdsVideo");
+        Add<WindowRotator>("Rotator");
+        var button = Add<RewardedVideoButton>("RewardedVideo", b =>
+        {
+            b.videoButton = Child<Button>(b.transform, "button");
+            b.rewardedAdCooldownText = Child<Text>(b.transform, "cooldown");
+            b.rewardsRoot = new GameObject("rewards").transform;
+            Drawable(b.rewardsRoot, "Currency0");
+            b.rewardedVideoRewards = Enumerable.Range(1, 5).Select(i => new RewardedVideoButton.Rewards { rewards = new[] { new CurrencyCost(CurrencyType.Soft, 10 * i) } }).ToArray();
+        });
+        Engine.Step();
+
+        button.videoButton.onClick.Invoke();
+        Assert.Equal("WindowRewardedAd", CurrentWindow());
+        Assert.Equal("10", button.rewardsRoot.GetChild(0).GetComponent<CurrencyDrawable>().value.text);
+        button.ShowRewardedAd();
+        Engine.Step();
+        Assert.Equal(10, Balance(CurrencyType.Soft));
+        Assert.Equal(4, RewardedVideoButton.RemainingAds);
+        Assert.False(AdsCooldown.IsCooldownPassed());
+        Engine.RunFor(1.1f);
+        Assert.False(button.videoButton.interactable);
+        Assert.NotEqual(string.Empty, button.rewardedAdCooldownText.text);
+
+        // The second ad of the day pays the second tier.
+        Clock.timeOffset = TimeSpan.FromSeconds(AdsCooldown.COOLDOWN_SECONDS + 1);
+        button.videoButton.onClick.Invoke();
+        button.ShowRewardedAd();
+        Engine.Step();
+        Assert.Equal(10 + 20, Balance(CurrencyType.Soft));
+
+        RewardedVideoButton.RemainingAds = 0;
+        SingletonObject<MainMenuWindowsBase>.Instance.GoMain(true);
+        button.videoButton.onClick.Invoke();
+        Assert.Equal("WindowRewardedAdOver", CurrentWindow());
+
+        // A day after the last refill the count is back to five.
+        Clock.timeOffset += TimeSpan.FromDays(1);
+        Engine.RunFor(10.1f);
+        Assert.Equal(RewardedVideoButton.STARTING_MAXIMUM_REMAINING_ADS, RewardedVideoButton.RemainingAds);
+
+        bool forcedDone = false;
+        Assert.True(ads.ShowForcedAd(() => forcedDone = true, null));
+        Assert.False(forcedDone);
+        Engine.Step();
+        Assert.True(forcedDone);
+        Assert.Equal("video", Advertisement.Shown.Last());
+    }
+
+    [Fact]
+    public void AdsCooldown_KeptAcrossRestartUntilItPasses()
+    {
+        Add<ServerTiming>("Clock");
+        Assert.True(AdsCooldown.IsCooldownPassed());
+        Assert.Equal(string.Empty, AdsCooldown.GetCooldownAsString());
+        AdsCooldown.StartCooldown();
+
+        Engine.Reset();
+        Add<ServerTiming>("Clock");
+        Assert.False(AdsCooldown.IsCooldownPassed());
+        Assert.StartsWith("00:0", AdsCooldown.GetCooldownAsString());
+        Clock.timeOffset = TimeSpan.FromSeconds(AdsCooldown.COOLDOWN_SECONDS);
+        Assert.True(AdsCooldown.IsCooldownPassed());
+    }
+
+    // ---------- E19 / E20 achievements ----------
+
+    static AchievementTemplate Capture(int id, bool oneBattle = false, string ship = "", params int[] levels)
+    {
+        return new AchievementTemplate
+        {
+            id = id, name = "capture" + id, localizeNameKey = "ach/capture", oneBattle = oneBattle, parameters = ship,
+            signalType = (int)GameEventTypeEnum.LocalPlayerCapture,
+            progressionConfigs = levels.Select(l => new AchievementTemplate.ProgressionConfig { progressValueToUnlock = l, reward = new CurrencyCost(CurrencyType.Soft, l) }).ToList(),
+        };
+    }
+
+    static GameObject PopupPrefab()
+    {
+        var root = new GameObject("popup");
+        root.AddComponent<CanvasGroup>();
+        Child<Image>(root.transform, "Icon");
+        Child<Text>(root.transform, "UnlockedTitle");
+        Child<Text>(root.transform, "ProgressTitle");
+        Child<Text>(root.transform, "Title");
+        var underlay = Child<Image>(root.transform, "ProgressUnderlay");
+        Child<Image>(underlay.transform, "ProgressOverlay");
+        Child<Text>(root.transform, "ProgressText");
+        return root;
+    }
+
+    static AchievementsOverlay Overlay(float showSeconds = 2f)
+    {
+        return Add<AchievementsOverlay>("Overlay", o =>
+        {
+            o.achievementPrefabForUI = PopupPrefab();
+            o.achievementSpawnPointInUI = new GameObject("spawn").transform;
+            o.showSeconds = showSeconds;
+        });
+    }
+
+    [Fact]
+    public void E19_Achievements_SignalsClaimSortOneBattleResetAndSave()
+    {
+        Economy();
+        Add<JsonSaveLoadManager>("Saves", s => s.additionalSerizableObjects = new[] { SingletonObject<CurrencyManager>.Instance.gameObject });
+        Overlay();
+        var battle = Capture(2, true, "", 3);
+        var ships = Capture(1, false, "ship1", 2, 5);
+        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { battle, ships });
+        SceneManager.RegisterScene("Hangar", () => { });
+        SceneManager.RegisterScene("Battle", () => { });
+
+        foreach (var ship in new[] { "ship1", "ship2", "ship1" })
+            manager.CallSignal(new SignalCaptureParams { shipId = ship });
+        var shipAch = manager.GetAchievement(ships);
+        Assert.Equal(2, shipAch.GetCounter());
+        Assert.Equal(3, manager.GetAchievement(battle).GetCounter());
+        Assert.False(shipAch.IsNeedToSave());
+        Assert.NotNull(CloudSave.Read(CloudSaveManager.SaveName));
+
+        var order = new List<int>();
+        manager.ForEachAchievementSorted(a => order.Add(a.achievement.template.id * 100 + (int)a.progressionConfig.progressValueToUnlock));
+        Assert.Equal(new[] { 203, 102, 105 }, order);
+
+        manager.ClaimReward(1);
+        Assert.Equal(2, Balance(CurrencyType.Soft));
+        Assert.False(shipAch.CanTakeReward());
+        Assert.Equal(5, (int)shipAch.GetCurrentLevel().progressValueToUnlock);
+        var saved = manager.GetAchievementsInDictonary().Single(s => s.id == 1);
+        var restored = new AchievementBase(saved, ships);
+        Assert.Equal(2, restored.GetCounter());
+        Assert.Equal(1, restored.GetCompleteTimes());
+
+        // A battle started from the hangar resets unfinished one-battle progress.
+        manager.GetOrCreateAchievement(battle).ResetCounter();
+        manager.CallSignal(new SignalCaptureParams { shipId = "ship1" });
+        SceneManager.LoadScene("Hangar");
+        SceneManager.LoadScene("Battle");
+        Assert.Equal(0, manager.GetAchievement(battle).GetCounter());
+        Assert.Equal(2, manager.GetAchievement(ships).GetCounter());
+    }
+
+    [Fact]
+    public void Achievement_LevelsRewardOnceEachAndStopCountingWhenCompleted()
+    {
+        Economy();
+        Overlay();
+        var template = Capture(7, false, "", 1, 2);
+        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { template });
+        var ach = manager.GetOrCreateAchievement(template);
+
+        Assert.False(ach.IsUnlocked());
+        ach.GiveReward();
+        Assert.Equal(0, Balance(CurrencyType.Soft));
+        ach.RiseCounter(2);
+        ach.GiveReward();
+        ach.GiveReward();
+        Assert.Equal(1 + 2, Balance(CurrencyType.Soft));
+        Assert.True(ach.IsCompleted());
+        ach.GiveReward();
+        ach.RiseCounter(5);
+        Assert.Equal(3, Balance(CurrencyType.Soft));
+        Assert.Equal(2, ach.GetCounter());
+        Assert.Equal(1, manager.GetUnlockedAchievementsCount());
+    }
+
+    [Fact]
+    public void E20_AchievementsOverlay_PopupsOneAtATime()
+    {
+        Economy();
+        var overlay = Overlay(2f);
+        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { Capture(1, false, "", 1), Capture(2, false, "", 1) });
+        manager.CallSignal(new SignalCaptureParams { shipId = "s" });
+        Transform spawn = overlay.achievementSpawnPointInUI;
+
+        Engine.Step();
+        Assert.Equal(1, spawn.childCount);
+        Engine.RunFor(1f);
+        Assert.Equal(1, spawn.childCount);
+        Engine.RunFor(1.2f);
+        Assert.Equal(1, spawn.childCount);
+        Engine.RunFor(2.2f);
+        Assert.Equal(0, spawn.childCount);
+    }
+
+    // ---------- E23 cheat check ----------
+
+    static SantaClaus SantaScene(int soft, int battles)
+    {
+        Economy(soft: soft);
+        MessageBox();
+        Add<Constants>("Constants", c => c.googlePlayUrl = "https://store.example/game");
+        Add<JsonSaveLoadManager>("Saves", s => s.additionalSerizableObjects = new[] { SingletonObject<CurrencyManager>.Instance.gameObject });
+        Add<PlayerInfo>("Player").AddPlayerStat(PlayerStatsEnum.TotalBattles, battles);
+        Add<Matchmaking>("Matchmaking", m => m.topPanelViewer = Add<TopPanelViewer>("Top", t => t.nicknameText = Child<Text>(t.transform, "nick")));
+        PhotonNetwork.PhotonServerSettings.HostType = ServerSettings.HostingOption.PhotonCloud;
+        return Add<SantaClaus>("Santa", s => s.mainMenuChristmasPresentWindow = new GameObject("present"));
+    }
+
+    [Fact]
+    public void E23_SantaClaus_FlaggedProfileOfflineWipedAndSavingBlocked()
+    {
+        var santa = SantaScene(10000000, 3);
+        SingletonObject<CurrencyManager>.Instance.SaveCurrencies();
+        Assert.NotNull(CloudSave.Read(CloudSaveManager.SaveName));
+
+        Engine.Step();
+        Assert.True(santa.IsNaughty);
+        Assert.Equal(ServerSettings.HostingOption.OfflineMode, PhotonNetwork.PhotonServerSettings.HostType);
+
+        Engine.RunFor(1.1f);
+        Assert.Null(CloudSave.Read(CloudSaveManager.SaveName));
+        Assert.Equal(string.Empty, ObscuredPrefs.GetString(CurrencyManager.CurrencysKey, string.Empty));
+        SingletonObject<CurrencyManager>.Instance.AddCurrencyValue(CurrencyType.Hard, 5);
+        Assert.Equal(string.Empty, ObscuredPrefs.GetString(CurrencyManager.CurrencysKey, string.Empty));
+        Assert.Null(CloudSave.Read(CloudSaveManager.SaveName));
+
+        SingletonObject<MessageBoxManager>.Instance.OkButton();
+        Assert.Contains("https://store.example/game", Application.OpenedUrls);
+        Assert.False(Engine.IsRunning);
+    }
+
+    [Theory]
+    [InlineData(100, "53fa96b4860b81343f162ad8016fb3b8", true)]
+    [InlineData(100, "honest-receipt", false)]
+    [InlineData(9999999, "honest-receipt", false)]
+    public void SantaClaus_PiratedReceiptOrHugeBalanceFlagsWithoutWipeOnFreshProfile(int soft, string receipt, bool naughty)
+    {
+        var santa = SantaScene(soft, 0);
+        var item = Add<IAPItem>("gems", i => i.IAPKey = "gems");
+        Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { item });
+        StandInStore.CompletePurchase("gems", receipt, "tx");
+        SingletonObject<CurrencyManager>.Instance.SaveCurrencies();
+
+        Engine.RunFor(1.5f);
+        Assert.Equal(naughty, (bool)santa.IsNaughty);
+        Assert.Equal(!naughty, santa.IsWrappingsWorkshopWorking());
+        Assert.True(santa.IsMakingSantaListComplete());
+        Assert.NotNull(CloudSave.Read(CloudSaveManager.SaveName));
+        Assert.False(SantaClaus.HidePresents);
+    }
+
+    // ---------- E24 recovery ----------
+
+    [RecoveryClass]
+    public class RecoverableScore : RecoveryClass
+    {
+        [RecoveryVariable] public int kills;
+        [RecoveryVariable] private float Hp { get; set; }
+        public int notSaved;
+        public float GetHp() { return Hp; }
+        public void SetHp(float hp) { Hp = hp; }
+    }
+
+    [Fact]
+    public void E24_Recovery_MarkedFieldsOfOwnedObjectsRestored()
+    {
+        var manager = Add<RecoveryManager>("Recovery");
+        var go = new GameObject("ship");
+        go.AddComponent<PhotonView>();
+        var own = Add<RecoverableScore>(go);
+        own.kills = 4;
+        own.SetHp(75f);
+        own.notSaved = 9;
+        var remote = Add<RecoverableScore>("remote");
+        remote.kills = 1;
+
+        manager.DumpAllClasses(true);
+        UnityEngine.Object.Destroy(go);
+        Engine.Step();
+
+        var again = new GameObject("ship");
+        again.AddComponent<PhotonView>();
+        var copy = Add<RecoverableScore>(again);
+        manager.RecoveryClasses();
+        Assert.Equal(4, copy.kills);
+        Assert.Equal(75f, copy.GetHp());
+        Assert.Equal(0, copy.notSaved);
+        Assert.Equal(1, remote.kills);
+    }
+}
