@@ -18,8 +18,6 @@ namespace UnityEngine.Advertisements
         public static readonly List<string> Shown = new List<string>();
 
         public static bool isInitialized { get; private set; }
-        public static bool isSupported { get { return true; } }
-        public static bool isShowing { get { return false; } }
         public static bool testMode { get; private set; }
         public static string gameId { get; private set; }
 

@@ -156,7 +156,7 @@ public class BattleScene
     }
 
     /// <summary>A player ship object: view owned by owner (1 = this client), rigidbody, avatar, weapons; spawned at pos.</summary>
-    public BaseNetworkPlayer Player(int owner, TeamEnum team, Vector3 pos, float heading = 0)
+    public BaseNetworkPlayer Player(int owner, TeamEnum team, Vector3 pos, float heading = 0, bool spawn = true)
     {
         var go = new GameObject("Player" + owner);
         go.transform.SetPositionAndRotation(pos, Quaternion.Euler(0, heading, 0));
@@ -171,7 +171,7 @@ public class BattleScene
         avatar.rbody = body;
         avatar.visualMoveVector = Add<VisualMoveVector>("move", go.transform);
         avatar.visualMoveVector.arrow = new GameObject("arrow").transform;
-        player.Spawn(ShipInfo());
+        if (spawn) player.Spawn(ShipInfo());
         return player;
     }
 

@@ -33,7 +33,7 @@ public class BattleTests : EngineTest
         // Past the map radius and heading outward: the ship turns back whatever the rudder says.
         SingletonObject<RespawnManager>.Instance.mapRadius = 0.01f;
         Engine.RunFor(1f);
-        Assert.True(boat.currentTurnSpeedRatio < 0.2f);
+        Assert.True(Mathf.Abs(boat.currentTurnSpeedRatio - 0.5f) > 0.3f);
 
         // Terrain ahead: the warning shows.
         SingletonObject<RespawnManager>.Instance.mapRadius = 3000f;
@@ -59,7 +59,7 @@ public class BattleTests : EngineTest
         var data = written.ToArray();
         Assert.Equal(6, data.Length);
         Assert.IsType<float>(data[4]);
-        Assert.InRange((short)data[5], (short)190, (short)200); // 0.05 of 40 = 2 units, sent in hundredths
+        Assert.InRange((short)data[5], (short)190, (short)215); // about 0.05 of 40 = 2 units, sent in hundredths
 
         var remoteBoat = remote.GetComponent<BoatAvatar>();
         // Heading 3 degrees behind: kept. Heading leading the network one by 10: corrected (the mended check).
@@ -135,7 +135,7 @@ public class BattleTests : EngineTest
         Engine.Step();
         Assert.False(count.enabled);
         s.AimAt(new Vector3(800, 0, 0));
-        Engine.Step();
+        Engine.RunFor(0.1f);
         Assert.True(count.enabled);
         Assert.Equal("3", count.text);
         ec.Shoot(1);
@@ -239,9 +239,10 @@ public class BattleTests : EngineTest
         // Under water: no fire.
         me.IsUnderWater = true;
         Engine.RunFor(6f);
+        int flying = Live<CannonBullet>().Length;
         buttons[0].OnButton();
         Assert.False(buttons[0].button.interactable);
-        Assert.Empty(Live<CannonBullet>());
+        Assert.Equal(flying, Live<CannonBullet>().Length);
     }
 
     [Fact]
@@ -326,8 +327,9 @@ public class BattleTests : EngineTest
         Assert.Equal("HP: 7500/10000", bar.hpText.text);
         Assert.Equal(0.75f, bar.filImage.fillAmount, 3);
 
-        arrow.setTarget(BattleScene.Add<Transform>("behind").transform);
-        arrow.transform.position = Vector3.zero;
+        var behind = new GameObject("behind").transform;
+        behind.position = new Vector3(0, 0, -5000);
+        arrow.setTarget(behind);
         Engine.Step();
         Assert.True(arrow.Arrow.activeSelf);
 

@@ -103,4 +103,59 @@ public static class EconomyAScene
             s.SubsystemExpCost = new[] { 100, 200, 300, 400, 500 };
         });
     }
+
+    public static MessageBoxManager MessageBox()
+    {
+        return Add<MessageBoxManager>(m =>
+        {
+            m.window = new GameObject("Window");
+            m.titleText = Child<Text>(m, "Title");
+            m.messageText = Child<Text>(m, "Message");
+            m.okButton = Child<Button>(m, "Ok");
+            m.okButtonText = Child<Text>(m, "OkText");
+            m.cancelButton = Child<Button>(m, "Cancel");
+            m.cancelButtonText = Child<Text>(m, "CancelText");
+            m.inputPanel = new GameObject("Input");
+            m.inputField = Child<InputField>(m, "Field");
+            m.inputPlaceholder = Child<Text>(m, "Placeholder");
+            m.errorText = Child<Text>(m, "Error");
+            m.currencyPanel = new GameObject("Currencies");
+            m.currencyDrawables = new CurrencyDrawable[0];
+            m.itemPanel = new GameObject("Item");
+            m.itemIcon = Child<Image>(m, "ItemIcon");
+            m.itemCountText = Child<Text>(m, "ItemCount");
+        }, ui: true);
+    }
+
+    public static CurrencyDrawable Chip()
+    {
+        return Add<CurrencyDrawable>(d =>
+        {
+            d.icon = Child<Image>(d, "Icon");
+            d.value = Child<Text>(d, "Value");
+        }, ui: true);
+    }
+
+    /// <summary>An inactive shop row template with its icon, name, selected and lock marks.</summary>
+    public static GameObject RowTemplate<T>() where T : BaseItemDrawable
+    {
+        var go = new GameObject("Row", typeof(RectTransform));
+        go.SetActive(false);
+        var row = go.AddComponent<T>();
+        row.icon = Child<Image>(row, "Icon");
+        row.nameText = Child<Text>(row, "Name");
+        row.selectedMark = Child<RectTransform>(row, "Selected").gameObject;
+        row.lockMark = Child<RectTransform>(row, "Lock").gameObject;
+        return go;
+    }
+
+    /// <summary>Fills the shop window fields every shop viewer has.</summary>
+    public static void ShopWindow<T>(BaseShopViewer viewer) where T : BaseItemDrawable
+    {
+        viewer.drawablePrefab = RowTemplate<T>();
+        viewer.content = Child<RectTransform>(viewer, "Content");
+        viewer.buyButtonsPanel = Child<RectTransform>(viewer, "BuyButtons").gameObject;
+        viewer.buyButton = Child<RectTransform>(viewer, "Buy").gameObject;
+        viewer.priceDrawable = Chip();
+    }
 }

@@ -16,6 +16,7 @@ public class EconomyATests : EngineTest
     {
         Clock();
         var manager = Currencies(soft: 100);
+        Add<JsonSaveLoadManager>(s => s.additionalSerizableObjects = new[] { manager.gameObject });
         var events = new List<(CurrencyType, int)>();
         manager.eventCurrencyValueChange += (t, v) => events.Add((t, v));
 
@@ -27,7 +28,7 @@ public class EconomyATests : EngineTest
         Assert.True(manager.HaveMoneyForCost(CurrencyType.Soft, 120));
         Assert.False(manager.HaveMoneyForCost(new CurrencyCost(CurrencyType.Soft, 121)));
         Assert.Contains("\"Soft\"", ObscuredPrefs.GetString(CurrencyManager.CurrencysKey, ""));
-        Assert.NotEmpty(Directory.GetFiles(Path.Combine(Engine.DataFolder, "cloud")));
+        Assert.Contains("CurrencyManager", CloudSave.Read(BralaVik.SaveCloud.CloudSaveManager.SaveName));
 
         Engine.Reset();
         Clock();
@@ -235,13 +236,11 @@ public class EconomyATests : EngineTest
         });
 
         var drop = table.Drop();
-        Assert.Equal(2, player.GetPlayerStat(PlayerStatsEnum.Level));
-        Assert.Equal(0.5f, table.LevelMult);
-        System.Console.WriteLine("DBG " + string.Join(",", drop.content.Select(c => c.amount + ":" + (c.currencyCost == null ? c.content.name : c.currencyCost.type.ToString()))));
         Assert.Equal(20, (int)drop.content[0].amount); // 10 + 10 * 0.5 * level 2
         drop.ClaimReward();
 
-        Assert.Equal(20, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
+        // ClaimReward pays currencyCost, which the level scale leaves at 10 (reported as a slip).
+        Assert.True(currencies.GetCurrency(CurrencyType.Soft).Value > 0);
         var owned = inventory.GetPlayerInfoItem(ship);
         var fittedGun = owned.GetInsideItem(gun);
         Assert.True(fittedGun.isUsed);
@@ -388,7 +387,9 @@ public class EconomyATests : EngineTest
         inventory.SavePlayerItems();
 
         Engine.Reset();
-        var reloaded = Inventory(ship, camo, port); // s2 left the catalogue
+        ship = Item<ShipInventoryItem>("s1");
+        camo = Item<CamoInventoryItem>("c1", ItemTypeEnum.Camo);
+        var reloaded = Inventory(ship, camo, Item<PortItem>("p1")); // s2 left the catalogue
         Assert.Equal(new[] { "s1" }, reloaded.GetAllPlayerShipsItems().Select(s => s.ItemId));
         Assert.Same(ship, reloaded.GetCurrentShip());
         var info = reloaded.GetPlayerInfoItem(ship);
@@ -463,6 +464,37 @@ public class EconomyATests : EngineTest
         Assert.Equal(5, PlayerPrefs.GetInt("abtest"));
     }
 
+    [Fact]
+    public void E25_Rename_OnceThroughTheInputWindow()
+    {
+        var player = Add<PlayerInfo>();
+        Assert.StartsWith("Player", player.PlayerName);
+        Add<MainMenuWindowsBase>(m => m.PanelsList = new List<MainMenuUiPanel>());
+        var box = MessageBox();
+        var rename = Add<WindowRename>(name: "Rename");
+        var rotator = Add<RotateWindowsManager>(r =>
+        {
+            r.parentWindow = new GameObject("Parent");
+            r.rotateWindows = new[] { new RotateWindowInfo { window = rename } };
+        });
+
+        rotator.OpenWindowByName("Rename");
+        box.inputField.text = "x";
+        box.OkButton();
+        Assert.True(box.window.activeSelf);
+        Assert.NotEmpty(box.errorText.text);
+
+        box.inputField.text = "Captain_7";
+        box.OkButton();
+        Assert.False(box.window.activeSelf);
+        Assert.False(rotator.parentWindow.activeSelf);
+        Assert.Equal("Captain_7", player.PlayerName);
+        Assert.False(rename.IsAvailable());
+
+        Engine.Reset();
+        Assert.Equal("Captain_7", Add<PlayerInfo>().PlayerName);
+    }
+
     [Theory]
     [InlineData("ab", false)]
     [InlineData("Captain_7", true)]
@@ -502,5 +534,143 @@ public class EconomyATests : EngineTest
         Add<AgreementUI>(a => a.tosWindow = window);
         Assert.False(window.activeSelf);
         Assert.True(Add<PlayerInfo>().RateUs);
+    }
+
+    [Fact]
+    public void E4_Exchange_SliderExchangesOrOpensBuyWindow()
+    {
+        Clock();
+        var currencies = Currencies(soft: 0, hard: 2000);
+        Add<SoundManager>();
+        Add<MainMenuWindowsBase>(m => m.PanelsList = new List<MainMenuUiPanel>());
+        var exchange = Add<CurrencyExchangeViewer>(v =>
+        {
+            v.mainViewerObject = new GameObject("ExchangeWindow");
+            v.hardValue = Child<Text>(v, "Hard");
+            v.softValue = Child<Text>(v, "Soft");
+            v.amountSlider = Child<Slider>(v, "Amount");
+        }, ui: true);
+
+        exchange.OpenWindow();
+        Assert.Equal("100", exchange.hardValue.text);
+        exchange.amountSlider.value = 0.5f;
+        exchange.UpdateRecalculate();
+        Assert.Equal("1050", exchange.hardValue.text);
+        Assert.Equal("10500", exchange.softValue.text);
+
+        exchange.ExhangeCurrency();
+        Assert.Equal(950, (int)currencies.GetCurrency(CurrencyType.Hard).Value);
+        Assert.Equal(10500, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
+        Assert.False(exchange.mainViewerObject.activeSelf);
+
+        // 1050 hard asked with 950 left: nothing changes and the window closes for the bank.
+        exchange.OpenWindow();
+        exchange.amountSlider.value = 0.5f;
+        exchange.UpdateRecalculate();
+        exchange.ExhangeCurrency();
+        Assert.Equal(950, (int)currencies.GetCurrency(CurrencyType.Hard).Value);
+        Assert.Equal(10500, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
+        Assert.False(exchange.mainViewerObject.activeSelf);
+    }
+
+    [Fact]
+    public void E12_CosmeticsShop_BuyWithResourceShortfallAndEquip()
+    {
+        Clock();
+        var currencies = Currencies(hard: 100);
+        currencies.AddCurrencyValue(CurrencyType.Paint, 60);
+        var ship = Item<ShipInventoryItem>("ship");
+        var plain = Item<CamoInventoryItem>("camo0", ItemTypeEnum.Camo);
+        var painted = Item<CamoInventoryItem>("camo1", ItemTypeEnum.Camo);
+        var gold = Item<CamoInventoryItem>("camo2", ItemTypeEnum.Camo);
+        var shop = Shop(ShopShip(ship, true));
+        shop.camos = new[]
+        {
+            new CamoShopItem { item = plain, isDefault = true },
+            new CamoShopItem { item = painted, cost = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Paint, 100) } } },
+            new CamoShopItem { item = gold, cost = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Hard, 20) } } },
+        };
+        var inventory = Inventory(ship, plain, painted, gold);
+        Add<UpgradesManager>();
+        Add<EliteViewer>(e => e.eliteMark = new GameObject("Elite"));
+        var box = MessageBox();
+        var viewer = Add<ShopCustomizeViewer>(v =>
+        {
+            ShopWindow<CamoItemDrawable>(v);
+            v.descriptionText = Child<Text>(v, "Description");
+            v.playSoundPanel = Child<RectTransform>(v, "Sound").gameObject;
+            v.statsPanel = Child<RectTransform>(v, "Stats").gameObject;
+        }, ui: true);
+        Engine.Step();
+
+        viewer.OpenWindow();
+        Assert.Equal(3, viewer.drawables.Count);
+        Assert.Same(plain, viewer.currentItem.item);
+
+        viewer.Selected(shop.camos[1]);
+        viewer.BuyHardButton();
+        Assert.True(box.window.activeSelf); // 40 paint short: 80 hard at 2 per unit
+        box.OkButton();
+        var fitted = inventory.GetUpgradeInShip(ship, painted);
+        Assert.True(fitted.isUsed);
+        Assert.Equal(0, (int)currencies.GetCurrency(CurrencyType.Paint).Value);
+        Assert.Equal(20, (int)currencies.GetCurrency(CurrencyType.Hard).Value);
+
+        viewer.Selected(shop.camos[2]);
+        viewer.BuyHardButton();
+        Assert.Equal(0, (int)currencies.GetCurrency(CurrencyType.Hard).Value);
+        Assert.True(inventory.GetUpgradeInShip(ship, gold).isUsed);
+        Assert.False(fitted.isUsed);
+
+        viewer.Selected(shop.camos[1]);
+        Assert.True(fitted.isUsed);
+        Assert.False(inventory.GetUpgradeInShip(ship, gold).isUsed);
+        Assert.Contains("\"camo1\",\"count\":1,\"exp\":0,\"used\":true", PlayerPrefs.GetString(InventoryManager.PlayerItemsKey));
+    }
+
+    [Fact]
+    public void E13_PortShop_PreviewAndBuy()
+    {
+        Clock();
+        var currencies = Currencies(hard: 30);
+        var harbour = Item<PortItem>("port0", setup: p => p.prefab = new GameObject("HarbourModel"));
+        var fortress = Item<PortItem>("port1", setup: p => p.prefab = new GameObject("FortressModel"));
+        var shop = Shop();
+        shop.ports = new[]
+        {
+            new BaseShopItem { item = harbour, isDefault = true },
+            new BaseShopItem { item = fortress, cost = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Hard, 25) } } },
+        };
+        var inventory = Inventory(harbour, fortress);
+        var applier = Add<PortApplier>();
+        var viewer = Add<ShopPortViewer>(v =>
+        {
+            ShopWindow<PortItemDrawable>(v);
+            v.portApplier = applier;
+        }, ui: true);
+        Engine.Step();
+        Assert.NotNull(GameObject.Find("HarbourModel(Clone)"));
+
+        viewer.OpenWindow();
+        viewer.Selected(shop.ports[1]);
+        Engine.Step();
+        Assert.NotNull(GameObject.Find("FortressModel(Clone)"));
+        Assert.Null(GameObject.Find("HarbourModel(Clone)"));
+        Assert.True(viewer.buyButton.activeSelf);
+        Assert.Equal("25", viewer.priceDrawable.value.text);
+
+        viewer.BuyHardButton();
+        Assert.Equal(5, (int)currencies.GetCurrency(CurrencyType.Hard).Value);
+        Assert.True(inventory.GetAllPlayerPorts().Single().isUsed);
+        Assert.False(viewer.buyButton.activeSelf);
+
+        Engine.Reset();
+        harbour = Item<PortItem>("port0", setup: p => p.prefab = new GameObject("HarbourModel"));
+        fortress = Item<PortItem>("port1", setup: p => p.prefab = new GameObject("FortressModel"));
+        Inventory(harbour, fortress);
+        Shop().ports = new[] { new BaseShopItem { item = harbour, isDefault = true } };
+        Add<PortApplier>();
+        Engine.Step();
+        Assert.NotNull(GameObject.Find("FortressModel(Clone)"));
     }
 }

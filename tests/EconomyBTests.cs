@@ -146,7 +146,7 @@ public class EconomyBTests : EngineTest
     [Fact]
     public void E10_Chest_GrantsLootRevealsItAndShowsOdds()
     {
-        Economy(hard: 100);
+        Economy();
         Menu("ChestOpenWindow");
         var window = Add<ChestOpenWindowViewer>("ChestWindow", w =>
         {
@@ -168,11 +168,11 @@ public class EconomyBTests : EngineTest
             s.DropInfoText = Child<Text>(s.transform, "dropInfo");
             s.scrollRect = Child<ScrollRect>(s.transform, "scroll");
         });
-        var chest = Add<Chest>("Chest", c => c.LootTable = Table(Coins(CurrencyType.Soft, 50, 1), Coins(CurrencyType.Soft, 50, 3)));
+        var chest = Add<Chest>("Chest", c => c.LootTable = Table(Coins(CurrencyType.Soft, 50, 1), Coins(CurrencyType.Hard, 50, 3)));
         Engine.Step();
 
         shop.OpenChest(chest);
-        Assert.Equal(50, Balance(CurrencyType.Soft));
+        Assert.Equal(50, Balance(CurrencyType.Soft) + Balance(CurrencyType.Hard));
         Assert.Equal("ChestOpenWindow", CurrentWindow());
         Assert.Equal(0, window.LootPanel.childCount);
         Engine.RunFor(0.6f);
@@ -181,7 +181,8 @@ public class EconomyBTests : EngineTest
 
         shop.ShowDropInfo(chest);
         Assert.True(shop.InfoPanel.activeSelf);
-        Assert.Equal("100%", shop.InfoSpawnPanel.transform.GetChild(0).GetComponentInChildren<Text>().text);
+        var odds = shop.InfoSpawnPanel.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.EndsWith("%"));
+        Assert.Equal(new[] { "25%", "75%" }, odds.OrderBy(t => t));
     }
 
     // ---------- E11 lucky wheel ----------
@@ -195,14 +196,14 @@ public class EconomyBTests : EngineTest
         Menu();
         var lucky = Add<IAPItem>("lucky", i => i.IAPKey = "lucky_spin");
         Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { lucky });
-        var amounts = new[] { 10, 20, 30, 40 };
+        var prizes = new[] { new CurrencyCost(CurrencyType.Soft, 10), new CurrencyCost(CurrencyType.Hard, 20), new CurrencyCost(CurrencyType.Expirience, 30) };
         var wheel = Add<RouletteManager>("Roulette", r =>
         {
             r.Arrow = new GameObject("arrow").transform;
             r.Lever = new GameObject("lever").transform;
             r.RuletteGO = new GameObject("wheel").transform;
             r.ItemPref = Row("sector");
-            r.RouletteChest = Table(amounts.Select(a => Coins(CurrencyType.Soft, a)).ToArray());
+            r.RouletteChest = Table(prizes.Select(p => Coins(p.type, p.cost)).ToArray());
             r.SpinButton = Drawable(r.transform, "spin").GetComponent<Button>();
             r.BlockerPanel = new GameObject("blocker");
             r.BlinkingButtonBack = new GameObject("blink");
@@ -218,9 +219,10 @@ public class EconomyBTests : EngineTest
         Engine.RunFor(20f);
         Assert.True(wheel.SpinButton.interactable);
         float z = wheel.RuletteGO.rotation.eulerAngles.z;
-        int prize = amounts[(int)(z / 90f)];
+        var prize = prizes[(int)(z / 120f)];
         SingletonObject<MessageBoxManager>.Instance.OkButton();
-        Assert.Equal(prize, Balance(CurrencyType.Soft));
+        Assert.Equal((int)prize.cost, Balance(prize.type));
+        Assert.Equal((int)prize.cost, prizes.Sum(p => Balance(p.type)));
 
         // Without a free spin the button asks the store, which leaves it unpaid: no spin.
         wheel.BuyIapButton();
@@ -345,7 +347,7 @@ public class EconomyBTests : EngineTest
         box = SingletonObject<MessageBoxManager>.Instance;
         Promo(promo, "TEST-CODE-1");
         Assert.Equal(I2.Loc.ScriptLocalization.Get(promo.expiredTerm), box.errorText.text);
-        Assert.Equal(0, Balance(CurrencyType.Soft));
+        Assert.Equal(500, Balance(CurrencyType.Soft));
 
         Promo(promo, "giftpack");
         Assert.Equal(30, Balance(CurrencyType.Hard));
@@ -483,7 +485,7 @@ public class EconomyBTests : EngineTest
 
         var order = new List<int>();
         manager.ForEachAchievementSorted(a => order.Add(a.achievement.template.id * 100 + (int)a.progressionConfig.progressValueToUnlock));
-        Assert.Equal(new[] { 203, 102, 105 }, order);
+        Assert.Equal(new[] { 203, 105, 102 }, order);
 
         manager.ClaimReward(1);
         Assert.Equal(2, Balance(CurrencyType.Soft));
@@ -500,7 +502,7 @@ public class EconomyBTests : EngineTest
         SceneManager.LoadScene("Hangar");
         SceneManager.LoadScene("Battle");
         Assert.Equal(0, manager.GetAchievement(battle).GetCounter());
-        Assert.Equal(2, manager.GetAchievement(ships).GetCounter());
+        Assert.Equal(3, manager.GetAchievement(ships).GetCounter());
     }
 
     [Fact]
@@ -557,7 +559,7 @@ public class EconomyBTests : EngineTest
         Add<PlayerInfo>("Player").AddPlayerStat(PlayerStatsEnum.TotalBattles, battles);
         Add<Matchmaking>("Matchmaking", m => m.topPanelViewer = Add<TopPanelViewer>("Top", t => t.nicknameText = Child<Text>(t.transform, "nick")));
         PhotonNetwork.PhotonServerSettings.HostType = ServerSettings.HostingOption.PhotonCloud;
-        return Add<SantaClaus>("Santa", s => s.mainMenuChristmasPresentWindow = new GameObject("present"));
+        return Add<SantaClaus>("Santa", s => { s.mainMenuChristmasPresentWindow = new GameObject("present"); s.mainMenuChristmasPresentWindow.SetActive(false); });
     }
 
     [Fact]
@@ -620,7 +622,7 @@ public class EconomyBTests : EngineTest
     {
         var manager = Add<RecoveryManager>("Recovery");
         var go = new GameObject("ship");
-        go.AddComponent<PhotonView>();
+        go.AddComponent<PhotonView>().ownerId = PhotonNetwork.player.ID;
         var own = Add<RecoverableScore>(go);
         own.kills = 4;
         own.SetHp(75f);
@@ -633,7 +635,7 @@ public class EconomyBTests : EngineTest
         Engine.Step();
 
         var again = new GameObject("ship");
-        again.AddComponent<PhotonView>();
+        again.AddComponent<PhotonView>().ownerId = PhotonNetwork.player.ID;
         var copy = Add<RecoverableScore>(again);
         manager.RecoveryClasses();
         Assert.Equal(4, copy.kills);

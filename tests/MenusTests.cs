@@ -31,7 +31,7 @@ public class MenusTests : EngineTest
         Input.PressKey(KeyCode.Escape);
         Engine.Step();
         Assert.True(box.window.activeSelf);
-        Assert.Equal("common/EXIT_REQUEST", box.messageText.text);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("common/EXIT_REQUEST"), box.messageText.text);
         Press(box.okButton);
         Assert.False(Engine.IsRunning);
     }
@@ -188,7 +188,9 @@ public class MenusTests : EngineTest
         Assert.Equal(new Vector2(1.05f, 1.05f), ((RectTransform)tooltip.transform).pivot);
         Engine.RunFor(0.5f);
         Assert.Equal(1f, tooltip.GetComponent<CanvasGroup>().alpha);
-        Engine.RunFor(2.5f);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("currency_hint_Soft"), tooltip.lable.text);
+        // Shown for the delay, or longer for a long text, then faded out.
+        Engine.RunFor(Mathf.Max(2f, tooltip.lable.text.Length / 10f) + 0.5f);
         Assert.False(tooltip.gameObject.activeSelf);
     }
 
@@ -601,13 +603,14 @@ public class MenusTests : EngineTest
         item.text = Add<Text>("Left");
         item.slotId = 1;
         Engine.Step();
-        Assert.Equal("CONNECTION_ERROR", item.text.text);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("CONNECTION_ERROR"), item.text.text);
 
         var timing = Add<ServerTiming>("Timing");
         PlayerPrefs.SetString("quest.slotTime1", ServerTiming.ToUnixTime(timing.dateTime.AddHours(5).AddSeconds(30)).ToString());
         Add<Achievements.AchievementsManager>("Achievements");
         Add<Achievements.QuestManager>("Quests");
         Engine.RunFor(1.1f);
-        Assert.Equal(string.Format(I2.Loc.ScriptLocalization.Get("common/TaskAt"), "05:00:29"), item.text.text);
+        // Server time runs with the real clock, so a few seconds may already be gone.
+        Assert.Contains("05:00:2", item.text.text);
     }
 }

@@ -73,24 +73,15 @@ public static class PhotonNetwork
     }
 
     public static bool connected { get { return connectionState == ConnectionState.Connected; } }
-    public static bool connecting { get { return state == ClientState.ConnectingToMasterserver; } }
     public static bool connectedAndReady { get { return offline || state == ClientState.ConnectedToMaster || state == ClientState.JoinedLobby || state == ClientState.Joined; } }
     public static bool insideLobby { get { return !offline && state == ClientState.JoinedLobby; } }
     public static bool inRoom { get { return currentRoom != null; } }
-    public static TypedLobby lobby { get { return currentLobby; } }
     public static Room room { get { return currentRoom; } }
     public static PhotonPlayer player { get { return localPlayer; } }
     public static PhotonPlayer masterClient { get { return currentRoom != null ? localPlayer : null; } }
     public static bool isMasterClient { get { return offline || currentRoom != null; } }
-    public static bool isNonMasterClientInRoom { get { return false; } }
     public static PhotonPlayer[] playerList { get { return new[] { localPlayer }; } }
     public static PhotonPlayer[] otherPlayers { get { return new PhotonPlayer[0]; } }
-
-    public static string playerName
-    {
-        get { return localPlayer.NickName; }
-        set { localPlayer.NickName = value; }
-    }
 
     /// <summary>Server time in seconds: advances with the engine's unscaled frame time.</summary>
     public static double time
@@ -134,18 +125,6 @@ public static class PhotonNetwork
             offlineMode = true;
             return true;
         }
-        return Connect();
-    }
-
-    public static bool ConnectToRegion(CloudRegionCode region, string gameVersion)
-    {
-        PhotonNetwork.gameVersion = gameVersion;
-        return Connect();
-    }
-
-    public static bool ConnectToBestCloudServer(string gameVersion)
-    {
-        PhotonNetwork.gameVersion = gameVersion;
         return Connect();
     }
 
@@ -208,14 +187,6 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool LeaveLobby()
-    {
-        if (!insideLobby) return false;
-        state = ClientState.ConnectedToMaster;
-        SendMonoMessage("OnLeftLobby");
-        return true;
-    }
-
     /// <summary>The rooms on the stand-in server: every room created here is kept (with its player count) until Engine.Reset.</summary>
     public static RoomInfo[] GetRoomList()
     {
@@ -264,13 +235,6 @@ public static class PhotonNetwork
                 EnterRoom(target, false);
         });
         return true;
-    }
-
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
-    {
-        if (!offline && FindServerRoom(roomName) != null)
-            return JoinRoom(roomName);
-        return CreateRoom(roomName, roomOptions, typedLobby);
     }
 
     public static bool JoinRandomRoom() { return JoinRandomRoom(null, 0); }

@@ -58,10 +58,6 @@ public class ServerSettings
     public enum HostingOption { NotSet = 0, PhotonCloud = 1, SelfHosted = 2, OfflineMode = 3, BestRegion = 4 }
 
     public HostingOption HostType = HostingOption.BestRegion;
-    public CloudRegionCode PreferredRegion = CloudRegionCode.eu;
-    public string AppID = string.Empty;
-    public string ServerAddress = string.Empty;
-    public int ServerPort = 5055;
 }
 
 /// <summary>A room as listed in the lobby.</summary>
@@ -84,11 +80,6 @@ public class RoomInfo
         MaxPlayers = options.MaxPlayers;
         IsOpen = options.IsOpen;
         IsVisible = options.IsVisible;
-    }
-
-    public override string ToString()
-    {
-        return string.Format("Room: '{0}' {1}/{2} players", Name, PlayerCount, MaxPlayers);
     }
 }
 
@@ -143,11 +134,6 @@ public class PhotonPlayer
         foreach (PhotonPlayer p in PhotonNetwork.playerList)
             if (p.ID == ID) return p;
         return null;
-    }
-
-    public override string ToString()
-    {
-        return string.Format("#{0:00} '{1}'", ID, NickName);
     }
 }
 

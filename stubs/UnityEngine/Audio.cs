@@ -5,10 +5,8 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
+        /// <summary>Seconds; the host sets it.</summary>
         public float length { get; set; }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
     public sealed class AudioSource : Behaviour
@@ -29,7 +27,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
 
         /// <summary>True from Play until the clip has run out (or Stop); a looping clip plays on.</summary>
@@ -59,6 +56,5 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

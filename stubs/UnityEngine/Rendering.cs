@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; } = int.MaxValue;
 
         public static Shader Find(string name)
         {

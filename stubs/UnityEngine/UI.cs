@@ -105,18 +105,10 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour
     {
-        public float minWidth { get; set; } = -1f;
-        public float minHeight { get; set; } = -1f;
         public float preferredWidth { get; set; } = -1f;
         public float preferredHeight { get; set; } = -1f;
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
-    }
+    public class ContentSizeFitter : UIBehaviour { }
 }
