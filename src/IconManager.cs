@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public static class IconManager
 {
-    public enum LabelIcon { None, Gray, Blue, Teal, Green, Yellow, Orange, Red, Purple }
+    public enum LabelIcon { None }
 
-    public enum Icon { None, CircleGray, CircleBlue, CircleTeal, CircleGreen, CircleYellow, CircleOrange, CircleRed, CirclePurple }
+    public enum Icon { None }
 
     public static void SetIcon(GameObject gObj, LabelIcon icon) { }
 

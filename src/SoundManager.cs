@@ -48,9 +48,9 @@ public class SoundManager : SingletonObject<SoundManager>
     /// Plays the clip on a new source under parent; a 2D sound is not placed in space. A non-looping
     /// sound removes its source when done when destroyAfterPlay is set.
     /// </summary>
-    public AudioSource PlaySound(AudioClip clip, Transform parent, bool destroyAfterPlay, bool is2D, bool loop)
+    public void PlaySound(AudioClip clip, Transform parent, bool destroyAfterPlay, bool is2D, bool loop)
     {
-        if (!SoundEnabled || clip == null) return null;
+        if (!SoundEnabled || clip == null) return;
         var go = new GameObject("Sound " + clip.name);
         go.transform.SetParent(parent, false);
         var source = go.AddComponent<AudioSource>();
@@ -59,7 +59,6 @@ public class SoundManager : SingletonObject<SoundManager>
         source.spatialBlend = is2D ? 0f : 1f;
         source.Play();
         if (destroyAfterPlay && !loop) Destroy(go, clip.length);
-        return source;
     }
 
     public void PlayMain()

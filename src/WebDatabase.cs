@@ -36,7 +36,7 @@ public class WebDatabase : SingletonPersistent<WebDatabase>
     }
 
     /// <summary>The protocol's encryption: XOR with the protocol key, then Base64.</summary>
-    public static string Encrypt(string value)
+    private static string Encrypt(string value)
     {
         var bytes = Encoding.UTF8.GetBytes(value);
         for (int i = 0; i < bytes.Length; i++)

@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): every ad is ready and plays to the end.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): once initialized every ad is ready and plays to the end; records what was shown.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,6 @@ namespace UnityEngine.Advertisements
     public class ShowOptions
     {
         public Action<ShowResult> resultCallback { get; set; }
-        public string gamerSid { get; set; }
     }
 
     public static class Advertisement
@@ -33,12 +32,7 @@ namespace UnityEngine.Advertisements
             isInitialized = true;
         }
 
-        public static bool IsReady() { return isInitialized; }
         public static bool IsReady(string placementId) { return isInitialized; }
-
-        public static void Show() { Show(null, null); }
-        public static void Show(ShowOptions showOptions) { Show(null, showOptions); }
-        public static void Show(string placementId) { Show(placementId, null); }
 
         public static void Show(string placementId, ShowOptions showOptions)
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, InvalidData }
 
     public static class Analytics
     {
@@ -16,11 +16,6 @@ namespace UnityEngine.Analytics
         {
             SentEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
             return AnalyticsResult.Ok;
-        }
-
-        public static AnalyticsResult CustomEvent(string customEventName)
-        {
-            return CustomEvent(customEventName, null);
         }
     }
 }

@@ -1,10 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK: the type the vendored src/GoogleMobileAds/Api files need.
 namespace GoogleMobileAds.Api
 {
-    public class CustomNativeTemplateAd
-    {
-        public string templateId;
-
-        public string GetCustomTemplateId() { return templateId; }
-    }
+    public class CustomNativeTemplateAd { }
 }

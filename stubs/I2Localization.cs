@@ -59,13 +59,11 @@ namespace I2.Loc
         public string Term
         {
             get { return mTerm; }
-            set { SetTerm(value); }
-        }
-
-        public void SetTerm(string primary)
-        {
-            mTerm = primary;
-            OnLocalize();
+            set
+            {
+                mTerm = value;
+                OnLocalize();
+            }
         }
 
         private void Start()

@@ -469,7 +469,11 @@ public class EconomyATests : EngineTest
     {
         var player = Add<PlayerInfo>();
         Assert.StartsWith("Player", player.PlayerName);
-        Add<MainMenuWindowsBase>(m => m.PanelsList = new List<MainMenuUiPanel>());
+        var mainPanel = new GameObject("MainMenu", typeof(RectTransform), typeof(CanvasGroup));
+        Add<MainMenuWindowsBase>(m => m.PanelsList = new List<MainMenuUiPanel>
+        {
+            new MainMenuUiPanel { Panel = mainPanel, isMainPanel = true, AdditionPanels = new List<GameObject>() }
+        });
         var box = MessageBox();
         var rename = Add<WindowRename>(name: "Rename");
         var rotator = Add<RotateWindowsManager>(r =>

@@ -540,12 +540,64 @@ public class EconomyBTests : EngineTest
 
         Engine.Step();
         Assert.Equal(1, spawn.childCount);
+        var first = spawn.GetChild(0).gameObject;
+        Assert.True(first.FindInChildren("UnlockedTitle").activeSelf);
         Engine.RunFor(1f);
         Assert.Equal(1, spawn.childCount);
         Engine.RunFor(1.2f);
         Assert.Equal(1, spawn.childCount);
+        Assert.True(first == null);
         Engine.RunFor(2.2f);
         Assert.Equal(0, spawn.childCount);
+    }
+
+    [Fact]
+    public void Quests_ChallengeCountsOnlyInASlotAndItsSlotRefillsADayLater()
+    {
+        Economy();
+        Overlay();
+        var challenge = Capture(5, false, "", 1);
+        challenge.type = AchievementTemplate.AchType.challenge;
+        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { challenge });
+        manager.CallSignal(new SignalCaptureParams());
+        Assert.Null(manager.GetAchievement(challenge));
+
+        var quests = Add<QuestManager>("Quests", q => q.slotsCount = 1);
+        Engine.Step();
+        Assert.True(quests.IsActiveQuest(challenge));
+        manager.CallSignal(new SignalCaptureParams());
+        manager.ClaimReward(5);
+        Assert.Equal(1, Balance(CurrencyType.Soft));
+        Engine.Step();
+        Assert.False(quests.IsActiveQuest(challenge));
+        Assert.InRange((quests.GetTimeForSlot(0) - Clock.dateTime).TotalHours, 23.9, 24);
+    }
+
+    [Fact]
+    public void LeagueRewards_PaidOnceForThePastSeasonsLeague()
+    {
+        Func<LeagueRewardsLogic> start = () =>
+        {
+            Economy();
+            MessageBox();
+            Add<PlayerInfo>("Player").Elo_v2 = 1200;
+            Add<SeasonsManager>("Seasons");
+            Add<LeaguesManager>("Leagues", l => l.leagues = new List<LeagueSettings> { new LeagueSettings { minElo = 0 }, new LeagueSettings { minElo = 1000 } });
+            var logic = Add<LeagueRewardsLogic>("LeagueRewards", r => r.leagueRewards = new[] { new CurrencyCost(CurrencyType.Soft, 10), new CurrencyCost(CurrencyType.Hard, 50) });
+            Engine.Step();
+            Assert.True(logic.IsFinishedWorking());
+            return logic;
+        };
+        start();
+        Assert.Equal(0, Balance(CurrencyType.Hard));
+
+        PlayerPrefs.SetInt("league.rewardedSeason", SingletonPersistent<SeasonsManager>.Instance.GetCurrentSeasonId() - 1);
+        Engine.Reset();
+        start();
+        Assert.Equal(50, Balance(CurrencyType.Hard));
+        Engine.Reset();
+        start();
+        Assert.Equal(50, Balance(CurrencyType.Hard));
     }
 
     // ---------- E23 cheat check ----------

@@ -32,8 +32,7 @@ public class TutorialTests : EngineTest
     {
         var briefing = BattleScene.Add<BriefingLogic>("Briefing");
         briefing.panel = new GameObject("panel");
-        briefing.text = BattleScene.Add<UIAnimationTypewriter>("text");
-        briefing.text.gameObject.AddComponent<Text>();
+        briefing.text = BattleScene.Add<Text>("text").gameObject.AddComponent<UIAnimationTypewriter>();
         var go = new GameObject("Messages");
         go.SetActive(false);
         var messages = go.AddComponent<MessageController>();
@@ -55,6 +54,10 @@ public class TutorialTests : EngineTest
     {
         new GameObject("Constants").AddComponent<Constants>();
         new GameObject("Matchmaking").AddComponent<Matchmaking>();
+        var ship = BattleScene.Add<ShipInventoryItem>("Ship");
+        var inventory = new GameObject("Inventory").AddComponent<InventoryManager>();
+        inventory.AddPlayerItem(ship);
+        inventory.SetCurrentShip(ship);
         var scenes = new GameObject("Scenes").AddComponent<Bralavik.SceneManager>();
         scenes.gameLevels = new[] { new GameLevelInfo { sceneName = "Tutorial", maxPlayersCount = 1 } };
         new GameObject("Start").AddComponent<TutorialStart>().LoadTutorial();
@@ -83,12 +86,13 @@ public class TutorialTests : EngineTest
         Assert.Equal(2, ec.slots[0].weapons.Count);
         Assert.Null(ec.slots[1]);
         Assert.Equal(2, ec.slots[2].weapons.Count);
-        Assert.Equal(1, me.GetComponentsInChildren<ShipInventoryItem>().Length);
+        Assert.Single(me.GetComponentsInChildren<ShipInventoryItem>());
     }
 
     [Fact]
     public void T3_Briefing_StepsByTimerEventAndSkip()
     {
+        new BattleScene(GameModeEnum.Tutorial);
         var messages = Messages(Msg("a", timed: true), Msg("b"), Msg("c", timed: true, next: false));
         messages.StartMessage = true;
         Engine.Step();
@@ -124,6 +128,7 @@ public class TutorialTests : EngineTest
         var mission = go.AddComponent<Mission1_1>();
         mission.CheckPointsList = new[] { new GameObject("cp1").transform, new GameObject("cp2").transform };
         mission.CheckPointsList[0].position = new Vector3(0, 0, 150);
+        mission.CheckPointsList[1].position = new Vector3(0, 0, 3000);
         mission.CheckPointsList[1].gameObject.SetActive(false);
         mission.CheckPoint = new GameObject("capture");
         mission.BotPrefabList = new[] { s.BotPrefab().gameObject };
@@ -139,19 +144,19 @@ public class TutorialTests : EngineTest
         Assert.Equal(2, quest.GetHardReward());
 
         mission.spawnBotClose(0);
-        var bot = Object.FindObjectsOfType<BaseBotNetWork>().Single();
+        var bot = UnityEngine.Object.FindObjectsOfType<BaseBotNetWork>().Single();
         Assert.Equal(2500f, bot.MaxHp); // a quarter of 10000
         bot.TakeDamage(2500f, me);
         Engine.RunFor(6f);
         Assert.Equal(2, messages.CurrentTutorialStep);
         Assert.True(bot == null);
 
-        int hard = currency.GetCurrency(CurrencyType.Hard).Value;
+        int hard = (int)currency.GetCurrency(CurrencyType.Hard).Value;
         int reward = quest.GetHardReward();
         mission.EndTutorial();
         Engine.RunFor(3.5f);
         SingletonObject<MessageBoxManager>.Instance.OkButton();
-        Assert.Equal(hard + reward, currency.GetCurrency(CurrencyType.Hard).Value);
+        Assert.Equal(hard + reward, (int)currency.GetCurrency(CurrencyType.Hard).Value);
         Assert.True(BattleManager.ExitInProgress);
     }
 

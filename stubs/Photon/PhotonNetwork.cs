@@ -47,15 +47,6 @@ public static class PhotonNetwork
         pending.Clear();
     }
 
-    public static ClientState connectionStateDetailed
-    {
-        get
-        {
-            if (offline) return currentRoom != null ? ClientState.Joined : ClientState.ConnectedToMaster;
-            return state;
-        }
-    }
-
     public static ConnectionState connectionState
     {
         get
@@ -132,7 +123,7 @@ public static class PhotonNetwork
     {
         if (offline || connectionState != ConnectionState.Disconnected)
         {
-            Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + connectionStateDetailed);
+            Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + state);
             return false;
         }
         state = ClientState.ConnectingToMasterserver;
@@ -304,7 +295,7 @@ public static class PhotonNetwork
     {
         if (currentRoom != null || !connectedAndReady)
         {
-            Debug.LogError("Can't enter a room now: client state is " + connectionStateDetailed);
+            Debug.LogError("Can't enter a room now: client state is " + state);
             return false;
         }
         return true;

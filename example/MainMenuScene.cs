@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using static Program;
+
+/// <summary>The main-menu scene: the game's managers and windows with their inspector values.</summary>
+public static class MainMenuScene
+{
+    public static void Build()
+    {
+        // Kept across scenes (SingletonDontDestroy): a second copy on reload removes itself.
+        Add<ServerTiming>("ServerTiming");
+        Add<Constants>("Constants", c => { c.gameName = "Naval battle"; c.photonVersion = "0.1"; });
+
+        Add<Settings>("Settings");
+        Add<SoundManager>("SoundManager", s =>
+        {
+            s.oneShotSource = Child<AudioSource>(s, "OneShot");
+            s.oneSource = Child<AudioSource>(s, "One");
+            s.musicSource = Child<AudioSource>(s, "Music");
+            s.engineSource = Child<AudioSource>(s, "Engine");
+            s.mainMusic = new AudioClip { name = "MainTheme" };
+        });
+        Add<PlayerInfo>("PlayerInfo");
+        Add<ABTest>("ABTest", a => a.availableNumbers = new[] { 1, 2 });
+        Add<CurrencyManager>("CurrencyManager", Currencies);
+        Add<NotificationManager>("NotificationManager");
+        Add<MessageBoxManager>("MessageBox", MessageBox);
+
+        var ship = Add<ShipInventoryItem>("Destroyer", s => { s.id = "ship_destroyer"; s.itemType = ItemTypeEnum.Body; s.classType = ShipClassEnum.Type1; });
+        Add<ShopManager>("ShopManager", s =>
+        {
+            s.ships = new[] { new ShipShopItem { item = ship, isDefault = true, cost = new CurrencyOffer { costList = new CurrencyCost[0] },
+                defaultItems = new DefaultWeaponShopItem[0], availableWeapons = new WeaponShopItem[0], camos = new CamoShopItem[0],
+                horns = new BaseShopItem[0], flags = new BaseShopItem[0] } };
+            s.camos = new CamoShopItem[0];
+            s.upgrades = new UpgradeShopItem[0];
+            s.horns = new BaseShopItem[0];
+            s.flags = new BaseShopItem[0];
+            s.ports = new BaseShopItem[0];
+            s.SubsystemExpCost = new[] { 100, 200, 300, 400, 500 };
+        });
+        Add<InventoryManager>("InventoryManager", m => m.allItems = new List<InventoryItem> { ship });
+        Add<ShipSlotManager>("ShipSlotManager");
+        Add<UpgradesManager>("UpgradesManager", u => u.currentUpgradesInProcess = new List<UpgradeProcess>());
+        Add<DailyManager>("DailyManager", d =>
+        {
+            d.rewards = new DailyRewardBase[7];
+            for (int i = 0; i < 7; i++)
+            {
+                int day = i;
+                d.rewards[i] = Child<CurrencyReward>(d, "Day" + (i + 1));
+                ((CurrencyReward)d.rewards[i]).currency = new CurrencyOffer { costList = new[] { new CurrencyCost(day == 6 ? CurrencyType.Hard : CurrencyType.Soft, day == 6 ? 10 : 100 * (day + 1)) } };
+            }
+        });
+        Add<JsonSaveLoadManager>("JsonSaveLoadManager", j => j.additionalSerizableObjects = new[]
+        {
+            SingletonObject<CurrencyManager>.Instance.gameObject, SingletonObject<DailyManager>.Instance.gameObject,
+            SingletonObject<UpgradesManager>.Instance.gameObject,
+        });
+
+        // Menu windows: the top panel, the hangar slots and the welcome windows.
+        var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
+        var top = Add<TopPanelViewer>("TopPanel", t => t.nicknameText = Child<Text>(t, "Nickname"), canvas);
+        Add<Matchmaking>("Matchmaking", m => m.topPanelViewer = top);
+        Add<HangarTutorialViewer>("HangarTutorial", h =>
+        {
+            h.arrowMessage = Go("Arrow", h);
+            h.artilleryHint = Go("ArtilleryHint", h);
+        }, canvas);
+        Add<ShipSlotViewer>("ShipSlots", v =>
+        {
+            v.slotViews = new ShipSlotViewer.SlotView[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var slot = Go("Slot" + i, v);
+                var drawable = Child<ShipItemDrawable>(slot.transform, "Ship");
+                drawable.icon = Child<Image>(drawable, "Icon");
+                drawable.nameText = Child<Text>(drawable, "Name");
+                drawable.tierText = Child<Text>(drawable, "Tier");
+                v.slotViews[i] = new ShipSlotViewer.SlotView
+                {
+                    ship = drawable, emptyMark = Go("Empty", slot.transform), lockMark = Go("Lock", slot.transform), selectedMark = Go("Selected", slot.transform),
+                };
+            }
+        }, canvas);
+        Add<WelcomeScreenViewer>("WelcomeScreen", w =>
+        {
+            w.benchmarkWindow = Go("BenchmarkWindow", w, false);
+            w.benchmarkMessageText = Child<Text>(w.benchmarkWindow.transform, "Message");
+            w.tutorialWelcomeWindow = Go("TutorialWelcomeWindow", w, false);
+            var start = Child<TutorialStart>(w.tutorialWelcomeWindow.transform, "StartTutorial");
+            start.gameObject.AddComponent<Button>().onClick.AddListener(start.LoadTutorial);
+        }, canvas);
+
+        Add<MainMenuWindowsManager>("MenuWindows", m =>
+        {
+            m.topPanel = top.gameObject;
+            m.PanelsList = new List<MainMenuUiPanel>();
+            foreach (var id in new[] { "MainMenu", "IAP Shop", "Upgrades", "Artillery", "Settings", "Achievements" })
+            {
+                var panel = Go(id, canvas);
+                panel.AddComponent<CanvasGroup>();
+                m.PanelsList.Add(new MainMenuUiPanel { Panel = panel, isMainPanel = id == "MainMenu", AdditionPanels = new List<GameObject>() });
+            }
+            m.donatePanelManager = Child<PanelManager>(m.PanelsList[1].Panel.transform, "Tabs");
+            var tabs = new List<PanelObject>();
+            foreach (var tab in new[] { "Hard", "Soft", "Premium", "SoftOffers", "Chests", "Roulette" })
+                tabs.Add(new PanelObject { panelHeader = Child<Image>(m.donatePanelManager, tab + "Header"), panelContent = Go(tab, m.donatePanelManager) });
+            m.donatePanelManager.panels = tabs.ToArray();
+        }, canvas);
+
+        Add<Bralavik.SceneManager>("SceneManager", s => s.gameLevels = new[]
+        {
+            new GameLevelInfo { sceneName = "Tutorial", maxPlayersCount = 4, enabledGameModes = new[] { GameModeEnum.Tutorial } },
+        });
+        Add<SantaClaus>("SantaClaus", s => s.mainMenuChristmasPresentWindow = Go("PresentWindow", s, false));
+        Add<FPSDisplay>("FPSDisplay");
+        Add<Benchmark>("Benchmark");
+    }
+
+    static void Currencies(CurrencyManager m)
+    {
+        m.currencies = new List<Currency>
+        {
+            new Currency(CurrencyType.Soft, 1000), new Currency(CurrencyType.Hard, 20), new Currency(CurrencyType.Expirience, 0),
+            new Currency(CurrencyType.Premium, 0) { isFake = true }, new Currency(CurrencyType.FreeSpin, 1),
+            new Currency(CurrencyType.Paint, 0) { hardConvertCource = 2f }, new Currency(CurrencyType.Flag, 0) { hardConvertCource = 2f },
+            new Currency(CurrencyType.Horn, 0) { hardConvertCource = 2f },
+        };
+        m.rankSettings = new List<RankInfo>();
+        string[] ranks = { "Sailor", "Mate", "Lieutenant", "Captain", "Admiral" };
+        for (int i = 0; i < ranks.Length; i++)
+            m.rankSettings.Add(new RankInfo { rankNameTerm = ranks[i], needExpirience = i * i * 500, levelupReward = new[] { new CurrencyCost(CurrencyType.Hard, 5 * i) } });
+    }
+
+    static void MessageBox(MessageBoxManager m)
+    {
+        m.window = Go("Window", m, false);
+        var w = m.window.transform;
+        m.titleText = Child<Text>(w, "Title");
+        m.messageText = Child<Text>(w, "Message");
+        m.okButton = Child<Button>(w, "Ok");
+        m.okButtonText = Child<Text>(w, "OkText");
+        m.cancelButton = Child<Button>(w, "Cancel");
+        m.cancelButtonText = Child<Text>(w, "CancelText");
+        m.inputPanel = Go("Input", w);
+        m.inputField = Child<InputField>(w, "Field");
+        m.inputPlaceholder = Child<Text>(w, "Placeholder");
+        m.errorText = Child<Text>(w, "Error");
+        m.currencyPanel = Go("Currencies", w);
+        m.currencyDrawables = new[] { Chip(w, "Price1"), Chip(w, "Price2") };
+        m.itemPanel = Go("Item", w);
+        m.itemIcon = Child<Image>(w, "ItemIcon");
+        m.itemCountText = Child<Text>(w, "ItemCount");
+    }
+
+    static CurrencyDrawable Chip(Transform parent, string name)
+    {
+        var chip = Child<CurrencyDrawable>(parent, name);
+        chip.icon = Child<Image>(chip, "Icon");
+        chip.value = Child<Text>(chip, "Value");
+        return chip;
+    }
+}
