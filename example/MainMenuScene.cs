@@ -25,6 +25,18 @@ public static class MainMenuScene
         Add<ABTest>("ABTest", a => a.availableNumbers = new[] { 1, 2 });
         Add<CurrencyManager>("CurrencyManager", Currencies);
         Add<NotificationManager>("NotificationManager");
+        Add<AdsVideo>("AdsVideo");
+        Add<IAPManager>("IAPManager", m =>
+        {
+            m.purchaseEffect = Go("PurchaseEffect", m, false);
+            m.IAPItems = new List<IAPItem> { Child<IAPItem>(m, "HardPack") };
+            m.IAPItems[0].IAPKey = "hard_100";
+        });
+        Add<Achievements.AchievementsManager>("AchievementsManager", a => a.achievementsBank = new List<Achievements.AchievementTemplate>
+        {
+            new Achievements.AchievementTemplate { id = 1, name = "FirstBattle", localizeNameKey = "achievements/FIRST_BATTLE", signalType = 1,
+                progressionConfigs = { new Achievements.AchievementTemplate.ProgressionConfig { progressValueToUnlock = 1, reward = new CurrencyCost(CurrencyType.Hard, 5) } } },
+        });
         Add<MessageBoxManager>("MessageBox", MessageBox);
 
         var ship = Add<ShipInventoryItem>("Destroyer", s => { s.id = "ship_destroyer"; s.itemType = ItemTypeEnum.Body; s.classType = ShipClassEnum.Type1; });
@@ -110,10 +122,10 @@ public static class MainMenuScene
             m.donatePanelManager.panels = tabs.ToArray();
         }, canvas);
 
-        Add<Bralavik.SceneManager>("SceneManager", s => s.gameLevels = new[]
+        Add<Bralavik.SceneManager>("SceneManager", s => { s.mainMenuSceneName = "Hangar"; s.gameLevels = new[]
         {
             new GameLevelInfo { sceneName = "Tutorial", maxPlayersCount = 4, enabledGameModes = new[] { GameModeEnum.Tutorial } },
-        });
+        }; });
         Add<SantaClaus>("SantaClaus", s => s.mainMenuChristmasPresentWindow = Go("PresentWindow", s, false));
         Add<FPSDisplay>("FPSDisplay");
         Add<Benchmark>("Benchmark");

@@ -10,11 +10,11 @@ public static class Program
     public static void Main(string[] args)
     {
         bool tutorial = args.Length > 0 && args[0] == "tutorial";
-        SceneManager.RegisterScene("MainMenu", MainMenuScene.Build);
+        SceneManager.RegisterScene("Hangar", MainMenuScene.Build);
         SceneManager.RegisterScene("Tutorial", TutorialScene.Build);
         Debug.Log("Data folder: " + Engine.DataFolder);
 
-        SceneManager.LoadScene(tutorial ? "Tutorial" : "MainMenu");
+        SceneManager.LoadScene(tutorial ? "Tutorial" : "Hangar");
         float seconds = tutorial ? 30f : 10f;
         for (int i = 0; i < seconds * 60 && Engine.IsRunning; i++) Engine.Step();
         Application.Quit();

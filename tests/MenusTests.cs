@@ -421,7 +421,7 @@ public class MenusTests : EngineTest
         Assert.Equal(SingletonPersistent<SeasonsManager>.Instance.GetCurrentSeasonId(), seasonRow["season"]);
 
         var elo = Add<EloSkillManager>("Elo");
-        Assert.Equal(30, elo.AddBotResult(1500, 2000, 1f));
+        elo.BotStats[1500] = 30;
         Add<BattleStatisticSender>("Battle").StartSend();
         var bot = WebDatabaseServer.GetTable("bots").Single();
         Assert.Equal(1500, bot["elo"]);

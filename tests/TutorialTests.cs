@@ -134,7 +134,6 @@ public class TutorialTests : EngineTest
         mission.BotPrefabList = new[] { s.BotPrefab().gameObject };
         go.SetActive(true);
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
-        Engine.Step();
         messages.ShowMessage();
         Engine.Step();
         // In range of checkpoint 1: event done, next step, star, checkpoint 2 shown.
