@@ -146,7 +146,7 @@ public static class MainMenuScene
             m.rankSettings.Add(new RankInfo { rankNameTerm = ranks[i], needExpirience = i * i * 500, levelupReward = new[] { new CurrencyCost(CurrencyType.Hard, 5 * i) } });
     }
 
-    static void MessageBox(MessageBoxManager m)
+    public static void MessageBox(MessageBoxManager m)
     {
         m.window = Go("Window", m, false);
         var w = m.window.transform;

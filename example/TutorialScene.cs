@@ -1,10 +1,208 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using static Program;
 
-/// <summary>The tutorial battle scene: the tutorial mission, the player's preset ship, the battle managers and check points.</summary>
+/// <summary>The tutorial battle scene: managers, the ship and weapon prefabs, the player, the tutorial mission with its check points and briefing.</summary>
 public static class TutorialScene
 {
     public static void Build()
     {
+        var prefabsObject = new GameObject("Prefabs");
+        prefabsObject.SetActive(false);
+        var prefabs = prefabsObject.transform;
+
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<CameraShake>();
+        camera.transform.SetPositionAndRotation(new Vector3(0, 100, -200), Quaternion.Euler(20, 0, 0));
+
+        // Ship prefab: hull, two main turrets, two torpedo tubes.
+        var ship = Child<ShipInventoryItem>(prefabs, "TutorialDestroyer");
+        ship.id = "ship_destroyer";
+        ship.shipEffect = ship.gameObject.AddComponent<ShipEffect>();
+        ship.shipEffect.deathExplosionVisual = new[] { Go("Explosion", prefabs) };
+        ship.shipEffect.deathExplosionSound = new[] { new AudioClip { name = "Explosion" } };
+        var camo = ship.gameObject.AddComponent<ShipCamoApplier>();
+        var hull = Child<BoxCollider>(ship, "Hull");
+        hull.size = new Vector3(20, 10, 100);
+        hull.gameObject.AddComponent<PlayerCollision>();
+        Child<MoveAnimation>(ship, "Model");
+        camo.firePoints = new[] { new ShipCamoApplier.DamagePoint { pos = hull.transform, section = 1 } };
+        Mount(ship, SlotTypes.any, 0, new Vector3(0, 5, 30), -150, 150);
+        Mount(ship, SlotTypes.any, 180, new Vector3(0, 5, -30), -150, 150);
+        Mount(ship, SlotTypes.slot2, 90, new Vector3(8, 2, 0), 45, 135);
+        Mount(ship, SlotTypes.slot2, -90, new Vector3(-8, 2, 0), -135, -45);
+
+        var cannon = Child<MainCannon>(prefabs, "MainCannon");
+        cannon.id = "cannon_main"; cannon.equipmentType = EquipmentTypes.MainCannon; cannon.barrels = 2;
+        cannon.bulletPrefab = Child<CannonBullet>(prefabs, "Shell").gameObject;
+        var torpedo = Child<Torpedo>(prefabs, "Torpedo");
+        torpedo.id = "torpedo"; torpedo.equipmentType = EquipmentTypes.Torpedo; torpedo.barrels = 3;
+        torpedo.bulletPrefab = Child<TorpedoBullet>(prefabs, "TorpedoShell").gameObject;
+
+        // Player prefab, made by the network manager once the scene starts.
+        var player = Go("Player", prefabs);
+        player.AddComponent<PhotonView>();
+        var body = player.AddComponent<Rigidbody>();
+        player.AddComponent<BaseNetworkPlayer>().Team = TeamEnum.Blue;
+        player.AddComponent<EquipmentController>().torpedoSight = Go("TorpedoSight", player.transform);
+        var avatar = player.AddComponent<BoatAvatar>();
+        avatar.rbody = body;
+        avatar.visualMoveVector = Child<VisualMoveVector>(player.transform, "MoveVector");
+        avatar.visualMoveVector.arrow = Go("Arrow", avatar.visualMoveVector).transform;
+
+        var bot = Child<BaseBotNetWork>(prefabs, "Target");
+        bot.gameObject.AddComponent<PhotonView>();
+        bot.ship = ship;
+        bot.NickName = "Target";
+
+        // Battle managers.
+        Add<Settings>("Settings");
+        Add<PlayerInfo>("PlayerInfo");
+        Add<SoundManager>("SoundManager", s =>
+        {
+            s.oneShotSource = Child<AudioSource>(s, "OneShot");
+            s.oneSource = Child<AudioSource>(s, "One");
+            s.musicSource = Child<AudioSource>(s, "Music");
+            s.engineSource = Child<AudioSource>(s, "Engine");
+        });
+        Add<CurrencyManager>("CurrencyManager", m =>
+        {
+            m.currencies = new List<Currency> { new Currency(CurrencyType.Soft, 1000), new Currency(CurrencyType.Hard, 20), new Currency(CurrencyType.Expirience, 0), new Currency(CurrencyType.Premium, 0) { isFake = true } };
+            m.rankSettings = new List<RankInfo> { new RankInfo { rankNameTerm = "Sailor", needExpirience = 0 } };
+        });
+        Add<MessageBoxManager>("MessageBox", MainMenuScene.MessageBox);
+        Add<Bralavik.SceneManager>("SceneManager", s => s.mainMenuSceneName = "Hangar");
+        Add<InventoryManager>("InventoryManager", m => m.weaponTypes = new InventoryManager.WeaponTypeInfo[0]);
+        Add<NetworkManager>("NetworkManager", n => n.playerPrefab = player);
+        Add<NetworkObjectManager>("NetworkObjectManager");
+        Add<BattleManager>("BattleManager", b => b.collisionWarning = Go("CollisionWarning", b, false));
+        Add<RespawnManager>("RespawnManager", r =>
+        {
+            foreach (var team in new[] { TeamEnum.Blue, TeamEnum.Red })
+            {
+                var point = Child<RespawnManager.RespawnPoint>(r, "Respawn" + team);
+                point.team = team;
+                point.transform.SetPositionAndRotation(new Vector3(0, 0, team == TeamEnum.Blue ? 0 : 1500), Quaternion.Euler(0, team == TeamEnum.Blue ? 0 : 180, 0));
+                r.points.Add(point);
+            }
+        });
+        Add<CameraControl>("CameraControl", c => c.centerPoint = Go("Center", c).transform);
+        Add<InputController>("InputController");
+        Add<HudManager>("HudManager", h =>
+        {
+            h.mainCannonDecals = Go("MainCannonDecals", h, false);
+            h.reloadBars = new ReloadBar[2];
+            for (int i = 0; i < 2; i++)
+            {
+                h.reloadBars[i] = Child<ReloadBar>(h.mainCannonDecals.transform, "ReloadBar" + i);
+                h.reloadBars[i].fillImage = Child<Image>(h.reloadBars[i], "Fill");
+                h.reloadBars[i].timerCounter = Child<Text>(h.reloadBars[i], "Timer");
+            }
+        });
+        Add<LogManager>("LogManager");
+        Add<GameEventManager>("GameEventManager");
+        Add<ChatController>("Chat", c =>
+        {
+            c.messageLayer = Go("Messages", c).transform;
+            c.messagePrefab = Child<ChatMessageController>(prefabs, "ChatLine").gameObject;
+            c.messagePrefab.AddComponent<Text>();
+            c.inputField = Child<InputField>(c, "Input");
+            c.ChatButton = Child<Button>(c, "ChatButton");
+        });
+        Add<MiniMap>("MiniMap", m => m.pointDecals = new[] { Child<Image>(m, "PointDecal") });
+        Add<CheckPointManager>("CheckPointManager", c =>
+        {
+            c.blueScoreText = Child<Text>(c, "BlueScore");
+            c.redScoreText = Child<Text>(c, "RedScore");
+            c.fillPanel = Go("FillPanel", c, false);
+            c.fillImage = Child<Image>(c.fillPanel.transform, "Fill");
+        });
+        Add<StrategicMap>("StrategicMap", m => m.panel = Go("MapPanel", m));
+
+        // Tutorial: preset ship, arrow, star quest, briefing, mission.
+        Add<TutorialController>("TutorialController", t => t.ShipSlots.Add(new TutorialShipSlot
+        {
+            ShipInventoryItemPrefab = ship, ContainsInventoryItems = new InventoryItem[] { cannon, torpedo }, SlotNumberList = new[] { 0, 2 },
+        }));
+        Add<OffScreenTarget>("OffScreenTarget", o => o.Arrow = Go("Arrow", o, false));
+        Add<TutorialAutoArrow>("TutorialArrow", a => a.TutorialArrowGO = Go("Arrow", a, false));
+        Add<TutorialQuestController>("TutorialQuest", q =>
+        {
+            q.StartQuestScreen = Go("StartQuestScreen", q);
+            q.StarPanel = Go("StarPanel", q);
+            q.Stars = new Image[5];
+            for (int i = 0; i < 5; i++) q.Stars[i] = Child<Image>(q.StarPanel.transform, "Star" + i);
+            q.QuestText = Go("QuestText", q);
+            q.QuestLeftPanel = Go("QuestLeftPanel", q);
+            q.QuestLeftPanelStar = Child<Image>(q.QuestLeftPanel.transform, "Star");
+            q.QuestLeftPanelText = Child<Text>(q.QuestLeftPanel.transform, "Text");
+            q.PanelForHide = Go("PanelForHide", q);
+            q.MovingStar = Go("MovingStar", q, false);
+            q.HardCount = Child<Text>(q, "HardCount");
+            q.HardIcon = Child<Image>(q, "HardIcon");
+        });
+
+        var mission = Add<Mission1_1>("Mission1_1", m =>
+        {
+            m.CheckPointsList = new[] { Go("CheckPoint1", m, false).transform, Go("CheckPoint2", m, false).transform };
+            m.CheckPointsList[0].position = new Vector3(0, 0, 400);
+            m.CheckPointsList[1].position = new Vector3(0, 0, 900);
+            m.CheckPoint = CapturePoint(new Vector3(0, 0, 1200));
+            m.BotPrefabList = new[] { bot.gameObject, bot.gameObject, bot.gameObject };
+        });
+
+        var briefing = Add<BriefingLogic>("Briefing", b =>
+        {
+            b.panel = Go("Panel", b, false);
+            b.text = Child<Text>(b.panel.transform, "Text").gameObject.AddComponent<UIAnimationTypewriter>();
+        });
+        Add<MessageController>("MessageController", c =>
+        {
+            c.briefing = briefing;
+            c.textTypeEffect = Child<Text>(c, "QuestText").gameObject.AddComponent<UIAnimationTypewriter>();
+            c.MarkerPrefab = Go("Marker", prefabs);
+            c.TutorialMessageList = new[]
+            {
+                Message("WELCOME", timer: 3f),
+                Message("SAIL_TO_CHECKPOINT", waitFor: "CheckPoint1", trigger: mission.ActivateFirstCheckPoint),
+                Message("NEXT_CHECKPOINT", waitFor: "CheckPoint2"),
+                Message("DESTROY_TARGET", waitFor: "FirstTargetDestroyed", trigger: () => mission.spawnBotClose(0)),
+                Message("CAPTURE_POINT", waitFor: "CaptureCheckPoint", trigger: mission.CheckPointSetActive),
+                Message("WELL_DONE", timer: 3f, next: false, trigger: mission.EndTutorial),
+            };
+        });
+    }
+
+    static TutorialMessage Message(string text, float timer = 0f, string waitFor = "", bool next = true, UnityAction trigger = null)
+    {
+        var message = new TutorialMessage { MessageText = text, EndByTimer = timer > 0f, Timer = timer, WaitingFor = waitFor, InvokeNext = next, triggerEvent = new UnityEvent(), MessageToQuest = "" };
+        if (trigger != null) message.triggerEvent.AddListener(trigger);
+        return message;
+    }
+
+    static GameObject CapturePoint(Vector3 position)
+    {
+        var go = new GameObject("CapturePoint");
+        go.transform.position = position;
+        go.SetActive(false);
+        var point = go.AddComponent<CheckPoint>();
+        point.PointGameMode = GameModeEnum.Tutorial;
+        point.PointName = "A";
+        point.CheckPointMark = new GameObject("Mark");
+        point.CheckPointMark.AddComponent<UIAnimationAlpha>();
+        Child<Image>(point.CheckPointMark.transform, "Icon");
+        go.SetActive(true);
+        return go;
+    }
+
+    static void Mount(ShipInventoryItem ship, SlotTypes slot, int angle, Vector3 position, float min, float max)
+    {
+        var mount = Child<MountPoint>(ship, "Mount");
+        mount.slot = slot; mount.angleDefault = angle; mount.minAngle = min; mount.maxAngle = max;
+        mount.transform.localPosition = position;
     }
 }

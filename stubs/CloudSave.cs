@@ -29,7 +29,8 @@ public static class CloudSave
 
     public static void Delete(string name)
     {
-        File.Delete(PathOf(name));
+        if (File.Exists(PathOf(name)))
+            File.Delete(PathOf(name));
     }
 
     public static void ShowSavedGamesUI()

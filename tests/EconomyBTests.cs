@@ -475,8 +475,9 @@ public class EconomyBTests : EngineTest
         SceneManager.RegisterScene("Hangar", () => { });
         SceneManager.RegisterScene("Battle", () => { });
 
+        var events = Add<GameEventManager>("GameEvents");
         foreach (var ship in new[] { "ship1", "ship2", "ship1" })
-            manager.CallSignal(new SignalCaptureParams { shipId = ship });
+            events.RaiseEvent(GameEventTypeEnum.LocalPlayerCapture, new SignalCaptureParams { shipId = ship });
         var shipAch = manager.GetAchievement(ships);
         Assert.Equal(2, shipAch.GetCounter());
         Assert.Equal(3, manager.GetAchievement(battle).GetCounter());

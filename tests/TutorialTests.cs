@@ -116,7 +116,11 @@ public class TutorialTests : EngineTest
     public void T4_Mission_CheckpointBotStarsRewardExit()
     {
         var s = new BattleScene(GameModeEnum.Tutorial);
-        var currency = new GameObject("Currency").AddComponent<CurrencyManager>();
+        var currencyObject = new GameObject("Currency");
+        currencyObject.SetActive(false);
+        var currency = currencyObject.AddComponent<CurrencyManager>();
+        currency.currencies = new System.Collections.Generic.List<Currency> { new Currency(CurrencyType.Hard, 10) };
+        currencyObject.SetActive(true);
         Wired<MessageBoxManager>();
         new GameObject("Scenes").AddComponent<Bralavik.SceneManager>();
         var arrow = BattleScene.Add<OffScreenTarget>("Offscreen");

@@ -7,19 +7,12 @@ namespace UnityEngine
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        public static event LogCallback logMessageReceived;
-
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
-        public static bool isPlaying => Engine.IsRunning;
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "";
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath => Engine.DataFolder;
-        public static int targetFrameRate { get; set; } = -1;
 
         /// <summary>The URLs passed to OpenURL, in order.</summary>
         public static List<string> OpenedUrls { get; } = new List<string>();
@@ -38,12 +31,5 @@ namespace UnityEngine
             Engine.IsRunning = false;
         }
 
-        internal static void Reset()
-        {
-            OpenedUrls.Clear();
-            logMessageReceived = null;
-        }
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
     }
 }

@@ -6,11 +6,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public int cullingMask = -1;
-        public float depth;
 
         /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
         public static Camera main
@@ -23,8 +19,6 @@ namespace UnityEngine
         }
 
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>x, y in 0..1 across the view, z the distance in front of the camera.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -32,12 +26,6 @@ namespace UnityEngine
             Vector3 p = transform.InverseTransformDirection(position - transform.position);
             float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             return new Vector3(p.x / (p.z * tan * aspect) * 0.5f + 0.5f, p.y / (p.z * tan) * 0.5f + 0.5f, p.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
     }
 }

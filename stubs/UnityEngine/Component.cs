@@ -18,17 +18,12 @@ namespace UnityEngine
         public bool CompareTag(string tag) => gameObjectRef.tag == tag;
 
         public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-        public Component GetComponent(string type) => gameObjectRef.GetComponent(type);
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
-        public bool TryGetComponent<T>(out T component) => gameObjectRef.TryGetComponent(out component);
         public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => gameObjectRef.GetComponents(results);
         public Component[] GetComponents(Type type) => gameObjectRef.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
         public Component GetComponentInChildren(Type type, bool includeInactive = false) => gameObjectRef.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => gameObjectRef.GetComponentsInChildren(includeInactive, results);
-        public void GetComponentsInChildren<T>(List<T> results) => gameObjectRef.GetComponentsInChildren(results);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObjectRef.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => gameObjectRef.GetComponentInParent<T>(includeInactive);
         public Component GetComponentInParent(Type type, bool includeInactive = false) => gameObjectRef.GetComponentInParent(type, includeInactive);
@@ -64,10 +59,6 @@ namespace UnityEngine
     {
         internal bool awoken, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
 
         /// <summary>Runs at once up to the first yield, then in the frame loop.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);

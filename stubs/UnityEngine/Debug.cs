@@ -3,29 +3,16 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
     public static class Debug
     {
         public static bool isDebugBuild { get; set; }
 
-        public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void Log(object message) => Write("", message);
+        public static void LogWarning(object message) => Write("[Warning] ", message);
+        public static void LogError(object message) => Write("[Error] ", message);
+        public static void LogException(Exception exception) => Write("[Exception] ", exception.GetType().Name + ": " + exception.Message);
+        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
 
-        static void Write(LogType type, object message)
-        {
-            string text = message is Exception e ? e.GetType().Name + ": " + e.Message : message?.ToString() ?? "Null";
-            Console.Out.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
-            Application.RaiseLog(text, message is Exception ex ? ex.StackTrace ?? "" : "", type);
-        }
+        static void Write(string prefix, object message) => Console.Out.WriteLine(prefix + (message?.ToString() ?? "Null"));
     }
 }

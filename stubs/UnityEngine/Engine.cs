@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal enum WaitKind { Frame, Seconds, Realtime, EndOfFrame, Fixed, Coroutine }
+        internal enum WaitKind { Frame, Seconds, Realtime, EndOfFrame, Coroutine }
 
         internal class Invocation
         {
@@ -56,7 +56,6 @@ namespace UnityEngine
                     Time.fixedAccumulator -= Time.fixedDeltaTime;
                     Time.inFixedStep = true;
                     Broadcast("FixedUpdate", true);
-                    Resume(WaitKind.Fixed);
                     Physics.Simulate(Time.fixedDeltaTime);
                     Time.inFixedStep = false;
                 }
@@ -66,12 +65,9 @@ namespace UnityEngine
                 RunInvokes();
                 Broadcast("LateUpdate", true);
                 Resume(WaitKind.EndOfFrame);
-                foreach (var (time, obj) in pendingDestroy.ToArray())
-                    if (time <= Time.time)
-                    {
-                        pendingDestroy.Remove((time, obj));
-                        Object.DestroyImmediate(obj);
-                    }
+                var due = pendingDestroy.FindAll(p => p.time <= Time.time);
+                pendingDestroy.RemoveAll(p => p.time <= Time.time);
+                foreach (var (_, obj) in due) Object.DestroyImmediate(obj);
                 SceneManager.LoadPending();
             }
             finally
@@ -103,7 +99,7 @@ namespace UnityEngine
             Input.Reset();
             Screen.width = 1920;
             Screen.height = 1080;
-            Application.Reset();
+            Application.OpenedUrls.Clear();
             Physics.Reset();
             SceneManager.Reset();
             PlayerPrefs.Reload();
@@ -265,7 +261,6 @@ namespace UnityEngine
                     case WaitForSeconds w: c.wait = WaitKind.Seconds; c.until = Time.time + w.seconds; break;
                     case WaitForSecondsRealtime w: c.wait = WaitKind.Realtime; c.until = Time.realtimeSinceStartup + w.waitTime; break;
                     case WaitForEndOfFrame: c.wait = WaitKind.EndOfFrame; break;
-                    case WaitForFixedUpdate: c.wait = WaitKind.Fixed; break;
                     case Coroutine other when !other.done: c.wait = WaitKind.Coroutine; c.waitFor = other; break;
                     default: c.wait = WaitKind.Frame; break;
                 }

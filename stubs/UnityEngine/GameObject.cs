@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -17,7 +16,6 @@ namespace UnityEngine
 
         public int layer;
         public string tag = "Untagged";
-        public bool isStatic;
 
         public GameObject() : this("New Game Object") { }
 
@@ -38,7 +36,6 @@ namespace UnityEngine
 
         public Transform transform => transformComponent;
         public GameObject gameObject => this;
-        public Scene scene => SceneManager.GetActiveScene();
 
         public bool activeSelf { get => activeFlag; internal set => activeFlag = value; }
         public bool activeInHierarchy => activeFlag && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy);
@@ -99,16 +96,13 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
         public T GetComponent<T>()
         {
             foreach (Component c in components)
                 if (c is T t) return t;
             return default;
         }
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(components.OfType<T>()); }
         public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -120,8 +114,6 @@ namespace UnityEngine
             Collect(list, includeInactive);
             return list.ToArray();
         }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Collect(results, includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
             GetComponentsInChildren<Component>(includeInactive).Where(type.IsInstanceOfType).ToArray();
 
@@ -178,10 +170,5 @@ namespace UnityEngine
             }
             return Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

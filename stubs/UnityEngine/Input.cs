@@ -26,9 +26,7 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) => pressed.Add(key);
 
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
 
         internal static void BeginFrame()
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
             NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
             TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { FieldsOnly } },
         };
-        static readonly JsonSerializerOptions Pretty = new JsonSerializerOptions(Options) { WriteIndented = true };
 
         /// <summary>Keeps the fields Unity serializes: public or [SerializeField], not [NonSerialized], not engine objects.</summary>
         static void FieldsOnly(JsonTypeInfo info)
@@ -35,25 +34,8 @@ namespace UnityEngine
                 }
         }
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) =>
-            obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? Pretty : Options);
+        public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), Options);
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, Options);
-
-        /// <summary>Sets the object's fields from the JSON, leaving the others as they are.</summary>
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using JsonDocument doc = JsonDocument.Parse(json);
-            foreach (JsonProperty prop in doc.RootElement.EnumerateObject())
-            {
-                FieldInfo f = null;
-                for (Type t = objectToOverwrite.GetType(); f == null && t != null; t = t.BaseType)
-                    f = t.GetField(prop.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                    f.SetValue(objectToOverwrite, prop.Value.Deserialize(f.FieldType, Options));
-            }
-        }
+        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, Options);
     }
 }

@@ -8,8 +8,6 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
-
     public class Object
     {
         static int nextId;
@@ -18,7 +16,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";

@@ -37,16 +37,13 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public class Collider : Component
@@ -87,16 +84,8 @@ namespace UnityEngine
         public bool isKinematic;
         Vector3 force, torque;
 
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) => Apply(ref velocity, ref force, f, mode);
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(f), mode);
         public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) => Apply(ref angularVelocity, ref torque, t, mode);
-        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(t), mode);
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
 
         // Force and Acceleration act over the next step; Impulse and VelocityChange change the velocity at once.
         void Apply(ref Vector3 vel, ref Vector3 acc, Vector3 f, ForceMode mode)
@@ -128,7 +117,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
@@ -218,9 +206,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        Vector3 rel = (ra != null ? ra.velocity : Vector3.zero) - (rb != null ? rb.velocity : Vector3.zero);
-                        Send(a, ra, "OnCollisionEnter", new Collision { collider = b, relativeVelocity = rel });
-                        Send(b, rb, "OnCollisionEnter", new Collision { collider = a, relativeVelocity = -rel });
+                        Send(a, ra, "OnCollisionEnter", new Collision { collider = b });
+                        Send(b, rb, "OnCollisionEnter", new Collision { collider = a });
                     }
                 }
             contacts = now;

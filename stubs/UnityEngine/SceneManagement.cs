@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
@@ -23,8 +21,6 @@ namespace UnityEngine.SceneManagement
         static (int index, LoadSceneMode mode)? pending;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCount => 1;
 
         /// <summary>Host: names a scene (its build index is the order of registration) and the action that builds its objects.</summary>
         public static void RegisterScene(string name, Action build)
