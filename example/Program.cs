@@ -12,10 +12,18 @@ public static class Program
         bool tutorial = args.Length > 0 && args[0] == "tutorial";
         SceneManager.RegisterScene("Hangar", MainMenuScene.Build);
         SceneManager.RegisterScene("Tutorial", TutorialScene.Build);
+        AppDomain.CurrentDomain.FirstChanceException += (o, e) => { if (Environment.GetEnvironmentVariable("DBG") != null) Console.WriteLine("FCE " + e.Exception.GetType().Name + " " + e.Exception.StackTrace); };//DBG
         Debug.Log("Data folder: " + Engine.DataFolder);
 
-        SceneManager.LoadScene(tutorial ? "Tutorial" : "Hangar");
-        float seconds = tutorial ? 30f : 10f;
+        SceneManager.LoadScene("Hangar");
+        if (tutorial)
+        {
+            // The player presses the welcome window's start button: the game makes the tutorial room and loads its scene.
+            Engine.Step();
+            SingletonObject<WelcomeScreenViewer>.Instance.tutorialWelcomeWindow.GetComponentInChildren<Button>(true).onClick.Invoke();
+            Input.SetAxis("Vertical", 1f); // full ahead
+        }
+        float seconds = tutorial ? 60f : 10f;
         for (int i = 0; i < seconds * 60 && Engine.IsRunning; i++) Engine.Step();
         Application.Quit();
     }

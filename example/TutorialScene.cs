@@ -92,6 +92,12 @@ public static class TutorialScene
         });
         Add<CameraControl>("CameraControl", c => c.centerPoint = Go("Center", c).transform);
         Add<InputController>("InputController");
+        Add<Speedometer>("Speedometer", s =>
+        {
+            s.speedText = Child<Text>(s, "Speed");
+            s.speedFill = Child<Image>(s, "SpeedFill");
+            s.throttleFill = Child<Image>(s, "ThrottleFill");
+        });
         Add<HudManager>("HudManager", h =>
         {
             h.mainCannonDecals = Go("MainCannonDecals", h, false);
@@ -189,6 +195,8 @@ public static class TutorialScene
         var go = new GameObject("CapturePoint");
         go.transform.position = position;
         go.SetActive(false);
+        go.AddComponent<MeshRenderer>();
+        go.AddComponent<PhotonView>().viewID = 10;
         var point = go.AddComponent<CheckPoint>();
         point.PointGameMode = GameModeEnum.Tutorial;
         point.PointName = "A";

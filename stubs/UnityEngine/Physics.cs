@@ -189,14 +189,16 @@ namespace UnityEngine
                 if (!rb.destroyed) rb.Integrate(dt);
 
             Collider[] all = Colliders().ToArray();
+            Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
+            Bounds[] boxes = all.Select(c => c.bounds).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((ra == null && rb == null) || ra == rb || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
-                    if (!Overlap(a.bounds, b.bounds)) continue;
+                    if (!Overlap(boxes[i], boxes[j])) continue;
                     now.Add((a, b));
                     if (contacts.Contains((a, b))) continue;
                     if (a.isTrigger || b.isTrigger)
