@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
@@ -12,7 +11,6 @@ public static class Program
         bool tutorial = args.Length > 0 && args[0] == "tutorial";
         SceneManager.RegisterScene("Hangar", MainMenuScene.Build);
         SceneManager.RegisterScene("Tutorial", TutorialScene.Build);
-        AppDomain.CurrentDomain.FirstChanceException += (o, e) => { if (Environment.GetEnvironmentVariable("DBG") != null) Console.WriteLine("FCE " + e.Exception.GetType().Name + " " + e.Exception.StackTrace); };//DBG
         Debug.Log("Data folder: " + Engine.DataFolder);
 
         SceneManager.LoadScene("Hangar");
