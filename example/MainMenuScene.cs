@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Achievements;
 using static Program;
 
 /// <summary>The main-menu scene: the game's managers and windows with their inspector values.</summary>
@@ -10,17 +11,10 @@ public static class MainMenuScene
     {
         // Kept across scenes (SingletonDontDestroy): a second copy on reload removes itself.
         Add<ServerTiming>("ServerTiming");
-        Add<Constants>("Constants", c => { c.gameName = "Naval battle"; c.photonVersion = "0.1"; });
+        Add<Constants>("Constants", c => c.gameName = "Naval battle");
 
         Add<Settings>("Settings");
-        Add<SoundManager>("SoundManager", s =>
-        {
-            s.oneShotSource = Child<AudioSource>(s, "OneShot");
-            s.oneSource = Child<AudioSource>(s, "One");
-            s.musicSource = Child<AudioSource>(s, "Music");
-            s.engineSource = Child<AudioSource>(s, "Engine");
-            s.mainMusic = new AudioClip { name = "MainTheme" };
-        });
+        Add<SoundManager>("SoundManager", s => { Sound(s); s.mainMusic = new AudioClip { name = "MainTheme" }; });
         Add<PlayerInfo>("PlayerInfo");
         Add<ABTest>("ABTest", a => a.availableNumbers = new[] { 1, 2 });
         Add<CurrencyManager>("CurrencyManager", Currencies);
@@ -32,24 +26,31 @@ public static class MainMenuScene
             m.IAPItems = new List<IAPItem> { Child<IAPItem>(m, "HardPack") };
             m.IAPItems[0].IAPKey = "hard_100";
         });
-        Add<Achievements.AchievementsManager>("AchievementsManager", a => a.achievementsBank = new List<Achievements.AchievementTemplate>
+        Add<AchievementsManager>("AchievementsManager", a => a.achievementsBank = new List<AchievementTemplate>
         {
-            new Achievements.AchievementTemplate { id = 1, name = "FirstBattle", localizeNameKey = "achievements/FIRST_BATTLE", signalType = 1,
-                progressionConfigs = { new Achievements.AchievementTemplate.ProgressionConfig { progressValueToUnlock = 1, reward = new CurrencyCost(CurrencyType.Hard, 5) } } },
+            new AchievementTemplate { id = 1, name = "FirstBattle", localizeNameKey = "achievements/FIRST_BATTLE", signalType = 1,
+                progressionConfigs = { new AchievementTemplate.ProgressionConfig { progressValueToUnlock = 1, reward = new CurrencyCost(CurrencyType.Hard, 5) } } },
         });
         Add<MessageBoxManager>("MessageBox", MessageBox);
+        Add<Bralavik.SceneManager>("SceneManager", s =>
+        {
+            s.mainMenuSceneName = "Hangar";
+            s.gameLevels = new[] { new GameLevelInfo { sceneName = "Tutorial", maxPlayersCount = 4, enabledGameModes = new[] { GameModeEnum.Tutorial } } };
+        });
 
-        var ship = Add<ShipInventoryItem>("Destroyer", s => { s.id = "ship_destroyer"; s.itemType = ItemTypeEnum.Body; s.classType = ShipClassEnum.Type1; });
+        // Catalogue prefab: the starting ship.
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var ship = Child<ShipInventoryItem>(prefabs.transform, "Destroyer");
+        ship.id = "ship_destroyer";
+        ship.classType = ShipClassEnum.Type1;
         Add<ShopManager>("ShopManager", s =>
         {
-            s.ships = new[] { new ShipShopItem { item = ship, isDefault = true, cost = new CurrencyOffer { costList = new CurrencyCost[0] },
-                defaultItems = new DefaultWeaponShopItem[0], availableWeapons = new WeaponShopItem[0], camos = new CamoShopItem[0],
-                horns = new BaseShopItem[0], flags = new BaseShopItem[0] } };
+            s.ships = new[] { new ShipShopItem { item = ship, isDefault = true, cost = new CurrencyOffer { costList = new CurrencyCost[0] }, defaultItems = new DefaultWeaponShopItem[0],
+                availableWeapons = new WeaponShopItem[0], camos = new CamoShopItem[0], horns = new BaseShopItem[0], flags = new BaseShopItem[0] } };
             s.camos = new CamoShopItem[0];
             s.upgrades = new UpgradeShopItem[0];
-            s.horns = new BaseShopItem[0];
-            s.flags = new BaseShopItem[0];
-            s.ports = new BaseShopItem[0];
+            s.horns = s.flags = s.ports = new BaseShopItem[0];
             s.SubsystemExpCost = new[] { 100, 200, 300, 400, 500 };
         });
         Add<InventoryManager>("InventoryManager", m => m.allItems = new List<InventoryItem> { ship });
@@ -57,12 +58,12 @@ public static class MainMenuScene
         Add<UpgradesManager>("UpgradesManager", u => u.currentUpgradesInProcess = new List<UpgradeProcess>());
         Add<DailyManager>("DailyManager", d =>
         {
-            d.rewards = new DailyRewardBase[7];
+            // Six days of soft currency, hard on the seventh.
             for (int i = 0; i < 7; i++)
             {
-                int day = i;
-                d.rewards[i] = Child<CurrencyReward>(d, "Day" + (i + 1));
-                ((CurrencyReward)d.rewards[i]).currency = new CurrencyOffer { costList = new[] { new CurrencyCost(day == 6 ? CurrencyType.Hard : CurrencyType.Soft, day == 6 ? 10 : 100 * (day + 1)) } };
+                var reward = Child<CurrencyReward>(d, "Day" + (i + 1));
+                reward.currency = new CurrencyOffer { costList = new[] { i < 6 ? new CurrencyCost(CurrencyType.Soft, 100 * (i + 1)) : new CurrencyCost(CurrencyType.Hard, 10) } };
+                d.rewards[i] = reward;
             }
         });
         Add<JsonSaveLoadManager>("JsonSaveLoadManager", j => j.additionalSerizableObjects = new[]
@@ -75,11 +76,7 @@ public static class MainMenuScene
         var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
         var top = Add<TopPanelViewer>("TopPanel", t => t.nicknameText = Child<Text>(t, "Nickname"), canvas);
         Add<Matchmaking>("Matchmaking", m => m.topPanelViewer = top);
-        Add<HangarTutorialViewer>("HangarTutorial", h =>
-        {
-            h.arrowMessage = Go("Arrow", h);
-            h.artilleryHint = Go("ArtilleryHint", h);
-        }, canvas);
+        Add<HangarTutorialViewer>("HangarTutorial", h => { h.arrowMessage = Go("Arrow", h); h.artilleryHint = Go("ArtilleryHint", h); }, canvas);
         Add<ShipSlotViewer>("ShipSlots", v =>
         {
             v.slotViews = new ShipSlotViewer.SlotView[4];
@@ -87,9 +84,7 @@ public static class MainMenuScene
             {
                 var slot = Go("Slot" + i, v);
                 var drawable = Child<ShipItemDrawable>(slot.transform, "Ship");
-                drawable.icon = Child<Image>(drawable, "Icon");
-                drawable.nameText = Child<Text>(drawable, "Name");
-                drawable.tierText = Child<Text>(drawable, "Tier");
+                drawable.icon = Child<Image>(drawable, "Icon"); drawable.nameText = Child<Text>(drawable, "Name"); drawable.tierText = Child<Text>(drawable, "Tier");
                 v.slotViews[i] = new ShipSlotViewer.SlotView
                 {
                     ship = drawable, emptyMark = Go("Empty", slot.transform), lockMark = Go("Lock", slot.transform), selectedMark = Go("Selected", slot.transform),
@@ -122,23 +117,35 @@ public static class MainMenuScene
             m.donatePanelManager.panels = tabs.ToArray();
         }, canvas);
 
-        Add<Bralavik.SceneManager>("SceneManager", s => { s.mainMenuSceneName = "Hangar"; s.gameLevels = new[]
+        // Promo windows in rotation, one of them opened when the menu comes up.
+        Add<RotateWindowsManager>("RotateWindows", r =>
         {
-            new GameLevelInfo { sceneName = "Tutorial", maxPlayersCount = 4, enabledGameModes = new[] { GameModeEnum.Tutorial } },
-        }; });
+            r.parentWindow = Go("RotateParent", r, false);
+            r.rotateWindows = new[] { new RotateWindowInfo { window = Child<WindowRename>(r.parentWindow.transform, "Rename"), availableFirstRun = true } };
+        }, canvas);
+        Add<CallOnEnable>("OpenRotateWindow", c =>
+        {
+            c.call = new UnityEngine.Events.UnityEvent();
+            c.call.AddListener(SingletonObject<RotateWindowsManager>.Instance.OpenRotateWindow);
+        });
+
         Add<SantaClaus>("SantaClaus", s => s.mainMenuChristmasPresentWindow = Go("PresentWindow", s, false));
         Add<FPSDisplay>("FPSDisplay");
         Add<Benchmark>("Benchmark");
     }
 
-    static void Currencies(CurrencyManager m)
+    public static void Sound(SoundManager s)
+    {
+        s.oneShotSource = Child<AudioSource>(s, "OneShot"); s.oneSource = Child<AudioSource>(s, "One");
+        s.musicSource = Child<AudioSource>(s, "Music"); s.engineSource = Child<AudioSource>(s, "Engine");
+    }
+
+    public static void Currencies(CurrencyManager m)
     {
         m.currencies = new List<Currency>
         {
             new Currency(CurrencyType.Soft, 1000), new Currency(CurrencyType.Hard, 20), new Currency(CurrencyType.Expirience, 0),
             new Currency(CurrencyType.Premium, 0) { isFake = true }, new Currency(CurrencyType.FreeSpin, 1),
-            new Currency(CurrencyType.Paint, 0) { hardConvertCource = 2f }, new Currency(CurrencyType.Flag, 0) { hardConvertCource = 2f },
-            new Currency(CurrencyType.Horn, 0) { hardConvertCource = 2f },
         };
         m.rankSettings = new List<RankInfo>();
         string[] ranks = { "Sailor", "Mate", "Lieutenant", "Captain", "Admiral" };
@@ -150,21 +157,13 @@ public static class MainMenuScene
     {
         m.window = Go("Window", m, false);
         var w = m.window.transform;
-        m.titleText = Child<Text>(w, "Title");
-        m.messageText = Child<Text>(w, "Message");
-        m.okButton = Child<Button>(w, "Ok");
-        m.okButtonText = Child<Text>(w, "OkText");
-        m.cancelButton = Child<Button>(w, "Cancel");
-        m.cancelButtonText = Child<Text>(w, "CancelText");
-        m.inputPanel = Go("Input", w);
-        m.inputField = Child<InputField>(w, "Field");
-        m.inputPlaceholder = Child<Text>(w, "Placeholder");
-        m.errorText = Child<Text>(w, "Error");
-        m.currencyPanel = Go("Currencies", w);
-        m.currencyDrawables = new[] { Chip(w, "Price1"), Chip(w, "Price2") };
-        m.itemPanel = Go("Item", w);
-        m.itemIcon = Child<Image>(w, "ItemIcon");
-        m.itemCountText = Child<Text>(w, "ItemCount");
+        m.titleText = Child<Text>(w, "Title"); m.messageText = Child<Text>(w, "Message");
+        m.okButton = Child<Button>(w, "Ok"); m.okButtonText = Child<Text>(w, "OkText");
+        m.cancelButton = Child<Button>(w, "Cancel"); m.cancelButtonText = Child<Text>(w, "CancelText");
+        m.inputPanel = Go("Input", w); m.inputField = Child<InputField>(w, "Field");
+        m.inputPlaceholder = Child<Text>(w, "Placeholder"); m.errorText = Child<Text>(w, "Error");
+        m.currencyPanel = Go("Currencies", w); m.currencyDrawables = new[] { Chip(w, "Price1"), Chip(w, "Price2") };
+        m.itemPanel = Go("Item", w); m.itemIcon = Child<Image>(w, "ItemIcon"); m.itemCountText = Child<Text>(w, "ItemCount");
     }
 
     static CurrencyDrawable Chip(Transform parent, string name)

@@ -1,10 +1,9 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using static Program;
 
-/// <summary>The tutorial battle scene: managers, the ship and weapon prefabs, the player, the tutorial mission with its check points and briefing.</summary>
+/// <summary>The tutorial battle scene: battle managers, ship and player prefabs, the tutorial mission and briefing.</summary>
 public static class TutorialScene
 {
     public static void Build()
@@ -19,7 +18,7 @@ public static class TutorialScene
         camera.AddComponent<CameraShake>();
         camera.transform.SetPositionAndRotation(new Vector3(0, 100, -200), Quaternion.Euler(20, 0, 0));
 
-        // Ship prefab: hull, two main turrets, two torpedo tubes.
+        // Ship prefab: hull and two main turrets.
         var ship = Child<ShipInventoryItem>(prefabs, "TutorialDestroyer");
         ship.id = "ship_destroyer";
         ship.shipEffect = ship.gameObject.AddComponent<ShipEffect>();
@@ -31,17 +30,16 @@ public static class TutorialScene
         hull.gameObject.AddComponent<PlayerCollision>();
         Child<MoveAnimation>(ship, "Model");
         camo.firePoints = new[] { new ShipCamoApplier.DamagePoint { pos = hull.transform, section = 1 } };
-        Mount(ship, SlotTypes.any, 0, new Vector3(0, 5, 30), -150, 150);
-        Mount(ship, SlotTypes.any, 180, new Vector3(0, 5, -30), -150, 150);
-        Mount(ship, SlotTypes.slot2, 90, new Vector3(8, 2, 0), 45, 135);
-        Mount(ship, SlotTypes.slot2, -90, new Vector3(-8, 2, 0), -135, -45);
+        foreach (int angle in new[] { 0, 180 })
+        {
+            var mount = Child<MountPoint>(ship, "Turret" + angle);
+            mount.slot = SlotTypes.any; mount.angleDefault = angle; mount.minAngle = -150; mount.maxAngle = 150;
+            mount.transform.localPosition = new Vector3(0, 5, angle == 0 ? 30 : -30);
+        }
 
         var cannon = Child<MainCannon>(prefabs, "MainCannon");
         cannon.id = "cannon_main"; cannon.equipmentType = EquipmentTypes.MainCannon; cannon.barrels = 2;
         cannon.bulletPrefab = Child<CannonBullet>(prefabs, "Shell").gameObject;
-        var torpedo = Child<Torpedo>(prefabs, "Torpedo");
-        torpedo.id = "torpedo"; torpedo.equipmentType = EquipmentTypes.Torpedo; torpedo.barrels = 3;
-        torpedo.bulletPrefab = Child<TorpedoBullet>(prefabs, "TorpedoShell").gameObject;
 
         // Player prefab, made by the network manager once the scene starts.
         var player = Go("Player", prefabs);
@@ -56,24 +54,12 @@ public static class TutorialScene
 
         var bot = Child<BaseBotNetWork>(prefabs, "Target");
         bot.gameObject.AddComponent<PhotonView>();
-        bot.ship = ship;
-        bot.NickName = "Target";
+        bot.ship = ship; bot.NickName = "Target";
 
         // Battle managers.
         Add<Settings>("Settings");
-        Add<PlayerInfo>("PlayerInfo");
-        Add<SoundManager>("SoundManager", s =>
-        {
-            s.oneShotSource = Child<AudioSource>(s, "OneShot");
-            s.oneSource = Child<AudioSource>(s, "One");
-            s.musicSource = Child<AudioSource>(s, "Music");
-            s.engineSource = Child<AudioSource>(s, "Engine");
-        });
-        Add<CurrencyManager>("CurrencyManager", m =>
-        {
-            m.currencies = new List<Currency> { new Currency(CurrencyType.Soft, 1000), new Currency(CurrencyType.Hard, 20), new Currency(CurrencyType.Expirience, 0), new Currency(CurrencyType.Premium, 0) { isFake = true } };
-            m.rankSettings = new List<RankInfo> { new RankInfo { rankNameTerm = "Sailor", needExpirience = 0 } };
-        });
+        Add<SoundManager>("SoundManager", MainMenuScene.Sound);
+        Add<CurrencyManager>("CurrencyManager", MainMenuScene.Currencies);
         Add<MessageBoxManager>("MessageBox", MainMenuScene.MessageBox);
         Add<Bralavik.SceneManager>("SceneManager", s => s.mainMenuSceneName = "Hangar");
         Add<InventoryManager>("InventoryManager", m => m.weaponTypes = new InventoryManager.WeaponTypeInfo[0]);
@@ -92,12 +78,7 @@ public static class TutorialScene
         });
         Add<CameraControl>("CameraControl", c => c.centerPoint = Go("Center", c).transform);
         Add<InputController>("InputController");
-        Add<Speedometer>("Speedometer", s =>
-        {
-            s.speedText = Child<Text>(s, "Speed");
-            s.speedFill = Child<Image>(s, "SpeedFill");
-            s.throttleFill = Child<Image>(s, "ThrottleFill");
-        });
+        Add<Speedometer>("Speedometer", s => { s.speedText = Child<Text>(s, "Speed"); s.speedFill = Child<Image>(s, "Fill"); s.throttleFill = Child<Image>(s, "Throttle"); });
         Add<HudManager>("HudManager", h =>
         {
             h.mainCannonDecals = Go("MainCannonDecals", h, false);
@@ -122,34 +103,28 @@ public static class TutorialScene
         Add<MiniMap>("MiniMap", m => m.pointDecals = new[] { Child<Image>(m, "PointDecal") });
         Add<CheckPointManager>("CheckPointManager", c =>
         {
-            c.blueScoreText = Child<Text>(c, "BlueScore");
-            c.redScoreText = Child<Text>(c, "RedScore");
-            c.fillPanel = Go("FillPanel", c, false);
-            c.fillImage = Child<Image>(c.fillPanel.transform, "Fill");
+            c.blueScoreText = Child<Text>(c, "BlueScore"); c.redScoreText = Child<Text>(c, "RedScore");
+            c.fillPanel = Go("FillPanel", c, false); c.fillImage = Child<Image>(c.fillPanel.transform, "Fill");
         });
         Add<StrategicMap>("StrategicMap", m => m.panel = Go("MapPanel", m));
 
         // Tutorial: preset ship, arrow, star quest, briefing, mission.
         Add<TutorialController>("TutorialController", t => t.ShipSlots.Add(new TutorialShipSlot
         {
-            ShipInventoryItemPrefab = ship, ContainsInventoryItems = new InventoryItem[] { cannon, torpedo }, SlotNumberList = new[] { 0, 2 },
+            ShipInventoryItemPrefab = ship, ContainsInventoryItems = new InventoryItem[] { cannon }, SlotNumberList = new[] { 0 },
         }));
         Add<OffScreenTarget>("OffScreenTarget", o => o.Arrow = Go("Arrow", o, false));
         Add<TutorialAutoArrow>("TutorialArrow", a => a.TutorialArrowGO = Go("Arrow", a, false));
         Add<TutorialQuestController>("TutorialQuest", q =>
         {
-            q.StartQuestScreen = Go("StartQuestScreen", q);
             q.StarPanel = Go("StarPanel", q);
             q.Stars = new Image[5];
             for (int i = 0; i < 5; i++) q.Stars[i] = Child<Image>(q.StarPanel.transform, "Star" + i);
             q.QuestText = Go("QuestText", q);
-            q.QuestLeftPanel = Go("QuestLeftPanel", q);
-            q.QuestLeftPanelStar = Child<Image>(q.QuestLeftPanel.transform, "Star");
-            q.QuestLeftPanelText = Child<Text>(q.QuestLeftPanel.transform, "Text");
+            q.QuestLeftPanelStar = Child<Image>(q, "QuestStar");
             q.PanelForHide = Go("PanelForHide", q);
             q.MovingStar = Go("MovingStar", q, false);
             q.HardCount = Child<Text>(q, "HardCount");
-            q.HardIcon = Child<Image>(q, "HardIcon");
         });
 
         var mission = Add<Mission1_1>("Mission1_1", m =>
@@ -161,11 +136,7 @@ public static class TutorialScene
             m.BotPrefabList = new[] { bot.gameObject, bot.gameObject, bot.gameObject };
         });
 
-        var briefing = Add<BriefingLogic>("Briefing", b =>
-        {
-            b.panel = Go("Panel", b, false);
-            b.text = Child<Text>(b.panel.transform, "Text").gameObject.AddComponent<UIAnimationTypewriter>();
-        });
+        var briefing = Add<BriefingLogic>("Briefing", b => { b.panel = Go("Panel", b, false); b.text = Child<Text>(b.panel.transform, "Text").gameObject.AddComponent<UIAnimationTypewriter>(); });
         Add<MessageController>("MessageController", c =>
         {
             c.briefing = briefing;
@@ -185,9 +156,9 @@ public static class TutorialScene
 
     static TutorialMessage Message(string text, float timer = 0f, string waitFor = "", bool next = true, UnityAction trigger = null)
     {
-        var message = new TutorialMessage { MessageText = text, EndByTimer = timer > 0f, Timer = timer, WaitingFor = waitFor, InvokeNext = next, triggerEvent = new UnityEvent(), MessageToQuest = "" };
-        if (trigger != null) message.triggerEvent.AddListener(trigger);
-        return message;
+        var m = new TutorialMessage { MessageText = text, EndByTimer = timer > 0f, Timer = timer, WaitingFor = waitFor, InvokeNext = next, triggerEvent = new UnityEvent(), MessageToQuest = "" };
+        if (trigger != null) m.triggerEvent.AddListener(trigger);
+        return m;
     }
 
     static GameObject CapturePoint(Vector3 position)
@@ -205,12 +176,5 @@ public static class TutorialScene
         Child<Image>(point.CheckPointMark.transform, "Icon");
         go.SetActive(true);
         return go;
-    }
-
-    static void Mount(ShipInventoryItem ship, SlotTypes slot, int angle, Vector3 position, float min, float max)
-    {
-        var mount = Child<MountPoint>(ship, "Mount");
-        mount.slot = slot; mount.angleDefault = angle; mount.minAngle = min; mount.maxAngle = max;
-        mount.transform.localPosition = position;
     }
 }

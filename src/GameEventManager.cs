@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>Battle events: listeners of OnGameEvent, and the achievements, which count them as signals.</summary>
+/// <summary>Battle events: listeners of OnGameEvent, the achievements, which count them as signals, and the mission waiting for a capture.</summary>
 public class GameEventManager : SingletonObject<GameEventManager>
 {
     public event Action<GameEventTypeEnum, SignalParams> OnGameEvent;
@@ -14,6 +14,10 @@ public class GameEventManager : SingletonObject<GameEventManager>
         if (Achievements.AchievementsManager.Instance != null)
         {
             Achievements.AchievementsManager.Instance.CallSignal(signal);
+        }
+        if (type == GameEventTypeEnum.LocalPlayerCapture && MissionEvents.instance != null)
+        {
+            MissionEvents.instance.setEventDone("CaptureCheckPoint");
         }
     }
 }

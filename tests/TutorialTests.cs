@@ -126,7 +126,7 @@ public class TutorialTests : EngineTest
         var arrow = BattleScene.Add<OffScreenTarget>("Offscreen");
         arrow.Arrow = new GameObject("arrow");
         var quest = Quest();
-        var messages = Messages(Msg("go", waitFor: "CheckPoint1"), Msg("shoot", waitFor: "FirstTargetDestroyed"), Msg("end", timed: true, next: false));
+        var messages = Messages(Msg("go", waitFor: "CheckPoint1"), Msg("shoot", waitFor: "FirstTargetDestroyed"), Msg("capture", waitFor: "CaptureCheckPoint"), Msg("end", timed: true, next: false));
         var go = new GameObject("Mission");
         go.SetActive(false);
         var mission = go.AddComponent<Mission1_1>();
@@ -153,6 +153,11 @@ public class TutorialTests : EngineTest
         Engine.RunFor(6f);
         Assert.Equal(2, messages.CurrentTutorialStep);
         Assert.True(bot == null);
+
+        // The local player's capture reaches the mission through the game events.
+        SingletonObject<GameEventManager>.Instance.RaiseEvent(GameEventTypeEnum.LocalPlayerCapture, new SignalCaptureParams { shipId = "ship" });
+        Engine.Step();
+        Assert.Equal(3, messages.CurrentTutorialStep);
 
         int hard = (int)currency.GetCurrency(CurrencyType.Hard).Value;
         int reward = quest.GetHardReward();

@@ -19,6 +19,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         static Scene active = new Scene { name = "", buildIndex = -1 };
         static (int index, LoadSceneMode mode)? pending;
+        static bool loading;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -35,7 +36,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(scenes.FindIndex(s => s.name == sceneName), mode, sceneName);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(sceneBuildIndex, mode, sceneBuildIndex.ToString());
 
-        /// <summary>Called from a frame, the load happens at the end of that frame; called by the host between frames, at once.</summary>
+        /// <summary>Called from a frame or while a scene is being built, the load happens at the end of the (next) frame; called by the host between frames, at once.</summary>
         static void LoadScene(int index, LoadSceneMode mode, string label)
         {
             if (index < 0 || index >= scenes.Count)
@@ -44,7 +45,7 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             pending = (index, mode);
-            if (!Engine.inStep) LoadPending();
+            if (!Engine.inStep && !loading) LoadPending();
         }
 
         internal static void LoadPending()
@@ -58,7 +59,8 @@ namespace UnityEngine.SceneManagement
                     if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) Engine.DestroyGameObject(go);
                 active = new Scene { name = scenes[index].name, buildIndex = index };
             }
-            scenes[index].build();
+            loading = true;
+            try { scenes[index].build(); } finally { loading = false; }
             Engine.Broadcast("OnLevelWasLoaded", false, index);
             sceneLoaded?.Invoke(new Scene { name = scenes[index].name, buildIndex = index }, mode);
         }
@@ -67,6 +69,7 @@ namespace UnityEngine.SceneManagement
         {
             active = new Scene { name = "", buildIndex = -1 };
             pending = null;
+            loading = false;
             sceneLoaded = null;
         }
     }
