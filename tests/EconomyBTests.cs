@@ -471,7 +471,8 @@ public class EconomyBTests : EngineTest
         Overlay();
         var battle = Capture(2, true, "", 3);
         var ships = Capture(1, false, "ship1", 2, 5);
-        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { battle, ships });
+        var untouched = Capture(3, false, "ship9", 4);
+        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { battle, ships, untouched });
         SceneManager.RegisterScene("Hangar", () => { });
         SceneManager.RegisterScene("Battle", () => { });
 
@@ -486,7 +487,8 @@ public class EconomyBTests : EngineTest
 
         var order = new List<int>();
         manager.ForEachAchievementSorted(a => order.Add(a.achievement.template.id * 100 + (int)a.progressionConfig.progressValueToUnlock));
-        Assert.Equal(new[] { 203, 105, 102 }, order);
+        // A template with no progress yet is listed too.
+        Assert.Equal(new[] { 203, 105, 102, 304 }, order);
 
         manager.ClaimReward(1);
         Assert.Equal(2, Balance(CurrencyType.Soft));
@@ -535,7 +537,11 @@ public class EconomyBTests : EngineTest
     {
         Economy();
         var overlay = Overlay(2f);
-        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { Capture(1, false, "", 1), Capture(2, false, "", 1) });
+        var template = Capture(1, false, "", 1, 2);
+        var icons = template.progressionConfigs.Select(c => c.unlockedIcon = Sprite.Create(null, new Rect(), Vector2.zero)).ToList();
+        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { template });
+        manager.CallSignal(new SignalCaptureParams { shipId = "s" });
+        manager.ClaimReward(1);
         manager.CallSignal(new SignalCaptureParams { shipId = "s" });
         Transform spawn = overlay.achievementSpawnPointInUI;
 
@@ -543,11 +549,14 @@ public class EconomyBTests : EngineTest
         Assert.Equal(1, spawn.childCount);
         var first = spawn.GetChild(0).gameObject;
         Assert.True(first.FindInChildren("UnlockedTitle").activeSelf);
+        Assert.Same(icons[0], first.FindInChildren("Icon").GetComponent<Image>().sprite);
         Engine.RunFor(1f);
         Assert.Equal(1, spawn.childCount);
         Engine.RunFor(1.2f);
         Assert.Equal(1, spawn.childCount);
         Assert.True(first == null);
+        // The second level's unlock shows that level's icon.
+        Assert.Same(icons[1], spawn.GetChild(0).gameObject.FindInChildren("Icon").GetComponent<Image>().sprite);
         Engine.RunFor(2.2f);
         Assert.Equal(0, spawn.childCount);
     }
