@@ -104,29 +104,6 @@ public static class EconomyAScene
         });
     }
 
-    public static MessageBoxManager MessageBox()
-    {
-        return Add<MessageBoxManager>(m =>
-        {
-            m.window = new GameObject("Window");
-            m.titleText = Child<Text>(m, "Title");
-            m.messageText = Child<Text>(m, "Message");
-            m.okButton = Child<Button>(m, "Ok");
-            m.okButtonText = Child<Text>(m, "OkText");
-            m.cancelButton = Child<Button>(m, "Cancel");
-            m.cancelButtonText = Child<Text>(m, "CancelText");
-            m.inputPanel = new GameObject("Input");
-            m.inputField = Child<InputField>(m, "Field");
-            m.inputPlaceholder = Child<Text>(m, "Placeholder");
-            m.errorText = Child<Text>(m, "Error");
-            m.currencyPanel = new GameObject("Currencies");
-            m.currencyDrawables = new CurrencyDrawable[0];
-            m.itemPanel = new GameObject("Item");
-            m.itemIcon = Child<Image>(m, "ItemIcon");
-            m.itemCountText = Child<Text>(m, "ItemCount");
-        }, ui: true);
-    }
-
     public static CurrencyDrawable Chip()
     {
         return Add<CurrencyDrawable>(d =>

@@ -474,7 +474,7 @@ public class EconomyATests : EngineTest
         {
             new MainMenuUiPanel { Panel = mainPanel, isMainPanel = true, AdditionPanels = new List<GameObject>() }
         });
-        var box = MessageBox();
+        var box = MenusScene.MessageBox();
         var rename = Add<WindowRename>(name: "Rename");
         var rotator = Add<RotateWindowsManager>(r =>
         {
@@ -597,7 +597,7 @@ public class EconomyATests : EngineTest
         var inventory = Inventory(ship, plain, painted, gold);
         Add<UpgradesManager>();
         Add<EliteViewer>(e => e.eliteMark = new GameObject("Elite"));
-        var box = MessageBox();
+        var box = MenusScene.MessageBox();
         var viewer = Add<ShopCustomizeViewer>(v =>
         {
             ShopWindow<CamoItemDrawable>(v);

@@ -57,33 +57,6 @@ public static class EconomyBScene
         return SingletonObject<CurrencyManager>.Instance.GetCurrency(type).Value;
     }
 
-    /// <summary>Message box with its window, texts, buttons, input and reward panels.</summary>
-    public static MessageBoxManager MessageBox()
-    {
-        var root = new GameObject("MessageBox");
-        return Add<MessageBoxManager>(root, m =>
-        {
-            m.window = new GameObject("window");
-            m.window.transform.SetParent(root.transform);
-            Transform w = m.window.transform;
-            m.titleText = Child<Text>(w, "title");
-            m.messageText = Child<Text>(w, "message");
-            m.okButton = Child<Button>(w, "ok");
-            m.okButtonText = Child<Text>(w, "okText");
-            m.cancelButton = Child<Button>(w, "cancel");
-            m.cancelButtonText = Child<Text>(w, "cancelText");
-            m.inputPanel = new GameObject("input");
-            m.inputField = Child<InputField>(w, "field");
-            m.inputPlaceholder = Child<Text>(w, "placeholder");
-            m.errorText = Child<Text>(w, "error");
-            m.currencyPanel = new GameObject("currencies");
-            m.currencyDrawables = new[] { Drawable(w, "c0"), Drawable(w, "c1") };
-            m.itemPanel = new GameObject("item");
-            m.itemIcon = Child<Image>(w, "itemIcon");
-            m.itemCountText = Child<Text>(w, "itemCount");
-        });
-    }
-
     public static CurrencyDrawable Drawable(Transform parent, string name)
     {
         var drawable = Child<CurrencyDrawable>(parent, name);

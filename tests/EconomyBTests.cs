@@ -192,7 +192,7 @@ public class EconomyBTests : EngineTest
     {
         Economy();
         SingletonObject<CurrencyManager>.Instance.AddCurrencyValue(CurrencyType.FreeSpin, 1);
-        MessageBox();
+        MenusScene.MessageBox();
         Menu();
         var lucky = Add<IAPItem>("lucky", i => i.IAPKey = "lucky_spin");
         Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { lucky });
@@ -237,7 +237,7 @@ public class EconomyBTests : EngineTest
     public void E16_SpecialPackage_UnpaidGrantsNothingPaidAndVerifiedGrantsPack()
     {
         Economy();
-        MessageBox();
+        MenusScene.MessageBox();
         Menu("RotateWindows");
         Add<PlayerInfo>("Player");
         var rotator = Add<WindowRotator>("Rotator", r => r.packIds = new List<int> { 0 });
@@ -302,7 +302,7 @@ public class EconomyBTests : EngineTest
     static PromoCodesManager PromoScene()
     {
         Economy();
-        MessageBox();
+        MenusScene.MessageBox();
         Add<PlatformBuildSettings>("Platform");
         var gift = Add<PackIAPItem>("gift", p => { p.IAPKey = "gift_pack"; p.promoCode = "GIFTPACK"; p.currencies = new[] { new CurrencyCost(CurrencyType.Hard, 30) }; });
         Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { gift });
@@ -359,7 +359,7 @@ public class EconomyBTests : EngineTest
     public void E18_RewardedVideo_TieredRewardFiveADayRefillAndForcedAd()
     {
         Economy();
-        MessageBox();
+        MenusScene.MessageBox();
         Menu("WindowRewardedAd", "WindowRewardedAdOver");
         Add<AdsManager>("Ads");
         var ads = Add<AdsVideo>("AdsVideo");
@@ -589,7 +589,7 @@ public class EconomyBTests : EngineTest
         Func<LeagueRewardsLogic> start = () =>
         {
             Economy();
-            MessageBox();
+            MenusScene.MessageBox();
             Add<PlayerInfo>("Player").Elo_v2 = 1200;
             Add<SeasonsManager>("Seasons");
             Add<LeaguesManager>("Leagues", l => l.leagues = new List<LeagueSettings> { new LeagueSettings { minElo = 0 }, new LeagueSettings { minElo = 1000 } });
@@ -615,7 +615,7 @@ public class EconomyBTests : EngineTest
     static SantaClaus SantaScene(int soft, int battles)
     {
         Economy(soft: soft);
-        MessageBox();
+        MenusScene.MessageBox();
         Add<Constants>("Constants", c => c.googlePlayUrl = "https://store.example/game");
         Add<JsonSaveLoadManager>("Saves", s => s.additionalSerizableObjects = new[] { SingletonObject<CurrencyManager>.Instance.gameObject });
         Add<PlayerInfo>("Player").AddPlayerStat(PlayerStatsEnum.TotalBattles, battles);
