@@ -31,9 +31,10 @@ public class BattleTests : EngineTest
         Assert.True(me.transform.position.z > 0.1f);
 
         // Past the map radius and heading outward: the ship turns back whatever the rudder says.
+        // Its course has curved right, so the centre lies to its right: the rudder goes hard right.
         SingletonObject<RespawnManager>.Instance.mapRadius = 0.01f;
         Engine.RunFor(1f);
-        Assert.True(Mathf.Abs(boat.currentTurnSpeedRatio - 0.5f) > 0.3f);
+        Assert.True(boat.currentTurnSpeedRatio > 0.8f);
 
         // Terrain ahead: the warning shows.
         SingletonObject<RespawnManager>.Instance.mapRadius = 3000f;
@@ -201,10 +202,13 @@ public class BattleTests : EngineTest
         Fire(s, me, target, 3f);
         Engine.RunFor(1f);
         Assert.Equal(9600f, target.CurrentHp); // AP shell: the critical block behind the hull, x3
-        Fire(s, target, target, 1f);
-        Fire(s, target, target, 3f);
+        Fire(s, me, me, 1f);
+        Fire(s, me, me, 3f);
         Engine.RunFor(1f);
-        Assert.Equal(9600f, target.CurrentHp); // own ship: skipped (and the copy of a remote owner is not Activated)
+        Assert.Equal(10000f, me.CurrentHp); // own ship: skipped
+        Fire(s, target, me, 1f);
+        Engine.RunFor(1f);
+        Assert.Equal(10000f, me.CurrentHp); // the copy of a remote owner's shell is not Activated
     }
 
     [Fact]
