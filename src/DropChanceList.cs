@@ -258,6 +258,7 @@ public class WeightedLootTable : MonoBehaviour
                                                           resultElement.amount * LevelMult *
                                                           SingletonObject<PlayerInfo>.Instance.GetPlayerStat(
                                                               PlayerStatsEnum.Level));
+                    if (resultElement.currencyCost != null) resultElement.currencyCost.cost = resultElement.amount;
                 }
 
                 if (debugOutput)

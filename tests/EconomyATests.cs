@@ -237,10 +237,9 @@ public class EconomyATests : EngineTest
 
         var drop = table.Drop();
         Assert.Equal(20, (int)drop.content[0].amount); // 10 + 10 * 0.5 * level 2
+        int soft = currencies.GetCurrency(CurrencyType.Soft).Value;
         drop.ClaimReward();
-
-        // ClaimReward pays currencyCost, which the level scale leaves at 10 (reported as a slip).
-        Assert.True(currencies.GetCurrency(CurrencyType.Soft).Value > 0);
+        Assert.Equal(soft + 20, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
         var owned = inventory.GetPlayerInfoItem(ship);
         var fittedGun = owned.GetInsideItem(gun);
         Assert.True(fittedGun.isUsed);
