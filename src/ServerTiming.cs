@@ -1,19 +1,17 @@
 using System;
 
 /// <summary>
-/// The game's clock. Stands in for the time server: initialised from this machine's UTC clock
-/// and moving with real time; timeOffset shifts it (e.g. to move past a timer).
+/// The game's clock, read from the time server (a stand-in answering this machine's UTC clock).
 /// </summary>
 public class ServerTiming : SingletonDontDestroy<ServerTiming>
 {
     private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
     public bool isInitilized;
-    public TimeSpan timeOffset;
 
     public DateTime dateTime
     {
-        get { return DateTime.UtcNow + timeOffset; }
+        get { return TimeServer.UtcNow; }
     }
 
     protected override void Awake()

@@ -85,7 +85,7 @@ public class EconomyATests : EngineTest
     [Fact]
     public void E3_Premium_ActivateExtendExpire()
     {
-        var clock = Clock();
+        Clock();
         var manager = Currencies();
         var events = new List<bool>();
         manager.eventPremiumChange += start => events.Add(start);
@@ -97,11 +97,10 @@ public class EconomyATests : EngineTest
         Assert.Equal(new[] { true }, events);
         Assert.InRange(manager.PremiumLeft.TotalDays, 2.99, 3.0);
 
-        clock.timeOffset = TimeSpan.FromDays(3.5);
+        TimeServer.Advance(TimeSpan.FromDays(3.5));
         Assert.False(manager.PremiumIsActive);
         Assert.Equal(0, manager.premiumDaysCount);
 
-        clock.timeOffset = TimeSpan.Zero;
         manager.ActivatePremium(5);
         manager.StopPremium();
         Assert.False(manager.PremiumIsActive);

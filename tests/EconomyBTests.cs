@@ -57,7 +57,7 @@ public class EconomyBTests : EngineTest
         Assert.True(LocalNotification.Notifications.ContainsKey((int)OSNotificationManager.TaskId.dailyReward));
         Assert.Contains("\"daily.currentDay\":\"1\"", ObscuredPrefs.GetString(DailyManager.DailyManagerKey));
 
-        Clock.timeOffset = TimeSpan.FromDays(1);
+        TimeServer.Advance(TimeSpan.FromDays(1));
         Assert.True(daily.CanMultReward());
         daily.ShowADS();
         Engine.Step();
@@ -103,7 +103,7 @@ public class EconomyBTests : EngineTest
         Assert.Equal("ship1_armor", upgrades.CurrentUpgrade.UpgradeKey);
         Assert.Empty(completed);
 
-        Clock.timeOffset = TimeSpan.FromSeconds(61);
+        TimeServer.Advance(TimeSpan.FromSeconds(61));
         Engine.Step();
         Assert.Single(completed);
         Assert.False(upgrades.UpgradeInProcess);
@@ -111,7 +111,7 @@ public class EconomyBTests : EngineTest
 
         // Finished at once: the price is the share of time left (30 of 60 s of 40 hard = 20).
         upgrades.AddUpgradeInProcess(ship, upgrade, cost);
-        Clock.timeOffset += TimeSpan.FromSeconds(30);
+        TimeServer.Advance(TimeSpan.FromSeconds(30));
         var price = upgrades.CurrentUpgrade.AccelerateCost;
         SingletonObject<CurrencyManager>.Instance.SpendCurrencyCost(price);
         upgrades.ComplteCurrentUpgrade();
@@ -387,7 +387,7 @@ public class EconomyBTests : EngineTest
         Assert.NotEqual(string.Empty, button.rewardedAdCooldownText.text);
 
         // The second ad of the day pays the second tier.
-        Clock.timeOffset = TimeSpan.FromSeconds(AdsCooldown.COOLDOWN_SECONDS + 1);
+        TimeServer.Advance(TimeSpan.FromSeconds(AdsCooldown.COOLDOWN_SECONDS + 1));
         button.videoButton.onClick.Invoke();
         button.ShowRewardedAd();
         Engine.Step();
@@ -399,7 +399,7 @@ public class EconomyBTests : EngineTest
         Assert.Equal("WindowRewardedAdOver", CurrentWindow());
 
         // A day after the last refill the count is back to five.
-        Clock.timeOffset += TimeSpan.FromDays(1);
+        TimeServer.Advance(TimeSpan.FromDays(1));
         Engine.RunFor(10.1f);
         Assert.Equal(RewardedVideoButton.STARTING_MAXIMUM_REMAINING_ADS, RewardedVideoButton.RemainingAds);
 
@@ -423,7 +423,7 @@ public class EconomyBTests : EngineTest
         Add<ServerTiming>("Clock");
         Assert.False(AdsCooldown.IsCooldownPassed());
         Assert.StartsWith("00:0", AdsCooldown.GetCooldownAsString());
-        Clock.timeOffset = TimeSpan.FromSeconds(AdsCooldown.COOLDOWN_SECONDS);
+        TimeServer.Advance(TimeSpan.FromSeconds(AdsCooldown.COOLDOWN_SECONDS));
         Assert.True(AdsCooldown.IsCooldownPassed());
     }
 
