@@ -1,9 +1,5 @@
-// Replacement for the Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes): obscured types keep plain values; ObscuredPrefs is a plain file beside PlayerPrefs.
+// Replacement for the Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes): obscured types keep plain values; ObscuredPrefs keeps plain values among the PlayerPrefs.
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Text.Json;
 using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -46,79 +42,18 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override string ToString() { return value.ToString(); }
     }
 
-    /// <summary>Prefs kept in DataFolder/obscuredprefs.json (plain values), written through on every change.</summary>
+    /// <summary>Prefs kept as plain values among the PlayerPrefs, under a prefix of their own; DeleteAll clears all PlayerPrefs, as the toolkit's does.</summary>
     public static class ObscuredPrefs
     {
-        private const string FileName = "obscuredprefs.json";
-        private static Dictionary<string, string> values;
+        private const string Prefix = "obscured.";
 
-        static ObscuredPrefs() { Engine.Resetting += () => values = null; }
+        public static void DeleteAll() { PlayerPrefs.DeleteAll(); }
 
-        private static string FilePath { get { return Path.Combine(Engine.DataFolder, FileName); } }
+        public static void SetInt(string key, int value) { PlayerPrefs.SetInt(Prefix + key, value); }
+        public static int GetInt(string key, int defaultValue) { return PlayerPrefs.GetInt(Prefix + key, defaultValue); }
 
-        private static Dictionary<string, string> Values
-        {
-            get
-            {
-                if (values == null)
-                {
-                    values = File.Exists(FilePath)
-                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
-                        : new Dictionary<string, string>();
-                }
-                return values;
-            }
-        }
-
-        private static void Set(string key, string value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static void Save()
-        {
-            Directory.CreateDirectory(Engine.DataFolder);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
-        }
-
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue)
-        {
-            return Values.TryGetValue(key, out var s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Values.TryGetValue(key, out var s) && float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
-        }
-
-        public static void SetBool(string key, bool value) { SetInt(key, value ? 1 : 0); }
-        public static bool GetBool(string key) { return GetBool(key, false); }
-        public static bool GetBool(string key, bool defaultValue) { return GetInt(key, defaultValue ? 1 : 0) == 1; }
-
-        public static void SetString(string key, string value) { Set(key, value); }
+        public static void SetString(string key, string value) { PlayerPrefs.SetString(Prefix + key, value); }
         public static string GetString(string key) { return GetString(key, string.Empty); }
-        public static string GetString(string key, string defaultValue)
-        {
-            return Values.TryGetValue(key, out var s) ? s : defaultValue;
-        }
+        public static string GetString(string key, string defaultValue) { return PlayerPrefs.GetString(Prefix + key, defaultValue); }
     }
 }

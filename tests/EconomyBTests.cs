@@ -638,6 +638,7 @@ public class EconomyBTests : EngineTest
         Engine.RunFor(1.1f);
         Assert.Null(CloudSave.Read(CloudSaveManager.SaveName));
         Assert.Equal(string.Empty, ObscuredPrefs.GetString(CurrencyManager.CurrencysKey, string.Empty));
+        Assert.Equal(0, SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.TotalBattles)); // the plain prefs go too
         SingletonObject<CurrencyManager>.Instance.AddCurrencyValue(CurrencyType.Hard, 5);
         Assert.Equal(string.Empty, ObscuredPrefs.GetString(CurrencyManager.CurrencysKey, string.Empty));
         Assert.Null(CloudSave.Read(CloudSaveManager.SaveName));
