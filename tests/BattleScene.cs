@@ -37,9 +37,7 @@ public class BattleScene
         Managers = new GameObject("Battle");
         Managers.AddComponent<PhotonView>();
         Managers.AddComponent<RecoveryManager>();
-        var sound = Managers.AddComponent<SoundManager>();
-        sound.oneShotSource = Add<AudioSource>("s1"); sound.oneSource = Add<AudioSource>("s2");
-        sound.musicSource = Add<AudioSource>("s3"); sound.engineSource = Add<AudioSource>("s4");
+        MenusScene.Sound();
         Managers.AddComponent<InventoryManager>().weaponTypes = new InventoryManager.WeaponTypeInfo[0];
         Managers.AddComponent<NetworkManager>().CurrentMode = mode;
         Managers.AddComponent<NetworkObjectManager>();
@@ -104,7 +102,9 @@ public class BattleScene
         Mount(SlotTypes.slot2, 90, new Vector3(8, 2, 0), 45, 135);
         Mount(SlotTypes.slot2, -90, new Vector3(-8, 2, 0), -135, -45);
 
-        Bullet = Add<CannonBullet>("Shell", Prefabs.transform).gameObject;
+        var shell = Add<CannonBullet>("Shell", Prefabs.transform);
+        shell.shipHitEffects = shell.waterHitEffects = shell.terrainHitEffects = new BaseBullet.HitOptions[0];
+        Bullet = shell.gameObject;
         TorpedoShell = Add<TorpedoBullet>("TorpedoShell", Prefabs.transform).gameObject;
         Cannon = Add<MainCannon>("MainCannon", Prefabs.transform);
         Cannon.id = "cannon"; Cannon.equipmentType = EquipmentTypes.MainCannon; Cannon.bulletPrefab = Bullet; Cannon.barrels = 2;

@@ -543,8 +543,10 @@ public class EconomyATests : EngineTest
     {
         Clock();
         var currencies = Currencies(soft: 0, hard: 2000);
-        Add<SoundManager>();
-        Add<MainMenuWindowsBase>(m => m.PanelsList = new List<MainMenuUiPanel>());
+        MenusScene.Sound();
+        var menu = MenusScene.ManagerMenu("IAP Shop");
+        menu.donatePanelManager = Add<PanelManager>(p => p.panels = new[] { new PanelObject { panelHeader = Child<Image>(p, "Header"), panelContent = new GameObject("Hard") } });
+        MenusScene.Wake(menu);
         var exchange = Add<CurrencyExchangeViewer>(v =>
         {
             v.mainViewerObject = new GameObject("ExchangeWindow");
@@ -573,6 +575,7 @@ public class EconomyATests : EngineTest
         Assert.Equal(950, (int)currencies.GetCurrency(CurrencyType.Hard).Value);
         Assert.Equal(10500, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
         Assert.False(exchange.mainViewerObject.activeSelf);
+        Assert.Equal("IAP Shop", menu.GetCurrentPanel().GetPanelId());
     }
 
     [Fact]

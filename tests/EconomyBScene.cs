@@ -35,7 +35,7 @@ public static class EconomyBScene
     {
         Add<ServerTiming>("ServerTiming");
         Add<Settings>("Settings");
-        Add<SoundManager>("SoundManager");
+        MenusScene.Sound();
         return Add<CurrencyManager>("CurrencyManager", c =>
         {
             c.currencies = new List<Currency>

@@ -74,9 +74,10 @@ public class EconomyBTests : EngineTest
         var upgrade = Item<UpgradeItem>("armor");
         var s = ship;
         Add<InventoryManager>("Inventory", i => i.allItems = new List<InventoryItem> { s, upgrade });
-        Add<ShopManager>("Shop", m => m.upgrades = new[]
+        Add<ShopManager>("Shop", m =>
         {
-            new UpgradeShopItem { item = upgrade, upgradeTimeCost = new[] { new UpgradeTimeCost { timeToUpgrade = 60, cost = new CurrencyCost(CurrencyType.Hard, 40) } } }
+            m.ships = new ShipShopItem[0];
+            m.upgrades = new[] { new UpgradeShopItem { item = upgrade, upgradeTimeCost = new[] { new UpgradeTimeCost { timeToUpgrade = 60, cost = new CurrencyCost(CurrencyType.Hard, 40) } } } };
         });
         Add<NotificationManager>("Notifications");
         return upgrade;

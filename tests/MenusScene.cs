@@ -30,6 +30,17 @@ public static class MenusScene
         return component;
     }
 
+    /// <summary>The sound manager with its sources.</summary>
+    public static SoundManager Sound()
+    {
+        var sound = Prepare<SoundManager>("Sound");
+        sound.oneShotSource = Add<AudioSource>("OneShot", sound.transform);
+        sound.oneSource = Add<AudioSource>("One", sound.transform);
+        sound.musicSource = Add<AudioSource>("Music", sound.transform);
+        sound.engineSource = Add<AudioSource>("Engine", sound.transform);
+        return Wake(sound);
+    }
+
     public static MessageBoxManager MessageBox()
     {
         var box = Prepare<MessageBoxManager>("MessageBox");
@@ -74,6 +85,23 @@ public static class MenusScene
         Wake(manager);
         manager.AddCurrencyValue(CurrencyType.Expirience, exp);
         return manager;
+    }
+
+    /// <summary>The hangar's menu manager with the managers its main window reaches.</summary>
+    public static MainMenuWindowsManager ManagerMenu(params string[] windows)
+    {
+        Add<Settings>("Settings");
+        Add<PlayerInfo>("PlayerInfo");
+        Add<Constants>("Constants").gameTag = "ships";
+        Add<InventoryManager>("Inventory");
+        Add<ShipSlotManager>("Slots");
+        var slots = Prepare<ShipSlotViewer>("SlotViewer");
+        slots.slotViews = new ShipSlotViewer.SlotView[0];
+        Wake(slots);
+        Add<Matchmaking>("Matchmaking");
+        var menu = Menu<MainMenuWindowsManager>(windows);
+        menu.topPanel = Go("TopPanel");
+        return menu;
     }
 
     /// <summary>The base menu: a main panel and the given windows, each a panel with a CanvasGroup.</summary>

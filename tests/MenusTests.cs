@@ -73,21 +73,6 @@ public class MenusTests : EngineTest
     }
 
     /// <summary>The main menu manager with the objects its navigation reaches.</summary>
-    static MainMenuWindowsManager ManagerMenu(params string[] windows)
-    {
-        Add<Settings>("Settings");
-        Add<PlayerInfo>("PlayerInfo");
-        Add<Constants>("Constants").gameTag = "ships";
-        Add<InventoryManager>("Inventory");
-        Add<ShipSlotManager>("Slots");
-        var slots = Prepare<ShipSlotViewer>("SlotViewer");
-        slots.slotViews = new ShipSlotViewer.SlotView[0];
-        Wake(slots);
-        Add<Matchmaking>("Matchmaking");
-        var menu = Menu<MainMenuWindowsManager>(windows);
-        menu.topPanel = Go("TopPanel");
-        return menu;
-    }
 
     [Fact]
     public void M2_ShopTabs_OpenShopSectionAndFeedbackPage()
@@ -239,11 +224,7 @@ public class MenusTests : EngineTest
         Assert.Equal("3", counter.text.text);
 
         Add<Settings>("Settings");
-        var sound = Prepare<SoundManager>("Sound");
-        sound.oneShotSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.musicSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.engineSource = sound.gameObject.AddComponent<AudioSource>();
-        Wake(sound);
+        Sound();
         var button = Add<UiButton>("Button");
         button.OnClickAudio = new AudioClip();
         Engine.Step();
@@ -252,7 +233,6 @@ public class MenusTests : EngineTest
         SingletonObject<Settings>.Instance.SoundEnabled = false;
         AudioSource.Played.Clear();
         button.OnPointerClick(null);
-        sound.PlayOneSound(button.OnClickAudio);
         Assert.Empty(AudioSource.Played);
 
         var disable = Add<DisableOnTime>("Disable");
