@@ -18,7 +18,6 @@ public class BaseNetworkPlayer : Photon.MonoBehaviour
 
     public ShipInventoryItem CurrentShip { get; protected set; }
     public float LastShootTime { get; protected set; }
-    public BaseNetworkPlayer LastKiller { get; protected set; }
 
     protected virtual void Awake()
     {
@@ -96,7 +95,6 @@ public class BaseNetworkPlayer : Photon.MonoBehaviour
     protected void Die(BaseNetworkPlayer killer)
     {
         isLife = false;
-        LastKiller = killer;
         LogManager.Instance.Draw(LogMessageTypeEnum.Kill, killer, this);
         OnDie();
     }

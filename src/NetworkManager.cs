@@ -5,9 +5,6 @@ using UnityEngine;
 /// <summary>Players in the battle room, the local one among them, and the room's game mode.</summary>
 public class NetworkManager : SingletonObject<NetworkManager>
 {
-    /// <summary>Room property holding the mode as an int (as the room browser reads it).</summary>
-    public const string ModeKey = "C1";
-
     public List<BaseNetworkPlayer> Players = new List<BaseNetworkPlayer>();
     public BaseNetworkPlayer LocalPlayer;
     public GameModeEnum CurrentMode = GameModeEnum.TeamDeathmatch;
@@ -20,7 +17,7 @@ public class NetworkManager : SingletonObject<NetworkManager>
         // The room created by the menus carries the mode; without a room the inspector value stays.
         if (PhotonNetwork.room != null)
         {
-            CurrentMode = (GameModeEnum)PhotonNetwork.room.CustomProperties.GetValue<int>(ModeKey, (int)CurrentMode);
+            CurrentMode = (GameModeEnum)PhotonNetwork.room.CustomProperties.GetValue<int>(ServerGameSettings.ModeKey, (int)CurrentMode);
         }
     }
 
