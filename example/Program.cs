@@ -16,9 +16,11 @@ public static class Program
         SceneManager.LoadScene("Hangar");
         if (tutorial)
         {
-            // The player presses the welcome window's start button: the game makes the tutorial room and loads its scene.
-            Engine.Step();
-            SingletonObject<WelcomeScreenViewer>.Instance.tutorialWelcomeWindow.GetComponentInChildren<Button>(true).onClick.Invoke();
+            // Once the welcome window is up (on a first start, after the benchmark), the player presses its start
+            // button: the game makes the tutorial room and loads its scene.
+            var welcome = SingletonObject<WelcomeScreenViewer>.Instance.tutorialWelcomeWindow;
+            while (!welcome.activeInHierarchy && Time.time < 10f) Engine.Step();
+            welcome.GetComponentInChildren<Button>(true).onClick.Invoke();
             Input.SetAxis("Vertical", 1f); // full ahead
         }
         float seconds = tutorial ? 60f : 10f;

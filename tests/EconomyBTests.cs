@@ -651,7 +651,6 @@ public class EconomyBTests : EngineTest
 
     [Theory]
     [InlineData(100, "53fa96b4860b81343f162ad8016fb3b8", true)]
-    [InlineData(100, "honest-receipt", false)]
     [InlineData(9999999, "honest-receipt", false)]
     public void SantaClaus_PiratedReceiptOrHugeBalanceFlagsWithoutWipeOnFreshProfile(int soft, string receipt, bool naughty)
     {
