@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static MenusScene;
 
 /// <summary>Builds the battle scene objects as the scene file would: managers, ship and weapon prefabs, players.</summary>
 public class BattleScene
@@ -12,13 +13,6 @@ public class BattleScene
     public Torpedo Torp;
     public GameObject Bullet, TorpedoShell, Explosion;
     public Text ChatInput;
-
-    public static T Add<T>(string name, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
-    }
 
     public BattleScene(GameModeEnum mode = GameModeEnum.TeamDeathmatch)
     {

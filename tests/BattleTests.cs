@@ -9,7 +9,7 @@ public class BattleTests : EngineTest
 
     static BoxCollider Terrain(Vector3 pos, Vector3 size)
     {
-        var t = BattleScene.Add<BoxCollider>("Terrain");
+        var t = MenusScene.Add<BoxCollider>("Terrain");
         t.gameObject.layer = LayerMask.NameToLayer("Terrain");
         t.size = size;
         t.transform.position = pos;
@@ -111,7 +111,7 @@ public class BattleTests : EngineTest
     public void B4_Ballistic_ElevationFromDistanceMainOneGunSubsBarrageAndBearingCount()
     {
         var s = new BattleScene();
-        var sub = BattleScene.Add<Subcaliber>("Subcaliber");
+        var sub = MenusScene.Add<Subcaliber>("Subcaliber");
         s.Buttons();
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var ec = me.GetComponent<EquipmentController>();
@@ -253,13 +253,13 @@ public class BattleTests : EngineTest
     public void B8_CapturePoint_MeterOwnerScoreAndEvent()
     {
         var s = new BattleScene();
-        var manager = BattleScene.Add<CheckPointManager>("Points");
-        manager.blueScoreText = BattleScene.Add<Text>("blue");
-        manager.redScoreText = BattleScene.Add<Text>("red");
+        var manager = MenusScene.Add<CheckPointManager>("Points");
+        manager.blueScoreText = MenusScene.Add<Text>("blue");
+        manager.redScoreText = MenusScene.Add<Text>("red");
         manager.fillPanel = new GameObject("fill");
-        manager.fillImage = BattleScene.Add<Image>("fillImage");
+        manager.fillImage = MenusScene.Add<Image>("fillImage");
         var map = s.Managers.AddComponent<MiniMap>();
-        map.pointDecals = new[] { BattleScene.Add<Image>("decal") };
+        map.pointDecals = new[] { MenusScene.Add<Image>("decal") };
         SignalParams raised = null;
         SingletonObject<GameEventManager>.Instance.OnGameEvent += (type, p) => raised = p;
         var me = s.Player(1, TeamEnum.Blue, new Vector3(0, 0, 0));
@@ -271,7 +271,7 @@ public class BattleTests : EngineTest
         point.PointGameMode = GameModeEnum.TeamDeathmatch;
         point.CheckPointMark = new GameObject("mark");
         point.CheckPointMark.AddComponent<UIAnimationAlpha>();
-        BattleScene.Add<Image>("icon", point.CheckPointMark.transform);
+        MenusScene.Add<Image>("icon", point.CheckPointMark.transform);
         go.transform.position = new Vector3(0, 0, 50);
 
         Engine.RunFor(5.5f);
@@ -314,12 +314,12 @@ public class BattleTests : EngineTest
     public void B10_HpBar_OffScreenArrow_CameraFollow()
     {
         var s = new BattleScene();
-        var bar = BattleScene.Add<HpBar>("HpBar");
-        bar.parentObject = BattleScene.Add<Image>("back");
-        bar.filImage = BattleScene.Add<Image>("fill");
-        bar.hpText = BattleScene.Add<Text>("hp");
+        var bar = MenusScene.Add<HpBar>("HpBar");
+        bar.parentObject = MenusScene.Add<Image>("back");
+        bar.filImage = MenusScene.Add<Image>("fill");
+        bar.hpText = MenusScene.Add<Text>("hp");
         bar.types = new HpBar.HpBarTypes[0];
-        var arrow = BattleScene.Add<OffScreenTarget>("Offscreen");
+        var arrow = MenusScene.Add<OffScreenTarget>("Offscreen");
         arrow.Arrow = new GameObject("arrow");
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var enemy = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
@@ -350,7 +350,7 @@ public class BattleTests : EngineTest
     public void B11_Hud_StartsHiddenShownAndHiddenOnCall()
     {
         var s = new BattleScene();
-        var ui = BattleScene.Add<UIElementsViewer>("HUD");
+        var ui = MenusScene.Add<UIElementsViewer>("HUD");
         foreach (var f in typeof(UIElementsViewer).GetFields().Where(f => f.FieldType == typeof(GameObject)))
             f.SetValue(ui, new GameObject(f.Name));
         var special = s.Managers.AddComponent<SpecialUIElementsManager>();

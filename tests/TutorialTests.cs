@@ -30,9 +30,9 @@ public class TutorialTests : EngineTest
 
     static MessageController Messages(params TutorialMessage[] list)
     {
-        var briefing = BattleScene.Add<BriefingLogic>("Briefing");
+        var briefing = MenusScene.Add<BriefingLogic>("Briefing");
         briefing.panel = new GameObject("panel");
-        briefing.text = BattleScene.Add<Text>("text").gameObject.AddComponent<UIAnimationTypewriter>();
+        briefing.text = MenusScene.Add<Text>("text").gameObject.AddComponent<UIAnimationTypewriter>();
         var go = new GameObject("Messages");
         go.SetActive(false);
         var messages = go.AddComponent<MessageController>();
@@ -45,7 +45,7 @@ public class TutorialTests : EngineTest
     static TutorialQuestController Quest()
     {
         var quest = Wired<TutorialQuestController>();
-        quest.Stars = Enumerable.Range(0, 5).Select(i => BattleScene.Add<Image>("star" + i)).ToArray();
+        quest.Stars = Enumerable.Range(0, 5).Select(i => MenusScene.Add<Image>("star" + i)).ToArray();
         return quest;
     }
 
@@ -54,7 +54,7 @@ public class TutorialTests : EngineTest
     {
         new GameObject("Constants").AddComponent<Constants>();
         new GameObject("Matchmaking").AddComponent<Matchmaking>();
-        var ship = BattleScene.Add<ShipInventoryItem>("Ship");
+        var ship = MenusScene.Add<ShipInventoryItem>("Ship");
         var inventory = new GameObject("Inventory").AddComponent<InventoryManager>();
         inventory.AddPlayerItem(ship);
         inventory.SetCurrentShip(ship);
@@ -73,7 +73,7 @@ public class TutorialTests : EngineTest
     public void T2_TutorialShip_SpawnedOnceLocalPlayerExists()
     {
         var s = new BattleScene(GameModeEnum.Tutorial);
-        var tutorial = BattleScene.Add<TutorialController>("Tutorial");
+        var tutorial = MenusScene.Add<TutorialController>("Tutorial");
         tutorial.ShipSlots.Add(new TutorialShipSlot { ShipInventoryItemPrefab = s.Ship, ContainsInventoryItems = new InventoryItem[] { s.Cannon, s.Torp }, SlotNumberList = new[] { 0, 2 } });
         s.Managers.AddComponent<StrategicMap>().panel = new GameObject("map");
         Engine.RunFor(1f);
@@ -123,7 +123,7 @@ public class TutorialTests : EngineTest
         currencyObject.SetActive(true);
         Wired<MessageBoxManager>();
         new GameObject("Scenes").AddComponent<Bralavik.SceneManager>();
-        var arrow = BattleScene.Add<OffScreenTarget>("Offscreen");
+        var arrow = MenusScene.Add<OffScreenTarget>("Offscreen");
         arrow.Arrow = new GameObject("arrow");
         var quest = Quest();
         var messages = Messages(Msg("go", waitFor: "CheckPoint1"), Msg("shoot", waitFor: "FirstTargetDestroyed"), Msg("capture", waitFor: "CaptureCheckPoint"), Msg("end", timed: true, next: false));
@@ -188,7 +188,7 @@ public class TutorialTests : EngineTest
     [InlineData(500f, 5f, 3, 270f)]    // bottom edge
     public void T6_TutorialArrow_PointsFromNearestEdge(float x, float y, int edge, float roll)
     {
-        var arrow = BattleScene.Add<TutorialAutoArrow>("Arrow");
+        var arrow = MenusScene.Add<TutorialAutoArrow>("Arrow");
         arrow.TutorialArrowGO = new GameObject("arrow");
         arrow.WidthOffset = 50f;
         arrow.ShowArrow(new Vector3(x, y, 0));
