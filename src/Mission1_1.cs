@@ -138,28 +138,27 @@ public class Mission1_1 : MissionEvents
 		}
 		if (WaitingFor == "CheckPoint2" && Event == "CheckPoint2")
 		{
-			MessageController.Instance.EndTuttorialEvent();
-
 			setActiveCheckPoint(1, false);
+			MessageController.Instance.EndTuttorialEvent();
 			AnalyticEvent();
 		}
 
 		if (WaitingFor == "FirstTargetDestroyed" && Event == "FirstTargetDestroyed")
 		{
-			MessageController.Instance.EndTuttorialEvent();
 			OffScreenTarget.Instance.setTarget(null);
+			MessageController.Instance.EndTuttorialEvent();
 			AnalyticEvent();
 		}
 		if (WaitingFor == "SecondTargetDestroyed" && Event == "SecondTargetDestroyed")
 		{
-			MessageController.Instance.EndTuttorialEvent();
 			OffScreenTarget.Instance.setTarget(null);
+			MessageController.Instance.EndTuttorialEvent();
 			AnalyticEvent();
 		}
 		if (WaitingFor == "ThirdTargetDestroyed" && Event == "ThirdTargetDestroyed")
 		{
-			MessageController.Instance.EndTuttorialEvent();
 			OffScreenTarget.Instance.setTarget(null);
+			MessageController.Instance.EndTuttorialEvent();
 			AnalyticEvent();
 		}
 

@@ -126,19 +126,24 @@ public class TutorialTests : EngineTest
         var arrow = MenusScene.Add<OffScreenTarget>("Offscreen");
         arrow.Arrow = new GameObject("arrow");
         var quest = Quest();
-        var messages = Messages(Msg("go", waitFor: "CheckPoint1"), Msg("shoot", waitFor: "FirstTargetDestroyed"), Msg("capture", waitFor: "CaptureCheckPoint"), Msg("end", timed: true, next: false));
+        var shoot = Msg("shoot", waitFor: "FirstTargetDestroyed");
+        var capture = Msg("capture", waitFor: "CaptureCheckPoint");
+        var messages = Messages(Msg("go", waitFor: "CheckPoint1"), Msg("next", waitFor: "CheckPoint2"), shoot, capture, Msg("end", timed: true, next: false));
         var go = new GameObject("Mission");
         go.SetActive(false);
         var mission = go.AddComponent<Mission1_1>();
         mission.CheckPointsList = new[] { new GameObject("cp1").transform, new GameObject("cp2").transform };
-        mission.CheckPointsList[0].position = new Vector3(0, 0, 150);
+        mission.CheckPointsList[0].position = new Vector3(0, 0, 400);
         mission.CheckPointsList[1].position = new Vector3(0, 0, 3000);
         mission.CheckPointsList[1].gameObject.SetActive(false);
         mission.CheckPoint = new GameObject("capture");
         mission.BotPrefabList = new[] { s.BotPrefab().gameObject };
+        shoot.triggerEvent.AddListener(() => mission.spawnBotClose(0));
+        capture.triggerEvent.AddListener(mission.CheckPointSetActive);
         go.SetActive(true);
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
-        messages.ShowMessage();
+        Engine.RunFor(5.1f); // the quest's intro shows the first step
+        me.transform.position = mission.CheckPointsList[0].position;
         Engine.Step();
         // In range of checkpoint 1: event done, next step, star, checkpoint 2 shown.
         Assert.Equal(1, messages.CurrentTutorialStep);
@@ -146,18 +151,24 @@ public class TutorialTests : EngineTest
         Assert.False(mission.CheckPoint.activeSelf);
         Assert.Equal(2, quest.GetHardReward());
 
-        mission.spawnBotClose(0);
+        // Checkpoint 2 reached: the next step spawns the bot, and the arrow points at it.
+        me.transform.position = mission.CheckPointsList[1].position;
+        Engine.Step();
+        Assert.Equal(2, messages.CurrentTutorialStep);
+        var target = typeof(OffScreenTarget).GetField("target", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         var bot = UnityEngine.Object.FindObjectsOfType<BaseBotNetWork>().Single();
+        Assert.Equal(bot.transform, target.GetValue(arrow));
         Assert.Equal(2500f, bot.MaxHp); // a quarter of 10000
         bot.TakeDamage(2500f, me);
         Engine.RunFor(6f);
-        Assert.Equal(2, messages.CurrentTutorialStep);
+        Assert.Equal(3, messages.CurrentTutorialStep);
         Assert.True(bot == null);
+        Assert.Equal(mission.CheckPoint.transform, target.GetValue(arrow));
 
         // The local player's capture reaches the mission through the game events.
         SingletonObject<GameEventManager>.Instance.RaiseEvent(GameEventTypeEnum.LocalPlayerCapture, new SignalCaptureParams { shipId = "ship" });
         Engine.Step();
-        Assert.Equal(3, messages.CurrentTutorialStep);
+        Assert.Equal(4, messages.CurrentTutorialStep);
 
         int hard = (int)currency.GetCurrency(CurrencyType.Hard).Value;
         int reward = quest.GetHardReward();
