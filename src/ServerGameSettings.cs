@@ -33,7 +33,10 @@ public static class ServerGameSettings
         };
         // A test match (the tutorial) is played alone when there is no server connection.
         if (SingletonObject<Matchmaking>.Instance.TestMode && PhotonNetwork.connectionState == ConnectionState.Disconnected)
+        {
+            PhotonNetwork.player.NickName = SingletonObject<PlayerInfo>.Instance.PlayerName;
             PhotonNetwork.offlineMode = true;
+        }
         return PhotonNetwork.CreateRoom(roomName, options,
             new TypedLobby(SingletonDontDestroy<Constants>.Instance.gameName, LobbyType.SqlLobby));
     }

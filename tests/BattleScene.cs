@@ -158,7 +158,7 @@ public class BattleScene
         var body = go.AddComponent<Rigidbody>();
         var player = go.AddComponent<BaseNetworkPlayer>();
         player.Team = team;
-        player.NickName = "P" + owner;
+        if (owner != 1) player.NickName = "P" + owner; // the own name comes from the connection
         var ec = go.AddComponent<EquipmentController>();
         ec.torpedoSight = new GameObject("sight");
         var avatar = go.AddComponent<BoatAvatar>();

@@ -292,19 +292,21 @@ public class BattleTests : EngineTest
     public void B9_Chat_MessageToAllAndKillFeed()
     {
         var s = new BattleScene();
+        new GameObject("Info").AddComponent<PlayerInfo>().PlayerName = "Captain";
+        new GameObject("Connector").AddComponent<MainMenuConnector>().JoinPhotonAndExecute(() => { });
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var enemy = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
         var chat = ChatController.Instance;
         chat.inputField.text = "hello";
         chat.SendChatMessage();
         var lines = chat.messageLayer.GetComponentsInChildren<Text>();
-        Assert.Equal("P1: hello", lines.Single().text);
+        Assert.Equal("Captain: hello", lines.Single().text);
         Assert.Equal(SingletonObject<HudManager>.Instance.alliesColor, lines.Single().color);
         Assert.Equal(string.Empty, chat.inputField.text);
 
         enemy.TakeDamage(20000f, me);
         var kill = chat.messageLayer.GetComponentsInChildren<Text>().Last();
-        Assert.Contains("P1", kill.text);
+        Assert.Contains("Captain", kill.text);
         Assert.Contains("P2", kill.text);
         Engine.RunFor(7.5f);
         Assert.Empty(chat.messageLayer.GetComponentsInChildren<Text>());
@@ -321,10 +323,9 @@ public class BattleTests : EngineTest
         bar.types = new HpBar.HpBarTypes[0];
         var arrow = MenusScene.Add<OffScreenTarget>("Offscreen");
         arrow.Arrow = new GameObject("arrow");
+        s.Camera.AddComponent<SmoothFollow>();
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var enemy = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
-        var follow = s.Camera.AddComponent<SmoothFollow>();
-        follow.target = me.transform;
 
         me.TakeDamage(2500f, enemy);
         Engine.Step();

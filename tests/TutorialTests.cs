@@ -54,6 +54,7 @@ public class TutorialTests : EngineTest
     {
         new GameObject("Constants").AddComponent<Constants>();
         new GameObject("Matchmaking").AddComponent<Matchmaking>();
+        new GameObject("PlayerInfo").AddComponent<PlayerInfo>();
         var ship = MenusScene.Add<ShipInventoryItem>("Ship");
         var inventory = new GameObject("Inventory").AddComponent<InventoryManager>();
         inventory.AddPlayerItem(ship);
@@ -64,6 +65,7 @@ public class TutorialTests : EngineTest
         Engine.Step();
         Assert.True(SingletonObject<Matchmaking>.Instance.TestMode);
         Assert.NotNull(PhotonNetwork.room);
+        Assert.Equal(SingletonObject<PlayerInfo>.Instance.PlayerName, PhotonNetwork.player.NickName);
         Assert.Equal((int)GameModeEnum.Tutorial, PhotonNetwork.room.CustomProperties[ServerGameSettings.ModeKey]);
         // The battle scene's network manager takes the room's mode.
         Assert.Equal(GameModeEnum.Tutorial, new GameObject("Net").AddComponent<NetworkManager>().CurrentMode);
