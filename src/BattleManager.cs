@@ -47,6 +47,7 @@ public class BattleManager : SingletonObject<BattleManager>
             return;
         }
         ExitInProgress = true;
+        RotateWindowsManager.firstInit = false;
         NetworkObjectManager.instance.destroyAllBulletsOnUpdate = true;
         PhotonNetwork.LeaveRoom();
         SingletonObject<Bralavik.SceneManager>.Instance.LoadMainMenu();

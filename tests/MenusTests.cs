@@ -277,6 +277,7 @@ public class MenusTests : EngineTest
         var fps = Add<FPSDisplay>("Fps");
         Engine.RunFor(3f);
         Assert.InRange(fps.GetFPS(), 50, 60);
+        Assert.Equal(string.Format("v {0}. {1:0.} fps", Application.version, fps.GetFPS()), GUI.lastLabel);
     }
 
     /// <summary>Season rows as other players' clients upload them.</summary>

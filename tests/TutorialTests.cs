@@ -179,6 +179,7 @@ public class TutorialTests : EngineTest
         SingletonObject<MessageBoxManager>.Instance.OkButton();
         Assert.Equal(hard + reward, (int)currency.GetCurrency(CurrencyType.Hard).Value);
         Assert.True(BattleManager.ExitInProgress);
+        Assert.False(RotateWindowsManager.firstInit); // back in the menu, the battle-exit promo windows are offered
     }
 
     [Fact]

@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public static event Action Resetting;
 
-        /// <summary>One frame: Start, FixedUpdate steps, Update, coroutines and Invoke, LateUpdate, end-of-frame coroutines, deferred Destroy, scene load.</summary>
+        /// <summary>One frame: Start, FixedUpdate steps, Update, coroutines and Invoke, LateUpdate, OnGUI, end-of-frame coroutines, deferred Destroy, scene load.</summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
             inStep = true;
@@ -64,6 +64,7 @@ namespace UnityEngine
                 Resume(WaitKind.Frame);
                 RunInvokes();
                 Broadcast("LateUpdate", true);
+                Broadcast("OnGUI", true);
                 Resume(WaitKind.EndOfFrame);
                 var due = pendingDestroy.FindAll(p => p.time <= Time.time);
                 pendingDestroy.RemoveAll(p => p.time <= Time.time);

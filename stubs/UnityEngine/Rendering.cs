@@ -197,8 +197,13 @@ namespace UnityEngine
         public int fontSize;
     }
 
+    /// <summary>Draws nothing; keeps the text of the last label drawn so it can be read.</summary>
     public static class GUI
     {
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static string lastLabel { get; private set; }
+
+        static GUI() { Engine.Resetting += () => lastLabel = null; }
+
+        public static void Label(Rect position, string text, GUIStyle style) { lastLabel = text; }
     }
 }
