@@ -423,6 +423,12 @@ public class EconomyATests : EngineTest
         Assert.Equal(100, (int)currencies.GetCurrency(CurrencyType.Soft).Value);
         Assert.Equal(2, currencies.premiumDaysCount);
         Assert.False(saves.LoadDataFromJson(""));
+
+        // Accepting the terms, as on a new device, loads the cloud save.
+        BralaVik.SaveCloud.CloudSaveManager.CreateNewSave();
+        currencies.premiumDaysCount = 0;
+        Add<AgreementUI>(a => a.tosWindow = new GameObject("Tos")).AcceptToS();
+        Assert.Equal(2, currencies.premiumDaysCount);
     }
 
     [Fact]

@@ -495,10 +495,6 @@ public class EconomyBTests : EngineTest
         Assert.Equal(2, Balance(CurrencyType.Soft));
         Assert.False(shipAch.CanTakeReward());
         Assert.Equal(5, (int)shipAch.GetCurrentLevel().progressValueToUnlock);
-        var saved = manager.GetAchievementsInDictonary().Single(s => s.id == 1);
-        var restored = new AchievementBase(saved, ships);
-        Assert.Equal(2, restored.GetCounter());
-        Assert.Equal(1, restored.GetCompleteTimes());
 
         // A battle started from the hangar resets unfinished one-battle progress.
         manager.GetOrCreateAchievement(battle).ResetCounter();
@@ -507,6 +503,13 @@ public class EconomyBTests : EngineTest
         SceneManager.LoadScene("Battle");
         Assert.Equal(0, manager.GetAchievement(battle).GetCounter());
         Assert.Equal(3, manager.GetAchievement(ships).GetCounter());
+
+        // The progress is saved and loaded back on the next start.
+        Engine.Reset();
+        manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { battle, ships, untouched });
+        Assert.Equal(3, manager.GetAchievement(ships).GetCounter());
+        Assert.Equal(1, manager.GetAchievement(ships).GetCompleteTimes());
+        Assert.Null(manager.GetAchievement(untouched));
     }
 
     [Fact]

@@ -174,13 +174,16 @@ namespace Achievements
         }
 
         /// <summary>
-        /// With SantaClaus.HidePresents set, nothing is marked saved and no cloud save starts, so
-        /// the changes stay pending for the next call.
+        /// Writes the progress under SAVESTRING. With SantaClaus.HidePresents set, nothing is
+        /// written or marked saved and no cloud save starts, so the changes stay pending for the next call.
         /// </summary>
         public virtual void Save() {
             if (SantaClaus.HidePresents) return;
             foreach (var acc in Achievements.Values)
                 acc.Saved();
+            var writer = new System.IO.StringWriter();
+            new XmlSerializer(typeof(SimpledAchievementBase[])).Serialize(writer, GetAchievementsInDictonary().ToArray());
+            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString(SAVESTRING, writer.ToString());
 
             Debug.LogWarning("<color=green>Saved " + Achievements.Count + " achievements</color>");
 
@@ -193,13 +196,13 @@ namespace Achievements
         }
 
         protected virtual SimpledAchievementBase[] LoadList() {
-            return null;
+            var reader = new System.IO.StringReader(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(SAVESTRING));
+            return (SimpledAchievementBase[])new XmlSerializer(typeof(SimpledAchievementBase[])).Deserialize(reader);
         }
 
         /// <summary>
         /// Returns early and keeps the in-memory progress when neither plain nor obscured prefs
-        /// hold a save; otherwise it clears progress and rebuilds it from LoadList, which returns
-        /// null in this class.
+        /// hold a save; otherwise it clears progress and rebuilds it from LoadList.
         /// </summary>
         public void Load()
         {
