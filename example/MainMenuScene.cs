@@ -9,9 +9,11 @@ public static class MainMenuScene
 {
     public static void Build()
     {
-        // Kept across scenes (SingletonDontDestroy): a second copy on reload removes itself.
+        // Kept across scenes (SingletonDontDestroy, SingletonPersistent): a second copy on reload removes itself.
         Add<ServerTiming>("ServerTiming");
         Add<Constants>("Constants", c => c.gameName = "Naval battle");
+        Add<AdsManager>("AdsManager");
+        Add<WindowRotator>("WindowRotator");
 
         Add<Settings>("Settings");
         Add<SoundManager>("SoundManager", s => { Sound(s); s.mainMusic = new AudioClip { name = "MainTheme" }; });
@@ -28,7 +30,7 @@ public static class MainMenuScene
         });
         Add<AchievementsManager>("AchievementsManager", a => a.achievementsBank = new List<AchievementTemplate>
         {
-            new AchievementTemplate { id = 1, name = "FirstBattle", localizeNameKey = "achievements/FIRST_BATTLE", signalType = 1,
+            new AchievementTemplate { id = 1, name = "FirstBattle", localizeNameKey = "achievements/FIRST_BATTLE", signalType = (int)GameEventTypeEnum.LocalPlayerCapture,
                 progressionConfigs = { new AchievementTemplate.ProgressionConfig { progressValueToUnlock = 1, reward = new CurrencyCost(CurrencyType.Hard, 5) } } },
         });
         Add<MessageBoxManager>("MessageBox", MessageBox);

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using static Program;
 
-/// <summary>The tutorial battle scene: battle managers, ship and player prefabs, the tutorial mission and briefing.</summary>
+/// <summary>The tutorial battle scene: battle managers and HUD, ship and player prefabs, the tutorial mission and briefing.</summary>
 public static class TutorialScene
 {
     public static void Build()
@@ -39,22 +39,44 @@ public static class TutorialScene
 
         var cannon = Child<MainCannon>(prefabs, "MainCannon");
         cannon.id = "cannon_main"; cannon.equipmentType = EquipmentTypes.MainCannon; cannon.barrels = 2;
-        cannon.bulletPrefab = Child<CannonBullet>(prefabs, "Shell").gameObject;
+        var shell = Child<CannonBullet>(prefabs, "Shell");
+        shell.shipHitEffects = shell.waterHitEffects = shell.terrainHitEffects = new BaseBullet.HitOptions[0];
+        cannon.bulletPrefab = shell.gameObject;
 
         // Player prefab, made by the network manager once the scene starts.
         var player = Go("Player", prefabs);
-        player.AddComponent<PhotonView>();
+        var view = player.AddComponent<PhotonView>();
         var body = player.AddComponent<Rigidbody>();
+        body.useGravity = false; body.drag = 1f;
         player.AddComponent<BaseNetworkPlayer>().Team = TeamEnum.Blue;
         player.AddComponent<EquipmentController>().torpedoSight = Go("TorpedoSight", player.transform);
         var avatar = player.AddComponent<BoatAvatar>();
         avatar.rbody = body;
+        avatar.TerrainLayer = LayerMask.GetMask("Terrain");
+        view.ObservedComponents.Add(avatar);
         avatar.visualMoveVector = Child<VisualMoveVector>(player.transform, "MoveVector");
         avatar.visualMoveVector.arrow = Go("Arrow", avatar.visualMoveVector).transform;
 
         var bot = Child<BaseBotNetWork>(prefabs, "Target");
         bot.gameObject.AddComponent<PhotonView>();
         bot.ship = ship; bot.NickName = "Target";
+
+        // Battle HUD: fire buttons, one per weapon slot.
+        var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
+        var buttonsFire = Go("ButtonsFire", canvas);
+        buttonsFire.transform.position = new Vector3(1700, 200, 0);
+        var fire = new ShootButton[3];
+        for (int i = 0; i < 3; i++)
+        {
+            fire[i] = Add<ShootButton>("Fire" + i, b =>
+            {
+                b.gameObject.AddComponent<Image>();
+                b.slot = i;
+                b.button = b.gameObject.AddComponent<Button>();
+                b.button.onClick.AddListener(b.OnButton);
+                b.reloadImage = Child<Image>(b, "Reload"); b.pictogram = Child<Image>(b, "Icon"); b.SubCanonCountText = Child<Text>(b, "Count");
+            }, buttonsFire.transform);
+        }
 
         // Battle managers.
         Add<Settings>("Settings");
@@ -64,9 +86,10 @@ public static class TutorialScene
         Add<Bralavik.SceneManager>("SceneManager", s => s.mainMenuSceneName = "Hangar");
         Add<InventoryManager>("InventoryManager", m => m.weaponTypes = new InventoryManager.WeaponTypeInfo[0]);
         Add<NetworkManager>("NetworkManager", n => n.playerPrefab = player);
-        Add<NetworkObjectManager>("NetworkObjectManager");
-        Add<BattleManager>("BattleManager", b => b.collisionWarning = Go("CollisionWarning", b, false));
-        Add<RespawnManager>("RespawnManager", r =>
+        Add<NetworkObjectManager>("NetworkObjectManager", n => n.gameObject.AddComponent<PhotonView>());
+        Add<BattleManager>("BattleManager", b => { b.collisionWarning = Go("CollisionWarning", b, false); b.shootButtons = fire; });
+        Add<RecoveryManager>("RecoveryManager");
+        var respawn = Add<RespawnManager>("RespawnManager", r =>
         {
             foreach (var team in new[] { TeamEnum.Blue, TeamEnum.Red })
             {
@@ -76,8 +99,12 @@ public static class TutorialScene
                 r.points.Add(point);
             }
         });
+        var follow = camera.AddComponent<SmoothFollow>();
+        follow.target = respawn.points[0].transform; follow.distance = 200f; follow.height = 100f;
         Add<CameraControl>("CameraControl", c => c.centerPoint = Go("Center", c).transform);
         Add<InputController>("InputController");
+        Add<SniperZoom>("SniperZoom", z => z.overlay = Go("Scope", z, false));
+        Add<MainCannonAimingHUD>("MainCannonAimingHUD");
         Add<Speedometer>("Speedometer", s => { s.speedText = Child<Text>(s, "Speed"); s.speedFill = Child<Image>(s, "Fill"); s.throttleFill = Child<Image>(s, "Throttle"); });
         Add<HudManager>("HudManager", h =>
         {
@@ -90,6 +117,25 @@ public static class TutorialScene
                 h.reloadBars[i].timerCounter = Child<Text>(h.reloadBars[i], "Timer");
             }
         });
+        Add<HpBar>("HpBar", h =>
+        {
+            h.parentObject = Child<Image>(h, "Back"); h.filImage = Child<Image>(h.parentObject, "Fill"); h.hpText = Child<Text>(h.parentObject, "Hp");
+            h.types = new HpBar.HpBarTypes[0];
+        }, canvas);
+        var hud = Add<UIElementsViewer>("HUD", u =>
+        {
+            u.PointScorePanel = Go("PointScore", u); u.ShipControls = Go("ShipControls", u); u.Map = Go("Map", u); u.PointPanel = Go("PointPanel", u);
+            u.SniperButton = Go("SniperButton", u); u.ShipPanel = Go("ShipPanel", u); u.PlayerInfoPanel = Go("PlayerInfo", u); u.BriefingPanel = Go("BriefingPanel", u);
+            u.ButtonsFire = buttonsFire; u.ShootButton = fire[0].gameObject; u.ShootButton1 = fire[1].gameObject; u.ShootButton2 = fire[2].gameObject;
+        }, canvas);
+        Add<Achievements.AchievementsOverlay>("AchievementsOverlay", o =>
+        {
+            var popup = Go("AchievementPopup", prefabs).transform;
+            popup.gameObject.AddComponent<CanvasGroup>();
+            Child<Image>(popup, "Icon"); Child<Text>(popup, "UnlockedTitle"); Child<Text>(popup, "ProgressTitle"); Child<Text>(popup, "Title");
+            Child<Image>(Child<Image>(popup, "ProgressUnderlay"), "ProgressOverlay"); Child<Text>(popup, "ProgressText");
+            o.achievementPrefabForUI = popup.gameObject; o.achievementSpawnPointInUI = o.transform; o.showSeconds = 3f;
+        }, canvas);
         Add<LogManager>("LogManager");
         Add<GameEventManager>("GameEventManager");
         Add<ChatController>("Chat", c =>
@@ -114,7 +160,7 @@ public static class TutorialScene
             ShipInventoryItemPrefab = ship, ContainsInventoryItems = new InventoryItem[] { cannon }, SlotNumberList = new[] { 0 },
         }));
         Add<OffScreenTarget>("OffScreenTarget", o => o.Arrow = Go("Arrow", o, false));
-        Add<TutorialAutoArrow>("TutorialArrow", a => a.TutorialArrowGO = Go("Arrow", a, false));
+        var arrow = Add<TutorialAutoArrow>("TutorialArrow", a => { a.TutorialArrowGO = Go("Arrow", a, false); a.WidthOffset = 100f; }, canvas);
         Add<TutorialQuestController>("TutorialQuest", q =>
         {
             q.StarPanel = Go("StarPanel", q);
@@ -142,13 +188,14 @@ public static class TutorialScene
             c.briefing = briefing;
             c.textTypeEffect = Child<Text>(c, "QuestText").gameObject.AddComponent<UIAnimationTypewriter>();
             c.MarkerPrefab = Go("Marker", prefabs);
+            Child<Button>(briefing.panel.transform, "Skip").onClick.AddListener(c.TrySkipMessage);
             c.TutorialMessageList = new[]
             {
                 Message("WELCOME", timer: 3f),
                 Message("SAIL_TO_CHECKPOINT", waitFor: "CheckPoint1", trigger: mission.ActivateFirstCheckPoint),
                 Message("NEXT_CHECKPOINT", waitFor: "CheckPoint2"),
-                Message("DESTROY_TARGET", waitFor: "FirstTargetDestroyed", trigger: () => mission.spawnBotClose(0)),
-                Message("CAPTURE_POINT", waitFor: "CaptureCheckPoint", trigger: mission.CheckPointSetActive),
+                Message("DESTROY_TARGET", waitFor: "FirstTargetDestroyed", trigger: () => { mission.spawnBotClose(0); hud.setActiveShootButton(true); arrow.ShowTutorArrow(fire[0].transform); }),
+                Message("CAPTURE_POINT", waitFor: "CaptureCheckPoint", trigger: () => { mission.CheckPointSetActive(); arrow.HideArrow(); }),
                 Message("WELL_DONE", timer: 3f, next: false, trigger: mission.EndTutorial),
             };
         });
