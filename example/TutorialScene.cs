@@ -89,6 +89,7 @@ public static class TutorialScene
         Add<NetworkObjectManager>("NetworkObjectManager", n => n.gameObject.AddComponent<PhotonView>());
         Add<BattleManager>("BattleManager", b => { b.collisionWarning = Go("CollisionWarning", b, false); b.shootButtons = fire; });
         Add<RecoveryManager>("RecoveryManager");
+        Add<PhotonReconnector>("PhotonReconnector");
         var respawn = Add<RespawnManager>("RespawnManager", r =>
         {
             foreach (var team in new[] { TeamEnum.Blue, TeamEnum.Red })

@@ -4,6 +4,7 @@ using UnityEngine;
 /// Network body of a ship. The owner sends position, heading and aim direction with the send
 /// time; other clients keep them as the network state and follow it in NetworkBehavior.
 /// </summary>
+[RecoveryClass]
 public abstract class BaseNetworkAvatar : RecoveryClass
 {
     public Vector3 networkPosition;

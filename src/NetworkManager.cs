@@ -29,6 +29,12 @@ public class NetworkManager : SingletonObject<NetworkManager>
         }
     }
 
+    /// <summary>A rejoin after a lost connection makes the local player again.</summary>
+    void OnJoinedRoom()
+    {
+        Start();
+    }
+
     public BaseNetworkPlayer GetPlayerFromPhoton(PhotonPlayer player)
     {
         return Players.FirstOrDefault(p => !p.isBot() && p.photonView.ownerId == player.ID);

@@ -16,8 +16,11 @@ public class BattleScene
 
     public BattleScene(GameModeEnum mode = GameModeEnum.TeamDeathmatch)
     {
-        PhotonNetwork.offlineMode = true;
-        PhotonNetwork.CreateRoom("battle");
+        if (!PhotonNetwork.inRoom)
+        {
+            PhotonNetwork.offlineMode = true;
+            PhotonNetwork.CreateRoom("battle");
+        }
         Prefabs = new GameObject("Prefabs");
         Prefabs.SetActive(false);
 
@@ -150,9 +153,10 @@ public class BattleScene
     }
 
     /// <summary>A player ship object: view owned by owner (1 = this client), rigidbody, avatar, weapons; spawned at pos.</summary>
-    public BaseNetworkPlayer Player(int owner, TeamEnum team, Vector3 pos, float heading = 0, bool spawn = true)
+    public BaseNetworkPlayer Player(int owner, TeamEnum team, Vector3 pos, float heading = 0, bool spawn = true, Transform parent = null)
     {
         var go = new GameObject("Player" + owner);
+        go.transform.SetParent(parent);
         go.transform.SetPositionAndRotation(pos, Quaternion.Euler(0, heading, 0));
         go.AddComponent<PhotonView>().viewID = owner * 1000 + 1;
         var body = go.AddComponent<Rigidbody>();

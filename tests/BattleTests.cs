@@ -376,4 +376,32 @@ public class BattleTests : EngineTest
         Engine.Step();
         Assert.False(ui.ShootButton.activeSelf || ui.SniperButton.activeSelf || ui.ShipControls.activeSelf || special.OxygenBar.activeSelf);
     }
+
+    [Fact]
+    public void E24_Reconnect_OwnShipBackWithMarkedValuesRestored()
+    {
+        PhotonNetwork.ConnectUsingSettings("1");
+        Engine.RunFor(0.1f);
+        PhotonNetwork.CreateRoom("battle");
+        Engine.Step();
+        var s = new BattleScene();
+        s.Managers.AddComponent<PhotonReconnector>();
+        var inventory = SingletonObject<InventoryManager>.Instance;
+        inventory.AddPlayerItem(s.Ship);
+        inventory.SetCurrentShip(s.Ship);
+        SingletonObject<NetworkManager>.Instance.playerPrefab = s.Player(1, TeamEnum.Blue, Vector3.zero, spawn: false, parent: s.Prefabs.transform).gameObject;
+        Input.SetAxis("Vertical", 1f);
+        Engine.RunFor(2f);
+        var ship = SingletonObject<NetworkManager>.Instance.LocalPlayer.GetComponent<BoatAvatar>();
+        float speed = ship.currentSpeedRatio;
+        Assert.True(speed > 0.05f);
+
+        PhotonNetwork.DropConnection();
+        Assert.True(PhotonReconnector.IsTryingToReconnect);
+        Engine.RunFor(0.1f);
+        var back = SingletonObject<NetworkManager>.Instance.LocalPlayer;
+        Assert.True(ship == null && back.isLife && PhotonNetwork.inRoom);
+        Assert.False(PhotonReconnector.IsTryingToReconnect);
+        Assert.True(back.GetComponent<BoatAvatar>().currentSpeedRatio > speed / 2); // the speed kept, not built up again from rest
+    }
 }

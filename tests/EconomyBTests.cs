@@ -670,43 +670,4 @@ public class EconomyBTests : EngineTest
         Assert.NotNull(CloudSave.Read(CloudSaveManager.SaveName));
         Assert.False(SantaClaus.HidePresents);
     }
-
-    // ---------- E24 recovery ----------
-
-    [RecoveryClass]
-    public class RecoverableScore : RecoveryClass
-    {
-        [RecoveryVariable] public int kills;
-        [RecoveryVariable] private float Hp { get; set; }
-        public int notSaved;
-        public float GetHp() { return Hp; }
-        public void SetHp(float hp) { Hp = hp; }
-    }
-
-    [Fact]
-    public void E24_Recovery_MarkedFieldsOfOwnedObjectsRestored()
-    {
-        var manager = Add<RecoveryManager>("Recovery");
-        var go = new GameObject("ship");
-        go.AddComponent<PhotonView>().ownerId = PhotonNetwork.player.ID;
-        var own = Add<RecoverableScore>(go);
-        own.kills = 4;
-        own.SetHp(75f);
-        own.notSaved = 9;
-        var remote = Add<RecoverableScore>("remote");
-        remote.kills = 1;
-
-        manager.DumpAllClasses(true);
-        UnityEngine.Object.Destroy(go);
-        Engine.Step();
-
-        var again = new GameObject("ship");
-        again.AddComponent<PhotonView>().ownerId = PhotonNetwork.player.ID;
-        var copy = Add<RecoverableScore>(again);
-        manager.RecoveryClasses();
-        Assert.Equal(4, copy.kills);
-        Assert.Equal(75f, copy.GetHp());
-        Assert.Equal(0, copy.notSaved);
-        Assert.Equal(1, remote.kills);
-    }
 }

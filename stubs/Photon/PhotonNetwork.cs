@@ -18,6 +18,7 @@ public static class PhotonNetwork
     private static ClientState state;
     private static bool offline;
     private static Room currentRoom;
+    private static Room lostRoom;
     private static TypedLobby currentLobby;
     private static PhotonPlayer localPlayer;
     private static List<RoomInfo> serverRooms;
@@ -39,6 +40,7 @@ public static class PhotonNetwork
         state = ClientState.PeerCreated;
         offline = false;
         currentRoom = null;
+        lostRoom = null;
         currentLobby = TypedLobby.Default;
         localPlayer = new PhotonPlayer(true, -1, string.Empty);
         serverRooms = new List<RoomInfo>();
@@ -182,6 +184,32 @@ public static class PhotonNetwork
     public static RoomInfo[] GetRoomList()
     {
         return serverRooms.FindAll(r => r.IsVisible).ToArray();
+    }
+    /// <summary>Stand-in control for the host or a test: the connection is lost. As PUN does, the client leaves its room,
+    /// the objects instantiated by players (views with an owner) are destroyed, and OnConnectionFail and OnDisconnectedFromPhoton are sent.</summary>
+    public static void DropConnection()
+    {
+        if (offline || state == ClientState.PeerCreated || state == ClientState.Disconnected) return;
+        lostRoom = currentRoom;
+        LeaveServerRoom();
+        state = ClientState.Disconnected;
+        foreach (UnityEngine.Object view in UnityEngine.Object.FindObjectsOfType(typeof(PhotonView)))
+            if (((PhotonView)view).ownerId != 0) UnityEngine.Object.Destroy(((PhotonView)view).gameObject);
+        SendMonoMessage("OnConnectionFail", DisconnectCause.DisconnectByServerTimeout);
+        SendMonoMessage("OnDisconnectedFromPhoton");
+    }
+
+    /// <summary>Connects to the master again, then rejoins the room the connection was lost in.</summary>
+    public static bool ReconnectAndRejoin()
+    {
+        if (lostRoom == null || state != ClientState.Disconnected) return false;
+        state = ClientState.ConnectingToMasterserver;
+        Later(() =>
+        {
+            state = ClientState.ConnectedToMaster;
+            Later(() => { EnterRoom(lostRoom, false); lostRoom = null; });
+        });
+        return true;
     }
 
     public static bool CreateRoom(string roomName) { return CreateRoom(roomName, new RoomOptions(), null); }
