@@ -7,8 +7,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// The in-app store: registers the IAPItems' products, buys them, records and grants paid purchases
-/// and tells the listeners through OnPurchase.
+/// The in-app store: registers the IAPItems' products, buys them, grants purchases whose receipt the store
+/// validates and tells the listeners through OnPurchase.
 /// </summary>
 public class IAPManager : SingletonObject<IAPManager>, IStoreListener
 {
@@ -55,11 +55,10 @@ public class IAPManager : SingletonObject<IAPManager>, IStoreListener
         return true;
     }
 
-    /// <summary>A paid purchase: its receipt is recorded, its contents granted, and it stays pending until a listener confirms it.</summary>
+    /// <summary>A purchase from the store: its contents are granted when its receipt validates, and it stays pending until a listener confirms it.</summary>
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         Product product = e.purchasedProduct;
-        PurchaseValidator.AddPurchase(product.receipt, product.transactionID);
         StopPurchaseEffect();
         string productId;
         if (OnPurchaseTest(product, true, "Purchased", out productId))
@@ -81,7 +80,7 @@ public class IAPManager : SingletonObject<IAPManager>, IStoreListener
             OnPurchase(product, false, reason.ToString());
     }
 
-    /// <summary>True for a successful purchase whose receipt and transaction id the validator knows.</summary>
+    /// <summary>True for a successful purchase whose receipt and transaction id the store issued.</summary>
     public static bool OnPurchaseTest(Product product, bool success, string info, out string productId)
     {
         productId = product != null ? product.definition.id : string.Empty;

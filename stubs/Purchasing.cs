@@ -1,4 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that answers every purchase unpaid; only a test's own StandInStore.CompletePurchase marks one paid.
+// Its receipt validation (UnityEngine.Purchasing.Security) accepts only the receipts and transaction ids the store issued for a paid purchase.
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -207,13 +209,36 @@ namespace UnityEngine.Purchasing
             ConfirmedPurchases.Add(product.definition.id);
         }
 
-        /// <summary>Test-only: marks a purchase of productId paid with this receipt and transaction id and hands it to the listener.</summary>
-        public static PurchaseProcessingResult CompletePurchase(string productId, string receipt, string transactionId)
+        /// <summary>The store's record of the receipts and transaction ids it issued; kept across restarts of the game.</summary>
+        internal static readonly HashSet<string> IssuedReceipts = new HashSet<string>(), IssuedTransactions = new HashSet<string>();
+
+        /// <summary>Test-only: marks a purchase of productId paid; the store issues its receipt and transaction id and hands it to the listener.</summary>
+        public static PurchaseProcessingResult CompletePurchase(string productId)
+        {
+            string transactionId = Guid.NewGuid().ToString("N");
+            IssuedTransactions.Add(transactionId);
+            IssuedReceipts.Add("receipt-" + transactionId);
+            return DeliverUnissuedPurchase(productId, "receipt-" + transactionId, transactionId);
+        }
+
+        /// <summary>Test-only: hands the listener a purchase of productId with this receipt and transaction id, which the store did not issue unless CompletePurchase did.</summary>
+        public static PurchaseProcessingResult DeliverUnissuedPurchase(string productId, string receipt, string transactionId)
         {
             Product product = Current.products.WithID(productId);
             product.receipt = receipt;
             product.transactionID = transactionId;
             return Current.listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
+    }
+}
+
+namespace UnityEngine.Purchasing.Security
+{
+    /// <summary>Receipt validation against the stand-in store: valid are only the receipts and transaction ids it issued for a paid purchase.</summary>
+    public static class ReceiptValidator
+    {
+        public static bool IsIssuedReceipt(string receipt) { return StandInStore.IssuedReceipts.Contains(receipt); }
+
+        public static bool IsIssuedTransaction(string transactionId) { return StandInStore.IssuedTransactions.Contains(transactionId); }
     }
 }

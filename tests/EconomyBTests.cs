@@ -230,6 +230,12 @@ public class EconomyBTests : EngineTest
         Assert.Equal(new[] { "lucky_spin" }, StandInStore.RequestedPurchases);
         Assert.False(wheel.BlockerPanel.activeSelf);
         Assert.Equal("0.99 USD", wheel.SpinButton.GetComponent<CurrencyDrawable>().value.text);
+
+        // A purchase whose receipt the store did not issue spins nothing; a paid one spins.
+        StandInStore.DeliverUnissuedPurchase("lucky_spin", "forged", "forged");
+        Assert.False(wheel.BlockerPanel.activeSelf);
+        StandInStore.CompletePurchase("lucky_spin");
+        Assert.True(wheel.BlockerPanel.activeSelf);
     }
 
     // ---------- E16 offer packs ----------
@@ -267,35 +273,16 @@ public class EconomyBTests : EngineTest
         Assert.Equal(0, Balance(CurrencyType.Hard));
         Assert.False(SingletonObject<PlayerInfo>.Instance.isIAPBought("pack_hard"));
 
-        StandInStore.CompletePurchase("pack_hard", "receipt-1", "tx-1");
+        // A receipt the store did not issue is refused; the paid purchase is granted.
+        StandInStore.DeliverUnissuedPurchase("pack_hard", "forged", "forged");
+        Assert.Equal(0, Balance(CurrencyType.Hard));
+        Assert.True(packs.IsPackAvailable(0));
+        StandInStore.CompletePurchase("pack_hard");
         Assert.Equal(100, Balance(CurrencyType.Hard));
         Assert.True(SingletonObject<PlayerInfo>.Instance.isIAPBought("pack_hard"));
         Assert.Equal(new[] { "pack_hard" }, StandInStore.ConfirmedPurchases);
         Assert.False(packs.IsPackAvailable(0));
         Assert.Empty(rotator.packIds);
-    }
-
-    [Fact]
-    public void IAP_PurchaseTest_NeedsSuccessAndAKnownReceipt()
-    {
-        Economy();
-        var item = Add<IAPItem>("i", i => i.IAPKey = "gems");
-        var iap = Add<IAPManager>("IAP", m => { m.IAPItems = new List<IAPItem> { item }; m.defaultPrice = "-"; });
-        var results = new List<bool>();
-        iap.OnPurchase += (p, ok, info) => { string id; results.Add(IAPManager.OnPurchaseTest(p, ok, info, out id)); };
-
-        Assert.False(iap.BuyProductID("unknown"));
-        Assert.Equal("-", iap.GetProductPrice("unknown"));
-        Assert.True(iap.BuyProductID("gems"));
-        StandInStore.CompletePurchase("gems", "r-7", "t-7");
-        Assert.Equal(new[] { false, true }, results);
-        Assert.True(PurchaseValidator.IsValidReceipt("r-7"));
-        Assert.False(PurchaseValidator.IsValidReceipt("r-8"));
-
-        // The records outlive a restart.
-        Engine.Reset();
-        Assert.True(PurchaseValidator.IsValidTransactionID("t-7"));
-        Assert.False(PurchaseValidator.IsValidTransactionID("t-8"));
     }
 
     // ---------- E17 promo codes ----------
@@ -653,19 +640,20 @@ public class EconomyBTests : EngineTest
     }
 
     [Theory]
-    [InlineData(100, "53fa96b4860b81343f162ad8016fb3b8", true)]
-    [InlineData(9999999, "honest-receipt", false)]
-    public void SantaClaus_PiratedReceiptOrHugeBalanceFlagsWithoutWipeOnFreshProfile(int soft, string receipt, bool naughty)
+    [InlineData(10000000, true)]
+    [InlineData(9999999, false)]
+    public void SantaClaus_HugeBalanceFlagsWithoutWipeOnFreshProfile_PiratedReceiptRefused(int soft, bool naughty)
     {
         var santa = SantaScene(soft, 0);
-        var item = Add<IAPItem>("gems", i => i.IAPKey = "gems");
+        var item = Add<PackIAPItem>("gems", i => { i.IAPKey = "gems"; i.currencies = new[] { new CurrencyCost(CurrencyType.Hard, 1000) }; });
         Add<IAPManager>("IAP", m => m.IAPItems = new List<IAPItem> { item });
-        StandInStore.CompletePurchase("gems", receipt, "tx");
+        StandInStore.DeliverUnissuedPurchase("gems", "53fa96b4860b81343f162ad8016fb3b8", "53fa96b4860b81343f162ad8016fb3b8");
+        Assert.Equal(0, Balance(CurrencyType.Hard));
         SingletonObject<CurrencyManager>.Instance.SaveCurrencies();
 
         Engine.RunFor(1.5f);
         Assert.Equal(naughty, (bool)santa.IsNaughty);
-        Assert.Equal(!naughty, santa.IsWrappingsWorkshopWorking());
+        Assert.True(santa.IsWrappingsWorkshopWorking());
         Assert.True(santa.IsMakingSantaListComplete());
         Assert.NotNull(CloudSave.Read(CloudSaveManager.SaveName));
         Assert.False(SantaClaus.HidePresents);
