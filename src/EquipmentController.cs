@@ -18,7 +18,6 @@ public class EquipmentController : BaseEquipmentController
 
     public WeaponEquipmentSlot CurrentMainMode { get; protected set; }
     public Vector3 AimDirection { get; protected set; }
-    public bool IsElite { get; protected set; }
 
     protected override void Awake()
     {
@@ -60,7 +59,6 @@ public class EquipmentController : BaseEquipmentController
 
     public void SetElite(bool elite)
     {
-        IsElite = elite;
     }
 
     public WeaponEquipmentSlot GetSlotByWeaponType(EquipmentTypes type)

@@ -18,11 +18,6 @@ public class UpdateNotificatorController : MonoBehaviour
         updateWindow.SetActive(forceUpdateMessage);
     }
 
-    public void OpenStore()
-    {
-        Application.OpenURL(SingletonDontDestroy<Constants>.Instance.StoreUrl);
-    }
-
     /// <summary>Compares dotted versions part by part: "1.10" is newer than "1.9".</summary>
     public static int CompareVersions(string a, string b)
     {

@@ -249,6 +249,14 @@ public class BattleTests : EngineTest
         Assert.Equal(flying, Live<CannonBullet>().Length);
     }
 
+    class CaptureMission : MissionEvents
+    {
+        public string done;
+        public override void Start() { }
+        public override void PlayerDead() { }
+        public override void setEventDone(string Event) { done = Event; }
+    }
+
     [Fact]
     public void B8_CapturePoint_MeterOwnerScoreAndEvent()
     {
@@ -260,8 +268,8 @@ public class BattleTests : EngineTest
         manager.fillImage = MenusScene.Add<Image>("fillImage");
         var map = s.Managers.AddComponent<MiniMap>();
         map.pointDecals = new[] { MenusScene.Add<Image>("decal") };
-        SignalParams raised = null;
-        SingletonObject<GameEventManager>.Instance.OnGameEvent += (type, p) => raised = p;
+        var mission = s.Managers.AddComponent<CaptureMission>();
+        MissionEvents.instance = mission;
         var me = s.Player(1, TeamEnum.Blue, new Vector3(0, 0, 0));
 
         var go = new GameObject("Point");
@@ -280,7 +288,7 @@ public class BattleTests : EngineTest
         Assert.Equal(PointStatus.Neutral, point.Status);
         Engine.RunFor(6f);
         Assert.Equal(PointStatus.Blue, point.Status);
-        Assert.Equal("ship1", ((SignalCaptureParams)raised).shipId);
+        Assert.Equal("CaptureCheckPoint", mission.done);
         Assert.Equal(0, manager.BluePointCount);
         Engine.RunFor(7.5f);
         Assert.Equal(5, manager.BluePointCount);

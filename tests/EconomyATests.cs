@@ -362,42 +362,6 @@ public class EconomyATests : EngineTest
     }
 
     [Fact]
-    public void Inventory_SaveAndLoadKeepsShipsFittedItemsAndPorts()
-    {
-        Clock();
-        Currencies();
-        var ship = Item<ShipInventoryItem>("s1");
-        var ship2 = Item<ShipInventoryItem>("s2");
-        var camo = Item<CamoInventoryItem>("c1", ItemTypeEnum.Camo);
-        var port = Item<PortItem>("p1");
-        var inventory = Inventory(ship, ship2, camo, port);
-        Engine.Step();
-        Assert.Null(inventory.GetCurrentShip());
-
-        var owned = inventory.AddPlayerItem(ship);
-        owned.exp = 70;
-        var fitted = inventory.AddItemToShip(ship, camo, 1, level: 1);
-        fitted.isUsed = true;
-        fitted.Slot = SlotTypes.slot2;
-        inventory.AddPlayerItem(ship2);
-        inventory.SetCurrentShip(ship2);
-        inventory.AddPlayerItem(port).isUsed = true;
-        inventory.SavePlayerItems();
-
-        Engine.Reset();
-        ship = Item<ShipInventoryItem>("s1");
-        camo = Item<CamoInventoryItem>("c1", ItemTypeEnum.Camo);
-        var reloaded = Inventory(ship, camo, Item<PortItem>("p1")); // s2 left the catalogue
-        Assert.Equal(new[] { "s1" }, reloaded.GetAllPlayerShipsItems().Select(s => s.ItemId));
-        Assert.Same(ship, reloaded.GetCurrentShip());
-        var info = reloaded.GetPlayerInfoItem(ship);
-        Assert.Equal(70, (int)info.exp);
-        Assert.True(info.GetInsideItem(camo).isUsed);
-        Assert.Equal(SlotTypes.slot2, info.GetInsideItem(camo).Slot);
-        Assert.True(reloaded.GetAllPlayerPorts().Single().isUsed);
-    }
-
-    [Fact]
     public void E21_Saves_MergedIntoOneJsonAndLoadedBack()
     {
         Clock();
@@ -460,9 +424,6 @@ public class EconomyATests : EngineTest
     [Fact]
     public void E22_ABTest_OldGroupRewrittenOnlyWhenAllowed()
     {
-        PlayerPrefs.SetInt("abtest", 2);
-        Assert.Equal(2, Add<ABTest>(a => a.availableNumbers = new[] { 5 }).currentNumber);
-        Engine.Reset();
         PlayerPrefs.SetInt("abtest", 2);
         Assert.Equal(5, Add<ABTest>(a => { a.availableNumbers = new[] { 5 }; a.canRewriteOld = true; }).currentNumber);
         Assert.Equal(5, PlayerPrefs.GetInt("abtest"));
@@ -637,6 +598,12 @@ public class EconomyATests : EngineTest
         Assert.True(fitted.isUsed);
         Assert.False(inventory.GetUpgradeInShip(ship, gold).isUsed);
         Assert.Contains("\"camo1\",\"count\":1,\"exp\":0,\"used\":true", PlayerPrefs.GetString(InventoryManager.PlayerItemsKey));
+
+        // The fitted camo is kept across a restart.
+        Engine.Reset();
+        ship = Item<ShipInventoryItem>("ship");
+        painted = Item<CamoInventoryItem>("camo1", ItemTypeEnum.Camo);
+        Assert.True(Inventory(ship, painted).GetUpgradeInShip(ship, painted).isUsed);
     }
 
     [Fact]

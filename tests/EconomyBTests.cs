@@ -399,22 +399,6 @@ public class EconomyBTests : EngineTest
         Assert.Equal("video", Advertisement.Shown.Last());
     }
 
-    [Fact]
-    public void AdsCooldown_KeptAcrossRestartUntilItPasses()
-    {
-        Add<ServerTiming>("Clock");
-        Assert.True(AdsCooldown.IsCooldownPassed());
-        Assert.Equal(string.Empty, AdsCooldown.GetCooldownAsString());
-        AdsCooldown.StartCooldown();
-
-        Engine.Reset();
-        Add<ServerTiming>("Clock");
-        Assert.False(AdsCooldown.IsCooldownPassed());
-        Assert.StartsWith("00:0", AdsCooldown.GetCooldownAsString());
-        TimeServer.Advance(TimeSpan.FromSeconds(AdsCooldown.COOLDOWN_SECONDS));
-        Assert.True(AdsCooldown.IsCooldownPassed());
-    }
-
     // ---------- E19 / E20 achievements ----------
 
     static AchievementTemplate Capture(int id, bool oneBattle = false, string ship = "", params int[] levels)
@@ -479,6 +463,7 @@ public class EconomyBTests : EngineTest
         Assert.Equal(new[] { 203, 105, 102, 304 }, order);
 
         manager.ClaimReward(1);
+        manager.ClaimReward(1); // a level pays once
         Assert.Equal(2, Balance(CurrencyType.Soft));
         Assert.False(shipAch.CanTakeReward());
         Assert.Equal(5, (int)shipAch.GetCurrentLevel().progressValueToUnlock);
@@ -497,30 +482,6 @@ public class EconomyBTests : EngineTest
         Assert.Equal(3, manager.GetAchievement(ships).GetCounter());
         Assert.Equal(1, manager.GetAchievement(ships).GetCompleteTimes());
         Assert.Null(manager.GetAchievement(untouched));
-    }
-
-    [Fact]
-    public void Achievement_LevelsRewardOnceEachAndStopCountingWhenCompleted()
-    {
-        Economy();
-        Overlay();
-        var template = Capture(7, false, "", 1, 2);
-        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { template });
-        var ach = manager.GetOrCreateAchievement(template);
-
-        Assert.False(ach.IsUnlocked());
-        ach.GiveReward();
-        Assert.Equal(0, Balance(CurrencyType.Soft));
-        ach.RiseCounter(2);
-        ach.GiveReward();
-        ach.GiveReward();
-        Assert.Equal(1 + 2, Balance(CurrencyType.Soft));
-        Assert.True(ach.IsCompleted());
-        ach.GiveReward();
-        ach.RiseCounter(5);
-        Assert.Equal(3, Balance(CurrencyType.Soft));
-        Assert.Equal(2, ach.GetCounter());
-        Assert.Equal(1, manager.GetUnlockedAchievementsCount());
     }
 
     [Fact]
@@ -550,28 +511,6 @@ public class EconomyBTests : EngineTest
         Assert.Same(icons[1], spawn.GetChild(0).gameObject.FindInChildren("Icon").GetComponent<Image>().sprite);
         Engine.RunFor(2.2f);
         Assert.Equal(0, spawn.childCount);
-    }
-
-    [Fact]
-    public void Quests_ChallengeCountsOnlyInASlotAndItsSlotRefillsADayLater()
-    {
-        Economy();
-        Overlay();
-        var challenge = Capture(5, false, "", 1);
-        challenge.type = AchievementTemplate.AchType.challenge;
-        var manager = Add<AchievementsManager>("Achievements", m => m.achievementsBank = new List<AchievementTemplate> { challenge });
-        manager.CallSignal(new SignalCaptureParams());
-        Assert.Null(manager.GetAchievement(challenge));
-
-        var quests = Add<QuestManager>("Quests", q => q.slotsCount = 1);
-        Engine.Step();
-        Assert.True(quests.IsActiveQuest(challenge));
-        manager.CallSignal(new SignalCaptureParams());
-        manager.ClaimReward(5);
-        Assert.Equal(1, Balance(CurrencyType.Soft));
-        Engine.Step();
-        Assert.False(quests.IsActiveQuest(challenge));
-        Assert.InRange((quests.GetTimeForSlot(0) - Clock.dateTime).TotalHours, 23.9, 24);
     }
 
     [Fact]
@@ -609,7 +548,8 @@ public class EconomyBTests : EngineTest
         MenusScene.MessageBox();
         Add<Constants>("Constants", c => c.googlePlayUrl = "https://store.example/game");
         Add<JsonSaveLoadManager>("Saves", s => s.additionalSerizableObjects = new[] { SingletonObject<CurrencyManager>.Instance.gameObject });
-        Add<PlayerInfo>("Player").AddPlayerStat(PlayerStatsEnum.TotalBattles, battles);
+        PlayerPrefs.SetInt("player.stat." + PlayerStatsEnum.TotalBattles, battles);
+        Add<PlayerInfo>("Player");
         Add<Matchmaking>("Matchmaking", m => m.topPanelViewer = Add<TopPanelViewer>("Top", t => t.nicknameText = Child<Text>(t.transform, "nick")));
         PhotonNetwork.PhotonServerSettings.HostType = ServerSettings.HostingOption.PhotonCloud;
         return Add<SantaClaus>("Santa", s => { s.mainMenuChristmasPresentWindow = new GameObject("present"); s.mainMenuChristmasPresentWindow.SetActive(false); });

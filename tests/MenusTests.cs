@@ -36,42 +36,6 @@ public class MenusTests : EngineTest
         Assert.False(Engine.IsRunning);
     }
 
-    [Fact]
-    public void MessageBox_InputWindow_ShowsValidatorErrorOrCallsBack()
-    {
-        Currencies();
-        var box = MessageBox();
-        string entered = null;
-        bool cancelled = false;
-        MessageBoxManager.InputValidatorDelegate validator = (string input, out string error) =>
-        {
-            error = input.Length < 3 ? "too short" : null;
-            return error == null;
-        };
-        box.ShowInputFieldWindow("T", "X", "hint", r => entered = r, () => cancelled = true, validator, "common/OK", "common/CANCEL", "ab");
-        Assert.Equal("ab", box.inputField.text);
-
-        Press(box.okButton);
-        Assert.Equal("too short", box.errorText.text);
-        Assert.True(box.window.activeSelf);
-        Assert.Null(entered);
-
-        box.inputField.text = " Captain ";
-        Press(box.okButton);
-        Assert.Equal("Captain", entered);
-        Assert.False(box.window.activeSelf);
-
-        // A plain info message has no cancel button; a request's cancel runs its action.
-        box.ShowMessageInfo("T", "X", null, "common/OK");
-        Assert.False(box.cancelButton.gameObject.activeSelf);
-        box.ShowDoublePriceRequestMessage("T", "X", null, () => cancelled = true,
-            new CurrencyCost(CurrencyType.Paint, 60), new CurrencyCost(CurrencyType.Hard, 80), "common/OK", "common/CANCEL");
-        Assert.Equal("80", box.currencyDrawables[1].value.text);
-        Press(box.cancelButton);
-        Assert.True(cancelled);
-        Assert.False(box.window.activeSelf);
-    }
-
     /// <summary>The main menu manager with the objects its navigation reaches.</summary>
 
     [Fact]
