@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, InvalidData }
-
     public static class Analytics
     {
         /// <summary>Stand-in record: every event sent, in order.</summary>
@@ -12,10 +10,9 @@ namespace UnityEngine.Analytics
 
         static Analytics() { Engine.Resetting += () => SentEvents.Clear(); }
 
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             SentEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
-            return AnalyticsResult.Ok;
         }
     }
 }

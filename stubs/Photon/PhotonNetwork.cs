@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public static class PhotonNetwork
 {
@@ -22,7 +21,6 @@ public static class PhotonNetwork
     private static TypedLobby currentLobby;
     private static PhotonPlayer localPlayer;
     private static List<RoomInfo> serverRooms;
-    private static int lastViewId;
     internal static double serverTime;
     internal static readonly Queue<Action> pending = new Queue<Action>();
 
@@ -44,7 +42,6 @@ public static class PhotonNetwork
         currentLobby = TypedLobby.Default;
         localPlayer = new PhotonPlayer(true, -1, string.Empty);
         serverRooms = new List<RoomInfo>();
-        lastViewId = 0;
         serverTime = 0;
         pending.Clear();
     }
@@ -67,14 +64,12 @@ public static class PhotonNetwork
 
     public static bool connected { get { return connectionState == ConnectionState.Connected; } }
     public static bool connectedAndReady { get { return offline || state == ClientState.ConnectedToMaster || state == ClientState.JoinedLobby || state == ClientState.Joined; } }
-    public static bool insideLobby { get { return !offline && state == ClientState.JoinedLobby; } }
     public static bool inRoom { get { return currentRoom != null; } }
     public static Room room { get { return currentRoom; } }
     public static PhotonPlayer player { get { return localPlayer; } }
     public static PhotonPlayer masterClient { get { return currentRoom != null ? localPlayer : null; } }
     public static bool isMasterClient { get { return offline || currentRoom != null; } }
     public static PhotonPlayer[] playerList { get { return new[] { localPlayer }; } }
-    public static PhotonPlayer[] otherPlayers { get { return new PhotonPlayer[0]; } }
 
     /// <summary>Server time in seconds: advances with the engine's unscaled frame time.</summary>
     public static double time
@@ -237,58 +232,6 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool JoinRoom(string roomName)
-    {
-        if (!CanEnterRoom()) return false;
-        if (offline)
-        {
-            EnterRoom(new Room(roomName, new RoomOptions()), false);
-            return true;
-        }
-        Later(() =>
-        {
-            Room target = FindServerRoom(roomName);
-            if (target == null || !target.IsOpen || (target.MaxPlayers > 0 && target.PlayerCount >= target.MaxPlayers))
-                SendMonoMessage("OnPhotonJoinRoomFailed", (short)32758, "Game does not exist, is closed or full");
-            else
-                EnterRoom(target, false);
-        });
-        return true;
-    }
-
-    public static bool JoinRandomRoom() { return JoinRandomRoom(null, 0); }
-
-    /// <summary>Joins an open, visible, not full room whose properties hold every expected value.</summary>
-    public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
-    {
-        if (!CanEnterRoom()) return false;
-        if (offline)
-        {
-            EnterRoom(new Room("offline room", new RoomOptions()), false);
-            return true;
-        }
-        Later(() =>
-        {
-            Room match = null;
-            foreach (RoomInfo info in serverRooms)
-            {
-                var r = (Room)info;
-                if (!r.IsOpen || !r.IsVisible || (r.MaxPlayers > 0 && r.PlayerCount >= r.MaxPlayers)) continue;
-                if (expectedMaxPlayers > 0 && r.MaxPlayers != expectedMaxPlayers) continue;
-                bool ok = true;
-                if (expectedCustomRoomProperties != null)
-                    foreach (var pair in expectedCustomRoomProperties)
-                        ok &= Equals(r.CustomProperties[pair.Key], pair.Value);
-                if (ok) { match = r; break; }
-            }
-            if (match == null)
-                SendMonoMessage("OnPhotonRandomJoinFailed", (short)32760, "No match found");
-            else
-                EnterRoom(match, false);
-        });
-        return true;
-    }
-
     public static bool LeaveRoom()
     {
         if (currentRoom == null)
@@ -311,12 +254,6 @@ public static class PhotonNetwork
             ArriveOnMaster();
         });
         return true;
-    }
-
-    /// <summary>Hands out view ids owned by the local player: ID * MAX_VIEW_IDS + n.</summary>
-    public static int AllocateViewID()
-    {
-        return localPlayer.ID * MAX_VIEW_IDS + ++lastViewId;
     }
 
     private static bool CanEnterRoom()

@@ -25,9 +25,9 @@ public enum DisconnectCause { DisconnectByServerTimeout }
 
 internal enum ClientState { PeerCreated, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joining, Joined, Leaving, Disconnecting, Disconnected }
 
-public enum CloudRegionCode { eu = 0, us = 1, asia = 2, jp = 3, au = 5, usw = 6, sa = 7, cae = 8, kr = 9, @in = 10, ru = 11, rue = 12, none = 4 }
+public enum CloudRegionCode { eu = 0, us = 1 }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
 
 public enum LobbyType : byte { Default = 0, SqlLobby = 2, AsyncRandomLobby = 3 }
 
@@ -167,7 +167,6 @@ public class PhotonStream
     }
 
     public bool isWriting { get { return write; } }
-    public bool isReading { get { return !write; } }
     public int Count { get { return data.Count; } }
 
     public void SendNext(object obj)
@@ -183,12 +182,6 @@ public class PhotonStream
     public object[] ToArray()
     {
         return data.ToArray();
-    }
-
-    /// <summary>Stand-in: a reading stream with the values written here, as a remote client would receive them.</summary>
-    public PhotonStream ToReadingStream()
-    {
-        return new PhotonStream(false, data.ToArray());
     }
 }
 

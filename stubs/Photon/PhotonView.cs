@@ -42,8 +42,6 @@ public class PhotonView : Photon.MonoBehaviour
     /// <summary>Stand-in record: the values the last serialization pass wrote (isMine views only).</summary>
     public PhotonStream lastSerialized;
 
-    public bool isSceneView { get { return ownerId == 0; } }
-
     /// <summary>Mine when the local player owns it, or when unowned and this client is the master (in a room or offline).</summary>
     public bool isMine
     {
@@ -97,12 +95,6 @@ public class PhotonView : Photon.MonoBehaviour
         var stream = new PhotonStream(true, null);
         ExecuteOnSerialize(stream, new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this));
         lastSerialized = stream;
-    }
-
-    /// <summary>The reading pass of a remote view: its observed components read the stream (e.g. another view's lastSerialized.ToReadingStream()).</summary>
-    public void DeserializeView(PhotonStream stream, PhotonMessageInfo info)
-    {
-        ExecuteOnSerialize(stream, info);
     }
 
     private void ExecuteOnSerialize(PhotonStream stream, PhotonMessageInfo info)

@@ -24,11 +24,9 @@ namespace UnityEngine
             return default;
         }
 
-        public void Call(string methodName, params object[] args) { Record<object>(methodName); }
         public T Call<T>(string methodName, params object[] args) => Record<T>(methodName);
         public void CallStatic(string methodName, params object[] args) { Record<object>(methodName); }
         public T CallStatic<T>(string methodName, params object[] args) => Record<T>(methodName);
-        public T Get<T>(string fieldName) => Record<T>(fieldName);
         public T GetStatic<T>(string fieldName) => Record<T>(fieldName);
 
         public void Dispose() { }

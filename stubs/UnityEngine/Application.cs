@@ -3,16 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-
     public static class Application
     {
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Game";
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-        public static string persistentDataPath => Engine.DataFolder;
 
         /// <summary>The URLs passed to OpenURL, in order.</summary>
         public static List<string> OpenedUrls { get; } = new List<string>();

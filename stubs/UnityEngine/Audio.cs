@@ -46,11 +46,6 @@ namespace UnityEngine
         {
             if (clip != null) Played.Add(clip);
         }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-        {
-            if (clip != null) Played.Add(clip);
-        }
     }
 
     public sealed class AudioListener : Behaviour

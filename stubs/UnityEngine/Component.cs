@@ -99,14 +99,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
         /// <summary>Calls the method by name after time seconds of scaled time.</summary>
-        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, time = Time.time + time, rate = -1f });
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, time = Time.time + time, rate = repeatRate });
-
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Any(i => i.owner == (object)this);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName);
+        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, time = Time.time + time });
     }
 }

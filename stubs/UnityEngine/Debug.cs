@@ -11,7 +11,6 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write("[Warning] ", message);
         public static void LogError(object message) => Write("[Error] ", message);
         public static void LogException(Exception exception) => Write("[Exception] ", exception.ToString());
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
 
         static void Write(string prefix, object message) => Console.Out.WriteLine(prefix + (message?.ToString() ?? "Null"));
     }

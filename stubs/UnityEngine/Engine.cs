@@ -17,7 +17,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float time, rate;
+            public float time;
         }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -106,9 +106,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Resetting?.Invoke();
         }
-
-        /// <summary>Host hook: sends OnApplicationPause(paused) to every active behaviour.</summary>
-        public static void SetPaused(bool paused) => Broadcast("OnApplicationPause", false, paused);
 
         internal static void Broadcast(string message, bool startedOnly, object arg = null)
         {
@@ -293,8 +290,7 @@ namespace UnityEngine
             foreach (Invocation i in invokes.ToArray())
             {
                 if (i.time > Time.time || !invokes.Contains(i)) continue;
-                if (i.rate > 0f) i.time += i.rate;
-                else invokes.Remove(i);
+                invokes.Remove(i);
                 MethodInfo m = FindMethod(i.owner.GetType(), i.method);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
                 else Call(i.owner, i.method);

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -122,13 +121,6 @@ namespace UnityEngine
 
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignored.Add(key);
-            else ignored.Remove(key);
-        }
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 

@@ -7,8 +7,6 @@ namespace UnityEngine
 
     public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     /// <summary>Shaders by name, and the global keywords and values, kept until Engine.Reset.</summary>
     public sealed class Shader : Object
     {
@@ -31,14 +29,10 @@ namespace UnityEngine
 
         public static void EnableKeyword(string keyword) { keywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 
         public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
         public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
         public static void SetGlobalTexture(string name, Texture value) { globals[name] = value; }
-        public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public static Color GetGlobalColor(string name) => globals.TryGetValue(name, out var v) && v is Color c ? c : default;
-        public static Texture GetGlobalTexture(string name) => globals.TryGetValue(name, out var v) ? v as Texture : null;
     }
 
     public class Material : Object
@@ -167,8 +161,6 @@ namespace UnityEngine
         {
             Engine.Resetting += () => defaultMaterial = null;
         }
-
-        public RenderMode renderMode { get; set; }
 
         public static Material GetDefaultCanvasMaterial() => defaultMaterial ??= new Material(Shader.Find("UI/Default"));
     }

@@ -17,7 +17,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
-        static Scene active = new Scene { name = "", buildIndex = -1 };
         static (int index, LoadSceneMode mode)? pending;
         static bool loading;
 
@@ -30,8 +29,6 @@ namespace UnityEngine.SceneManagement
             if (i >= 0) scenes[i] = (name, build);
             else scenes.Add((name, build));
         }
-
-        public static Scene GetActiveScene() => active;
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(scenes.FindIndex(s => s.name == sceneName), mode, sceneName);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(sceneBuildIndex, mode, sceneBuildIndex.ToString());
@@ -54,11 +51,8 @@ namespace UnityEngine.SceneManagement
             var (index, mode) = pending.Value;
             pending = null;
             if (mode == LoadSceneMode.Single)
-            {
                 foreach (GameObject go in Engine.objects.ToArray())
                     if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) Engine.DestroyGameObject(go);
-                active = new Scene { name = scenes[index].name, buildIndex = index };
-            }
             loading = true;
             try { scenes[index].build(); } finally { loading = false; }
             Engine.Broadcast("OnLevelWasLoaded", false, index);
@@ -67,7 +61,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            active = new Scene { name = "", buildIndex = -1 };
             pending = null;
             loading = false;
             sceneLoaded = null;

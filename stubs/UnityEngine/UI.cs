@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public virtual bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
@@ -56,42 +55,22 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public string text { get; set; } = "";
         public bool isFocused { get; private set; }
 
-        public void ActivateInputField() { isFocused = true; }
-
-        /// <summary>Ends editing: sends onEndEdit with the text.</summary>
-        public void DeactivateInputField()
-        {
-            if (!isFocused) return;
-            isFocused = false;
-            onEndEdit.Invoke(text);
-        }
-    }
+        public void ActivateInputField() { isFocused = true; }    }
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
         float min, max = 1f, current;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get => min; set { min = value; Set(current); } }
         public float maxValue { get => max; set { max = value; Set(current); } }
         public float value { get => current; set => Set(value); }
 
         void Set(float input)
         {
-            float v = Mathf.Clamp(input, min, max);
-            if (current == v) return;
-            current = v;
-            onValueChanged.Invoke(v);
+            current = Mathf.Clamp(input, min, max);
         }
     }
 
@@ -105,7 +84,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour
     {
-        public float preferredWidth { get; set; } = -1f;
         public float preferredHeight { get; set; } = -1f;
     }
 

@@ -1,3 +1,4 @@
+// Stand-in for the editor-only scene-view icon API (IconManager): outside the editor there is nothing to draw.
 using UnityEngine;
 
 /// <summary>
