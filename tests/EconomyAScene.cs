@@ -10,11 +10,7 @@ public static class EconomyAScene
     public static T Add<T>(Action<T> setup = null, string name = null, bool ui = false) where T : Component
     {
         var go = ui ? new GameObject(name ?? typeof(T).Name, typeof(RectTransform)) : new GameObject(name ?? typeof(T).Name);
-        go.SetActive(false);
-        var component = go.AddComponent<T>();
-        setup?.Invoke(component);
-        go.SetActive(true);
-        return component;
+        return EconomyBScene.Add(go, setup);
     }
 
     public static T Child<T>(Component parent, string name) where T : Component
