@@ -95,6 +95,8 @@ public class BaseNetworkPlayer : Photon.MonoBehaviour
     protected void Die(BaseNetworkPlayer killer)
     {
         isLife = false;
+        if (isMe) SingletonObject<PlayerInfo>.Instance.AddPlayerStat(PlayerStatsEnum.PlayerDeaths);
+        if (killer != null && killer.isMe) SingletonObject<PlayerInfo>.Instance.AddPlayerStat(PlayerStatsEnum.PlayerKills);
         LogManager.Instance.Draw(LogMessageTypeEnum.Kill, killer, this);
         OnDie();
     }

@@ -47,6 +47,7 @@ public class BattleManager : SingletonObject<BattleManager>
             return;
         }
         ExitInProgress = true;
+        SingletonObject<PlayerInfo>.Instance.AddPlayerStat(PlayerStatsEnum.TotalBattles);
         RotateWindowsManager.firstInit = false;
         NetworkObjectManager.instance.destroyAllBulletsOnUpdate = true;
         PhotonNetwork.LeaveRoom();

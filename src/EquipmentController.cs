@@ -112,9 +112,10 @@ public class EquipmentController : BaseEquipmentController
     public void SetMainMode(WeaponEquipmentSlot slot)
     {
         CurrentMainMode = slot;
-        if (slot.inventoryItem.equipmentType != EquipmentTypes.Torpedo && torpedoSight != null)
+        if (torpedoSight != null)
         {
-            torpedoSight.SetActive(false);
+            // Shown again at the tube it was last attached to; Select moves it when the tube changes.
+            torpedoSight.SetActive(slot.inventoryItem.equipmentType == EquipmentTypes.Torpedo);
         }
         slot.Select();
     }

@@ -186,6 +186,7 @@ public class Mission1_1 : MissionEvents
                                                                        // Reward is the star count plus one, read again when
                                                                        // OK is pressed.
                                                                        SingletonObject<CurrencyManager>.Instance.AddCurrency(new CurrencyCost(CurrencyType.Hard, TutorialQuestController.Instance.GetHardReward()), 1f);
+                                                                       SingletonObject<PlayerInfo>.Instance.CurrentTutorialStage = PlayerTutorialStage.FINISHED;
                                                                        SingletonObject<BattleManager>.Instance.CallExitProcess();
                                                                    }, "common/OK");
     }

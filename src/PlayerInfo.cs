@@ -59,7 +59,7 @@ public class PlayerInfo : SingletonObject<PlayerInfo>
         return error == null;
     }
 
-    /// <summary>Level is the rank from experience; the others are read from the saved stats.</summary>
+    /// <summary>Level is the rank from experience; the others are counted by AddPlayerStat.</summary>
     public int GetPlayerStat(PlayerStatsEnum stat)
     {
         if (stat == PlayerStatsEnum.Level)
@@ -67,6 +67,11 @@ public class PlayerInfo : SingletonObject<PlayerInfo>
             return SingletonObject<CurrencyManager>.Instance.CurrentLevel;
         }
         return PlayerPrefs.GetInt("player.stat." + stat, 0);
+    }
+
+    public void AddPlayerStat(PlayerStatsEnum stat)
+    {
+        PlayerPrefs.SetInt("player.stat." + stat, GetPlayerStat(stat) + 1);
     }
 
     public int Elo

@@ -34,6 +34,7 @@ public class BattleScene
         Managers = new GameObject("Battle");
         Managers.AddComponent<PhotonView>();
         Managers.AddComponent<RecoveryManager>();
+        Managers.AddComponent<PlayerInfo>(); // kept from the menu
         MenusScene.Sound();
         Managers.AddComponent<InventoryManager>().weaponTypes = new InventoryManager.WeaponTypeInfo[0];
         Managers.AddComponent<NetworkManager>().CurrentMode = mode;

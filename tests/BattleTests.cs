@@ -87,6 +87,9 @@ public class BattleTests : EngineTest
         var target = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
         target.TakeDamage(20000f, me);
         Assert.False(target.isLife);
+        var info = SingletonObject<PlayerInfo>.Instance;
+        Assert.Equal(1, info.GetPlayerStat(PlayerStatsEnum.PlayerKills));
+        Assert.Equal(0, info.GetPlayerStat(PlayerStatsEnum.PlayerDeaths));
         Engine.RunFor(2.2f);
         // Section 1 explodes 2 s after death: its effect and sound.
         Assert.Single(QuickPool.PoolsManager.PlayedSounds);
@@ -105,6 +108,10 @@ public class BattleTests : EngineTest
         Terrain(me.transform.position, new Vector3(50, 50, 50));
         Engine.RunFor(0.1f);
         Assert.NotEqual(rest, s.Camera.transform.localPosition);
+
+        me.TakeDamage(20000f, target);
+        Assert.Equal(1, info.GetPlayerStat(PlayerStatsEnum.PlayerDeaths));
+        Assert.Equal(1, info.GetPlayerStat(PlayerStatsEnum.PlayerKills));
     }
 
     [Fact]
@@ -155,6 +162,12 @@ public class BattleTests : EngineTest
         Assert.Empty(Live<TorpedoBullet>());
         Assert.True(SingletonObject<CameraControl>.Instance.TorpedoModActive);
         Assert.Equal(ec.slots[2].weapons[0], ec.slots[2].selected); // the starboard tube
+        Assert.True(ec.torpedoSight.activeSelf);
+        ec.Shoot(0);
+        Assert.False(ec.torpedoSight.activeSelf);
+        ec.Shoot(2);
+        Assert.True(ec.torpedoSight.activeSelf); // back to the same tube
+        Assert.Empty(Live<TorpedoBullet>());
         ec.Shoot(2);
         var yaws = Live<TorpedoBullet>().Select(t => t.transform.eulerAngles.y).OrderBy(y => y).ToArray();
         Assert.Equal(3, yaws.Length);

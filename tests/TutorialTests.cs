@@ -179,6 +179,8 @@ public class TutorialTests : EngineTest
         SingletonObject<MessageBoxManager>.Instance.OkButton();
         Assert.Equal(hard + reward, (int)currency.GetCurrency(CurrencyType.Hard).Value);
         Assert.True(BattleManager.ExitInProgress);
+        Assert.Equal(PlayerTutorialStage.FINISHED, SingletonObject<PlayerInfo>.Instance.CurrentTutorialStage); // the next start goes to the menu
+        Assert.Equal(1, SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.TotalBattles));
         Assert.False(RotateWindowsManager.firstInit); // back in the menu, the battle-exit promo windows are offered
     }
 
