@@ -25,7 +25,8 @@ public class NetworkManager : SingletonObject<NetworkManager>
     {
         if (playerPrefab != null && LocalPlayer == null)
         {
-            Instantiate(playerPrefab);
+            // Made by hand, so its view gets an id owned by the local player, as PUN hands out.
+            Instantiate(playerPrefab).GetComponent<PhotonView>().viewID = PhotonNetwork.AllocateViewID();
         }
     }
 

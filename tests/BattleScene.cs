@@ -153,13 +153,14 @@ public class BattleScene
         return info;
     }
 
-    /// <summary>A player ship object: view owned by owner (1 = this client), rigidbody, avatar, weapons; spawned at pos.</summary>
+    /// <summary>A player ship object: view owned by owner (1 = this client, made here with no id of its own), rigidbody, avatar, weapons; spawned at pos.</summary>
     public BaseNetworkPlayer Player(int owner, TeamEnum team, Vector3 pos, float heading = 0, bool spawn = true, Transform parent = null)
     {
         var go = new GameObject("Player" + owner);
         go.transform.SetParent(parent);
         go.transform.SetPositionAndRotation(pos, Quaternion.Euler(0, heading, 0));
-        go.AddComponent<PhotonView>().viewID = owner * 1000 + 1;
+        var view = go.AddComponent<PhotonView>();
+        if (owner != 1) view.viewID = owner * 1000 + 1; // the others' ids come from their clients
         var body = go.AddComponent<Rigidbody>();
         var player = go.AddComponent<BaseNetworkPlayer>();
         player.Team = team;

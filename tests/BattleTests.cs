@@ -401,10 +401,10 @@ public class BattleTests : EngineTest
     [Fact]
     public void E24_Reconnect_OwnShipBackWithMarkedValuesRestored()
     {
-        PhotonNetwork.ConnectUsingSettings("1");
-        Engine.RunFor(0.1f);
-        PhotonNetwork.CreateRoom("battle");
-        Engine.Step();
+        new GameObject("Constants").AddComponent<Constants>();
+        new GameObject("Info").AddComponent<PlayerInfo>().PlayerName = "Captain";
+        new GameObject("Connector").AddComponent<MainMenuConnector>().JoinPhotonAndExecute(() => PhotonNetwork.CreateRoom("battle"));
+        Engine.RunFor(0.2f);
         var s = new BattleScene();
         s.Managers.AddComponent<PhotonReconnector>();
         var inventory = SingletonObject<InventoryManager>.Instance;
@@ -414,6 +414,7 @@ public class BattleTests : EngineTest
         Input.SetAxis("Vertical", 1f);
         Engine.RunFor(2f);
         var ship = SingletonObject<NetworkManager>.Instance.LocalPlayer.GetComponent<BoatAvatar>();
+        Assert.Equal(PhotonNetwork.player.ID, ship.photonView.ownerId);
         float speed = ship.currentSpeedRatio;
         Assert.True(speed > 0.05f);
 
@@ -424,5 +425,9 @@ public class BattleTests : EngineTest
         Assert.True(ship == null && back.isLife && PhotonNetwork.inRoom);
         Assert.False(PhotonReconnector.IsTryingToReconnect);
         Assert.True(back.GetComponent<BoatAvatar>().currentSpeedRatio > speed / 2); // the speed kept, not built up again from rest
+
+        ChatController.Instance.inputField.text = "back";
+        ChatController.Instance.SendChatMessage();
+        Assert.Equal("Captain: back", ChatController.Instance.messageLayer.GetComponentsInChildren<Text>().Single().text);
     }
 }

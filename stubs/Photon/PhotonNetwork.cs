@@ -21,6 +21,7 @@ public static class PhotonNetwork
     private static TypedLobby currentLobby;
     private static PhotonPlayer localPlayer;
     private static List<RoomInfo> serverRooms;
+    private static int lastViewId;
     internal static double serverTime;
     internal static readonly Queue<Action> pending = new Queue<Action>();
 
@@ -43,6 +44,7 @@ public static class PhotonNetwork
         localPlayer = new PhotonPlayer(true, -1, string.Empty);
         serverRooms = new List<RoomInfo>();
         serverTime = 0;
+        lastViewId = 0;
         pending.Clear();
     }
 
@@ -254,6 +256,12 @@ public static class PhotonNetwork
             ArriveOnMaster();
         });
         return true;
+    }
+
+    /// <summary>A view id owned by the local player, for an object it makes by hand; each id is handed out once.</summary>
+    public static int AllocateViewID()
+    {
+        return localPlayer.ID * MAX_VIEW_IDS + ++lastViewId;
     }
 
     private static bool CanEnterRoom()
