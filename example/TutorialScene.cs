@@ -12,11 +12,14 @@ public static class TutorialScene
         prefabsObject.SetActive(false);
         var prefabs = prefabsObject.transform;
 
+        // Battle camera: a child of the CameraControl rig, behind and above the ship and looking a little down.
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraShake>();
-        camera.transform.SetPositionAndRotation(new Vector3(0, 100, -200), Quaternion.Euler(20, 0, 0));
+        camera.transform.SetParent(Add<CameraControl>("CameraControl", c => c.centerPoint = Go("Center", c).transform).transform, false);
+        camera.transform.localPosition = new Vector3(0, 30, -100);
+        camera.transform.localRotation = Quaternion.Euler(5, 0, 0);
 
         // Ship prefab: hull and two main turrets.
         var ship = Child<ShipInventoryItem>(prefabs, "TutorialDestroyer");
@@ -90,7 +93,7 @@ public static class TutorialScene
         Add<BattleManager>("BattleManager", b => { b.collisionWarning = Go("CollisionWarning", b, false); b.shootButtons = fire; });
         Add<RecoveryManager>("RecoveryManager");
         Add<PhotonReconnector>("PhotonReconnector");
-        var respawn = Add<RespawnManager>("RespawnManager", r =>
+        Add<RespawnManager>("RespawnManager", r =>
         {
             foreach (var team in new[] { TeamEnum.Blue, TeamEnum.Red })
             {
@@ -100,9 +103,6 @@ public static class TutorialScene
                 r.points.Add(point);
             }
         });
-        var follow = camera.AddComponent<SmoothFollow>();
-        follow.target = respawn.points[0].transform; follow.distance = 200f; follow.height = 100f;
-        Add<CameraControl>("CameraControl", c => c.centerPoint = Go("Center", c).transform);
         Add<InputController>("InputController");
         Add<SniperZoom>("SniperZoom", z => z.overlay = Go("Scope", z, false));
         Add<MainCannonAimingHUD>("MainCannonAimingHUD");

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Battle scene flow: first spawn and respawn of the local player in the ship chosen in the
-/// hangar (the tutorial spawns its own), fire buttons and the camera bound to the ship, the terrain warning, and the exit.
+/// hangar (the tutorial spawns its own), fire buttons, the terrain warning, and the exit.
 /// </summary>
 public class BattleManager : SingletonObject<BattleManager>
 {
@@ -29,9 +29,6 @@ public class BattleManager : SingletonObject<BattleManager>
             button.Init(controller);
         }
         NetworkObjectManager.instance.GameHasBegun = true;
-        var follow = Camera.main.GetComponent<SmoothFollow>();
-        if (follow != null)
-            follow.target = controller.transform;
     }
 
     public void ShowCollisionWarning()

@@ -24,12 +24,15 @@ public class BattleScene
         Prefabs = new GameObject("Prefabs");
         Prefabs.SetActive(false);
 
+        // The camera sits under the CameraControl rig, behind and above the ship, looking a little down.
         Camera = new GameObject("Camera");
         Camera.tag = "MainCamera";
         Camera.AddComponent<Camera>();
         Camera.AddComponent<CameraShake>();
-        Camera.transform.position = new Vector3(0, 100, -200);
-        Camera.transform.rotation = Quaternion.Euler(20, 0, 0);
+        Camera.transform.SetParent(new GameObject("CameraRig").AddComponent<CameraControl>().transform);
+        Camera.transform.localPosition = new Vector3(0, 30, -100);
+        Camera.transform.localRotation = Quaternion.Euler(5, 0, 0);
+        SingletonObject<CameraControl>.Instance.centerPoint = new GameObject("center").transform;
 
         Managers = new GameObject("Battle");
         Managers.AddComponent<PhotonView>();
@@ -51,7 +54,6 @@ public class BattleScene
             point.transform.rotation = Quaternion.Euler(0, team == TeamEnum.Blue ? 0 : 180, 0);
             respawn.points.Add(point);
         }
-        Managers.AddComponent<CameraControl>().centerPoint = new GameObject("center").transform;
         Managers.AddComponent<InputController>();
         var zoom = Managers.AddComponent<SniperZoom>();
         zoom.overlay = new GameObject("scope");
@@ -113,10 +115,19 @@ public class BattleScene
         Torp.baseСharacteristics = new[] { new СharacteristicsInfo(CharacteristicsEnum.ShellDamage, 2000), new СharacteristicsInfo(CharacteristicsEnum.ShellSpeed, 20), new СharacteristicsInfo(CharacteristicsEnum.FiringRange, 600) };
     }
 
-    /// <summary>Points the camera (the player's aim) at a point on the sea.</summary>
-    public void AimAt(Vector3 point)
+    /// <summary>Holds the view's centre on a point on the sea for that time as the player does: feeds the view axes each frame.</summary>
+    public void AimAt(Vector3 point, float seconds)
     {
-        Camera.transform.rotation = Quaternion.LookRotation(point - Camera.transform.position, Vector3.up);
+        float degreesPerUnit = SingletonObject<CameraControl>.Instance.turnSpeed;
+        for (float t = 0f; t < seconds; t += Time.deltaTime)
+        {
+            Vector3 wanted = Quaternion.LookRotation(point - Camera.transform.position).eulerAngles, now = Camera.transform.eulerAngles;
+            Input.SetAxis("Mouse X", Mathf.DeltaAngle(now.y, wanted.y) / degreesPerUnit);
+            Input.SetAxis("Mouse Y", -Mathf.DeltaAngle(now.x, wanted.x) / degreesPerUnit);
+            Engine.Step();
+        }
+        Input.SetAxis("Mouse X", 0f);
+        Input.SetAxis("Mouse Y", 0f);
     }
 
     public ShootButton[] Buttons()

@@ -108,6 +108,10 @@ public class BattleTests : EngineTest
         Terrain(me.transform.position, new Vector3(50, 50, 50));
         Engine.RunFor(0.1f);
         Assert.NotEqual(rest, s.Camera.transform.localPosition);
+        Engine.RunFor(1f);
+        me.transform.position = new Vector3(300, 0, 200);
+        Engine.Step();
+        Assert.Equal(me.transform.TransformPoint(rest), s.Camera.transform.position); // settled behind the ship, which it still follows
 
         me.TakeDamage(20000f, target);
         Assert.Equal(1, info.GetPlayerStat(PlayerStatsEnum.PlayerDeaths));
@@ -122,8 +126,9 @@ public class BattleTests : EngineTest
         s.Buttons();
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var ec = me.GetComponent<EquipmentController>();
-        s.AimAt(new Vector3(0, 0, 1000));
-        Engine.RunFor(0.5f);
+        var ahead = Bot(s, new Vector3(0, 0, 1000));
+        var abeam = Bot(s, new Vector3(800, 0, 0));
+        s.AimAt(new Vector3(0, 0, 1000), 0.5f);
 
         ec.Shoot(0);
         var shells = Live<CannonBullet>();
@@ -137,17 +142,27 @@ public class BattleTests : EngineTest
         }
         ec.Shoot(0);
         Assert.Equal(2, Live<CannonBullet>().Length); // the other turret still turns, the first reloads
+        Engine.RunFor(4f);
+        Assert.True(ahead.CurrentHp < ahead.MaxHp);
 
         // Sub-guns on the right: all three bear on a target to the right and fire together.
         var count = SingletonObject<BattleManager>.Instance.shootButtons[1].SubCanonCountText;
         Engine.Step();
         Assert.False(count.enabled);
-        s.AimAt(new Vector3(800, 0, 0));
-        Engine.RunFor(0.1f);
+        s.AimAt(new Vector3(800, 0, 0), 0.1f);
         Assert.True(count.enabled);
         Assert.Equal("3", count.text);
         ec.Shoot(1);
-        Assert.Equal(5, Live<CannonBullet>().Length);
+        Assert.Equal(3, Live<CannonBullet>().Length);
+        Engine.RunFor(4f);
+        Assert.True(abeam.CurrentHp < abeam.MaxHp);
+    }
+
+    static BaseBotNetWork Bot(BattleScene s, Vector3 pos)
+    {
+        var bot = Object.Instantiate(s.BotPrefab().gameObject, pos, Quaternion.identity).GetComponent<BaseBotNetWork>();
+        bot.Spawn();
+        return bot;
     }
 
     [Fact]
@@ -156,8 +171,7 @@ public class BattleTests : EngineTest
         var s = new BattleScene();
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var ec = me.GetComponent<EquipmentController>();
-        s.AimAt(new Vector3(600, 0, 0));
-        Engine.RunFor(0.2f);
+        s.AimAt(new Vector3(600, 0, 0), 0.2f);
         ec.Shoot(2);
         Assert.Empty(Live<TorpedoBullet>());
         Assert.True(SingletonObject<CameraControl>.Instance.TorpedoModActive);
@@ -186,8 +200,7 @@ public class BattleTests : EngineTest
         s.Bullet.GetComponent<CannonBullet>().shipHitEffects = new[] { new BaseBullet.HitOptions { distance = 5000, hitEffects = new[] { fx }, hitSounds = new[] { clip } } };
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var target = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 600));
-        s.AimAt(new Vector3(0, 0, 600));
-        Engine.RunFor(0.5f);
+        s.AimAt(new Vector3(0, 0, 600), 0.5f);
         me.GetComponent<EquipmentController>().Shoot(0);
         Engine.RunFor(4f);
         Assert.Equal(10000f - 2 * 100f, target.CurrentHp);
@@ -231,9 +244,8 @@ public class BattleTests : EngineTest
         var buttons = s.Buttons();
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var ec = me.GetComponent<EquipmentController>();
-        s.AimAt(new Vector3(0, 0, 1000));
         ec.ActivateMainCannonAimongHUDDecals();
-        Engine.RunFor(0.5f);
+        s.AimAt(new Vector3(0, 0, 1000), 0.5f);
         var hud = SingletonObject<HudManager>.Instance;
         Assert.True(buttons[0].gameObject.activeSelf);
         Assert.Equal(1f, hud.reloadBars[0].fillImage.fillAmount);
@@ -334,7 +346,7 @@ public class BattleTests : EngineTest
     }
 
     [Fact]
-    public void B10_HpBar_OffScreenArrow_CameraFollow()
+    public void B10_HpBar_OffScreenArrow_CameraFollowsShipAndTurnsByViewInput()
     {
         var s = new BattleScene();
         var bar = MenusScene.Add<HpBar>("HpBar");
@@ -344,7 +356,6 @@ public class BattleTests : EngineTest
         bar.types = new HpBar.HpBarTypes[0];
         var arrow = MenusScene.Add<OffScreenTarget>("Offscreen");
         arrow.Arrow = new GameObject("arrow");
-        s.Camera.AddComponent<SmoothFollow>();
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var enemy = s.Player(2, TeamEnum.Red, new Vector3(0, 0, 800));
 
@@ -359,9 +370,21 @@ public class BattleTests : EngineTest
         Engine.Step();
         Assert.True(arrow.Arrow.activeSelf);
 
-        var before = Vector3.Distance(s.Camera.transform.position, me.transform.TransformPoint(0, 3, -3));
-        Engine.RunFor(1f);
-        Assert.True(Vector3.Distance(s.Camera.transform.position, me.transform.TransformPoint(0, 3, -3)) < before / 2);
+        // The view follows the own ship and turns round it by the view input: 45 frames at 2 degrees to the right.
+        me.transform.position = new Vector3(200, 0, 300);
+        Input.SetAxis("Mouse X", 1f);
+        Engine.RunFor(0.75f);
+        Input.SetAxis("Mouse X", 0f);
+        var aim = SingletonObject<CameraControl>.Instance.GetAimPoint();
+        Assert.True(aim.x > 300f);
+        Assert.Equal(300f, aim.z, 1);
+        // The tilt stops at its limits: level with the horizon, and 30 degrees down.
+        Input.SetAxis("Mouse Y", 100f);
+        Engine.Step();
+        Assert.Equal(Vector3.zero, SingletonObject<CameraControl>.Instance.GetAimPoint());
+        Input.SetAxis("Mouse Y", -100f);
+        Engine.Step();
+        Assert.Equal(35f, s.Camera.transform.eulerAngles.x, 1);
 
         me.TakeDamage(10000f, enemy);
         Engine.Step();
