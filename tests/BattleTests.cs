@@ -160,9 +160,9 @@ public class BattleTests : EngineTest
 
     static BaseBotNetWork Bot(BattleScene s, Vector3 pos)
     {
-        var bot = Object.Instantiate(s.BotPrefab().gameObject, pos, Quaternion.identity).GetComponent<BaseBotNetWork>();
-        bot.Spawn();
-        return bot;
+        var bot = SingletonObject<RespawnManager>.Instance.SpawnTutorialBot(s.BotPrefab().gameObject);
+        bot.transform.position = pos;
+        return bot.GetComponent<BaseBotNetWork>();
     }
 
     [Fact]
