@@ -17,10 +17,10 @@ public static class Program
         if (tutorial)
         {
             // Once the welcome window is up (on a first start, after the benchmark), the player presses its start
-            // button: the game makes the tutorial room and loads its scene.
+            // button: the game makes the tutorial room and loads its scene. A finished tutorial shows no window: the menu stays.
             var welcome = SingletonObject<WelcomeScreenViewer>.Instance.tutorialWelcomeWindow;
             while (!welcome.activeInHierarchy && Time.time < 10f) Engine.Step();
-            welcome.GetComponentInChildren<Button>(true).onClick.Invoke();
+            if (welcome.activeInHierarchy) welcome.GetComponentInChildren<Button>().onClick.Invoke();
             Input.SetAxis("Vertical", 1f); // full ahead
         }
         float seconds = tutorial ? 60f : 10f;

@@ -17,7 +17,7 @@ public static class TutorialScene
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraShake>();
-        camera.transform.SetParent(Add<CameraControl>("CameraControl", c => c.centerPoint = Go("Center", c).transform).transform, false);
+        camera.transform.SetParent(Add<CameraControl>("CameraControl", c => c.centerPoint = new GameObject("Center").transform).transform, false);
         camera.transform.localPosition = new Vector3(0, 30, -100);
         camera.transform.localRotation = Quaternion.Euler(5, 0, 0);
 
@@ -172,6 +172,7 @@ public static class TutorialScene
             q.PanelForHide = Go("PanelForHide", q);
             q.MovingStar = Go("MovingStar", q, false);
             q.HardCount = Child<Text>(q, "HardCount");
+            q.StarIcon = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero); // blank placeholder art
         });
 
         var mission = Add<Mission1_1>("Mission1_1", m =>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Reconnect state of the network client; battle logic pauses while a reconnect runs. When the connection
-/// drops in a battle it rejoins the room, and once the own ship is back the marked values of the own objects are restored.
+/// drops in a battle it counts the disconnect and rejoins the room, and once the own ship is back the marked values of the own objects are restored.
 /// </summary>
 public class PhotonReconnector : MonoBehaviour
 {
@@ -11,6 +11,7 @@ public class PhotonReconnector : MonoBehaviour
     void OnConnectionFail(DisconnectCause cause)
     {
         IsTryingToReconnect = true;
+        SingletonObject<PlayerInfo>.Instance.DisconnectCount++;
         PhotonNetwork.ReconnectAndRejoin();
     }
 

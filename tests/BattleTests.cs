@@ -443,6 +443,7 @@ public class BattleTests : EngineTest
 
         PhotonNetwork.DropConnection();
         Assert.True(PhotonReconnector.IsTryingToReconnect);
+        Assert.Equal(1, SingletonObject<PlayerInfo>.Instance.DisconnectCount);
         Engine.RunFor(0.1f);
         var back = SingletonObject<NetworkManager>.Instance.LocalPlayer;
         Assert.True(ship == null && back.isLife && PhotonNetwork.inRoom);

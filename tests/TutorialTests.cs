@@ -46,6 +46,7 @@ public class TutorialTests : EngineTest
     {
         var quest = Wired<TutorialQuestController>();
         quest.Stars = Enumerable.Range(0, 5).Select(i => MenusScene.Add<Image>("star" + i)).ToArray();
+        quest.StarIcon = Sprite.Create(null, new Rect(), Vector2.zero);
         return quest;
     }
 
