@@ -190,8 +190,8 @@ public static class PhotonNetwork
         lostRoom = currentRoom;
         LeaveServerRoom();
         state = ClientState.Disconnected;
-        foreach (UnityEngine.Object view in UnityEngine.Object.FindObjectsOfType(typeof(PhotonView)))
-            if (((PhotonView)view).ownerId != 0) UnityEngine.Object.Destroy(((PhotonView)view).gameObject);
+        foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>())
+            if (view.ownerId != 0) UnityEngine.Object.Destroy(view.gameObject);
         SendMonoMessage("OnConnectionFail", DisconnectCause.DisconnectByServerTimeout);
         SendMonoMessage("OnDisconnectedFromPhoton");
     }

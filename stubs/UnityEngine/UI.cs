@@ -58,7 +58,8 @@ namespace UnityEngine.UI
         public string text { get; set; } = "";
         public bool isFocused { get; private set; }
 
-        public void ActivateInputField() { isFocused = true; }    }
+        public void ActivateInputField() { isFocused = true; }
+    }
 
     public class Slider : Selectable
     {
