@@ -204,7 +204,9 @@ public class CurrencyManager: SingletonObject<CurrencyManager>, ISerializableObj
 				}
 				else
 				{//Досоздание валюты, если такие отсутствует в таблице (для сейвов без новых валют)
-					currencies.Add(new Currency(curr.Value));
+					CurrencyType type;
+					Enum.TryParse(curr.Key, out type);
+					currencies.Add(new Currency(curr.Value) { type = type });
 				}
 			}
 		}

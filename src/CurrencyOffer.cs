@@ -44,14 +44,14 @@ public class CurrencyOffer
 	public CurrencyCost GetCost(CurrencyType type, int count = 0)
 	{
 		// Default returns the first cost of the type, or null. IncreasePrice returns the count-th
-		// cost of the type and throws when there are fewer.
+		// cost of the type, or null when there are fewer.
 		if (priceType == CurrencyOfferType.Default)
 		{
 			return costList.FirstOrDefault(c => c.type == type);
 		}
 		else
 		{
-			return costList.Where(c => c.type == type).ToArray()[count];
+			return costList.Where(c => c.type == type).ElementAtOrDefault(count);
 		}
 	}
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using BralaVik.SaveCloud;
 
@@ -102,7 +103,7 @@ public class DailyManager : SingletonObject<DailyManager>, ISerializableObjectJs
 
         jsonDataDict = new Dictionary<string, object>();
         jsonDataDict[DailyCurrentDayKey] = CurrentDay.ToString();
-        jsonDataDict[DailyLastRewardTimeKey] = lastRewardTime.ToString();
+        jsonDataDict[DailyLastRewardTimeKey] = lastRewardTime.ToString(CultureInfo.InvariantCulture);
 
         return MiniJson.Json.Serialize(jsonDataDict);
     }
@@ -113,7 +114,7 @@ public class DailyManager : SingletonObject<DailyManager>, ISerializableObjectJs
         {
             jsonDataDict = MiniJson.Json.Deserialize(jsonData) as Dictionary<string, object>;
             CurrentDay = int.Parse(jsonDataDict[DailyCurrentDayKey] as string);
-            lastRewardTime = DateTime.Parse(jsonDataDict[DailyLastRewardTimeKey] as string);
+            lastRewardTime = DateTime.Parse(jsonDataDict[DailyLastRewardTimeKey] as string, CultureInfo.InvariantCulture);
         }
         else
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
 using I2.Loc;
@@ -27,8 +28,8 @@ public class RewardedVideoButton : MonoBehaviour {
 	
 	public DateTime LastResetTime
 	{
-		get{ return DateTime.Parse(ObscuredPrefs.GetString("rewarded_video_system_last_reset", SingletonDontDestroy<ServerTiming>.Instance.dateTime.Subtract(new TimeSpan(0,0,0,AD_REFILL_TIME_IN_SECONDS)).ToString()));}
-		set{ ObscuredPrefs.SetString("rewarded_video_system_last_reset", value.ToString());}
+		get{ return DateTime.Parse(ObscuredPrefs.GetString("rewarded_video_system_last_reset", SingletonDontDestroy<ServerTiming>.Instance.dateTime.Subtract(new TimeSpan(0,0,0,AD_REFILL_TIME_IN_SECONDS)).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);}
+		set{ ObscuredPrefs.SetString("rewarded_video_system_last_reset", value.ToString(CultureInfo.InvariantCulture));}
 	}
 	
 	public static int RemainingAds

@@ -59,7 +59,7 @@ public class ShopPortViewer : BaseShopViewer
             }
         }
 
-        var has = SingletonObject<InventoryManager>.Instance.HasItem(currentItem.item);
+        var has = SingletonObject<InventoryManager>.Instance.HasItem((currentItem ?? drawables[0].ShopItem).item);
         buyButtonsPanel.SwitchActive(!has);
 
         Selected((currentItem ?? drawables[0].ShopItem), true);

@@ -100,6 +100,9 @@ public class UpgradeProcess : ISerializableObjectJson {
 
 			this.ship = SingletonObject<InventoryManager>.Instance.allItems.FirstOrDefault(i => i.id == this.jsonDataDict["ship"] as string);
 			item = SingletonObject<InventoryManager>.Instance.allItems.FirstOrDefault(i => i.id == this.jsonDataDict["upgrade"] as string) as UpgradeItem;
+			object weaponId;
+			if (this.jsonDataDict.TryGetValue("weapon", out weaponId))
+				this.weapon = SingletonObject<InventoryManager>.Instance.allItems.FirstOrDefault(i => i.id == weaponId as string);
 			this.startTime = Int64.Parse(this.jsonDataDict["startTime"] as string);
 
 			var shopItem = SingletonObject<ShopManager>.Instance.upgrades.FirstOrDefault(u => u.item.id == item.id);

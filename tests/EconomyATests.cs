@@ -197,7 +197,9 @@ public class EconomyATests : EngineTest
             costList = new[] { new CurrencyCost(CurrencyType.Hard, 10), new CurrencyCost(CurrencyType.Hard, 20) }
         };
         Assert.Equal(20, (int)steps.GetCost(CurrencyType.Hard, 1).cost);
-        Assert.Throws<IndexOutOfRangeException>(() => steps.GetCost(CurrencyType.Hard, 2));
+        Assert.Null(steps.GetCost(CurrencyType.Hard, 2));
+        steps.costList = new[] { new CurrencyCost(CurrencyType.Horn, 7) };
+        Assert.Equal(CurrencyType.Horn, steps.GetResourceCost().type);
 
         manager.devDisablePriceCheck = true;
         Assert.False(offer.HaveRequirements());
@@ -650,5 +652,22 @@ public class EconomyATests : EngineTest
         Add<PortApplier>();
         Engine.Step();
         Assert.NotNull(GameObject.Find("FortressModel(Clone)"));
+
+        // With no port in use and none flagged default, the window opens on the first port.
+        Engine.Reset();
+        Currencies();
+        harbour = Item<PortItem>("port0", setup: p => p.prefab = new GameObject("HarbourModel"));
+        Shop().ports = new[] { new BaseShopItem { item = harbour } };
+        Inventory(harbour);
+        applier = Add<PortApplier>();
+        viewer = Add<ShopPortViewer>(v =>
+        {
+            ShopWindow<PortItemDrawable>(v);
+            v.portApplier = applier;
+        }, ui: true);
+        viewer.OpenWindow();
+        Assert.True(viewer.buyButtonsPanel.activeSelf);
+        Engine.Step();
+        Assert.NotNull(GameObject.Find("HarbourModel(Clone)"));
     }
 }

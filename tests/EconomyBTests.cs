@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Achievements;
 using BralaVik.SaveCloud;
@@ -63,6 +64,18 @@ public class EconomyBTests : EngineTest
         Engine.Step();
         Assert.Equal(100 + 2 * 200, Balance(CurrencyType.Soft));
         Assert.Equal(0, daily.CurrentDay);
+
+        // A save written under one device locale loads under another.
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            daily.SaveDailyInfo();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            daily.LoadDailyInfo();
+            Assert.InRange(daily.TimeLeft.TotalHours, 23.9, 24);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     // ---------- E8 timed upgrades ----------

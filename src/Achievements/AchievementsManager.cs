@@ -65,11 +65,11 @@ namespace Achievements
             templateList = new Dictionary<int, AchievementTemplate>();
             foreach (var ach in achievementsBank)
             {
-                // The duplicate is logged and then Dictionary.Add throws, so Initialize stops at
-                // the first repeated id and later templates are never registered.
+                // A repeated id is logged and skipped, so the first template with that id is kept.
                 if (templateList.ContainsKey(ach.id))
                 {
                     Debug.Log("<color=red>Duplicate achievement id " + ach.id + " in " + ach.name + "</color>");
+                    continue;
                 }
                 templateList.Add(ach.id, ach);
             }
