@@ -59,10 +59,11 @@ public class ShopPortViewer : BaseShopViewer
             }
         }
 
-        var has = SingletonObject<InventoryManager>.Instance.HasItem((currentItem ?? drawables[0].ShopItem).item);
+        var shown = currentItem ?? drawables[0].ShopItem;
+        var has = SingletonObject<InventoryManager>.Instance.HasItem(shown.item);
         buyButtonsPanel.SwitchActive(!has);
 
-        Selected((currentItem ?? drawables[0].ShopItem), true);
+        Selected(shown, true);
     }
 
     public override void Selected(BaseShopItem item, bool forse = false)
