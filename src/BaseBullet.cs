@@ -111,6 +111,9 @@ public class BaseBullet : MonoBehaviour {
                 // Armour-piercing shots look ahead a fixed 100 units, not just one frame's travel,
                 // so a critical block behind the first collider can take the hit instead.
                 var rayHits = Physics.RaycastAll(transform.position, transform.forward, 100, Layers.GetPhisicsColliderMask(gameObject.layer));
+                // RaycastAll gives its hits in no set order; nearest first makes the break below
+                // stop at the first critical block along the ray.
+                System.Array.Sort(rayHits, (a, b) => a.distance.CompareTo(b.distance));
                 var findAP = false;
                 foreach (var rayHit in rayHits)
                 {

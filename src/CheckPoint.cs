@@ -382,7 +382,10 @@ public class CheckPoint : Photon.MonoBehaviour
 		// In Epicenter a linked child point follows the parent's status; a cycle of children would
 		// recurse without end.
 		if(ChildCheckPoint != null && PointGameMode == GameModeEnum.Epicenter)
+		{
+			ChildCheckPoint.Status = Status;
 			ChildCheckPoint.ChangeStatus();
+		}
 	}
 
     private void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps) 

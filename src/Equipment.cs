@@ -93,9 +93,9 @@ public abstract class Equipment : InventoryItem
 
     public virtual bool IsRotated()
     {
-        // Counts as rotated when unblocked and within one degree of the target; raw euler values
-        // are compared, so no wraparound is applied here.
-        return !rotBlocked && (Math.Abs(targetAngle - transform.localEulerAngles.y) < ANGLE_EPSILON);
+        // Counts as rotated when unblocked and within one degree of the target, across the 0/360
+        // wrap.
+        return !rotBlocked && (Math.Abs(Mathf.DeltaAngle(targetAngle, transform.localEulerAngles.y)) < ANGLE_EPSILON);
     }
 
     public virtual bool IsCanBeRotationFinished()

@@ -89,6 +89,12 @@ void Start()
         }
 
         Debug.Log(" CurrentTutorialStep = " + CurrentTutorialStep + "; CurTutorialMessage.EventDone = " + CurTutorialMessage.EventDone);
+        // The step shown before may still have its timer running; it must not end this one.
+        if (timer != null)
+        {
+            StopCoroutine(timer);
+            timer = null;
+        }
         if (CurTutorialMessage.EndByTimer || CurTutorialMessage.EventDone)
             if (CurTutorialMessage.EventDone)
             {

@@ -125,8 +125,9 @@ public class Mission1_1 : MissionEvents
 	public override void setEventDone(string Event)
 	{
         Debug.Log("Event = " + Event + "; WaitingFor = " + WaitingFor);
-		// A star is added on every event, matched or not.
-		TutorialQuestController.Instance.AddStar();
+		// A star is added only for the event the current step waits for.
+		if (Event == WaitingFor)
+			TutorialQuestController.Instance.AddStar();
 
 		if (WaitingFor == "CheckPoint1" && Event == "CheckPoint1")
 		{

@@ -65,7 +65,7 @@ public class ShootButton : UnityEngine.MonoBehaviour {
 
         // A slot that becomes empty hides the button, but the main-mode checks below still run
         // this frame.
-        if (equipmentController.slots[slot] == null) {
+        if (equipmentController.slots[slot] == null || equipmentController.slots[slot].inventoryItem == null) {
             this.SwitchActive(false);
         } else if (equipmentController.slots[slot].inventoryItem.equipmentType != EquipmentTypes.Ability) {
             // Everything except abilities is disabled while the player is under water.

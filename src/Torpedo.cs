@@ -53,9 +53,9 @@ public class Torpedo : Weapon
 	public override void Launch(Quaternion startRotation, float spreadMax, float maxDispersion, BaseNetworkPlayer owner)
 	{
 		// Spreads the fan evenly across the barrels. Example: 5° over 3 barrels gives offsets of
-		// -2.5, 0 and +2.5.
+		// -2.5, 0 and +2.5; a single barrel fires straight along the aim.
 		float stepSize = spreadMax / (barrels - 1);
-		float curOffset = -spreadMax / 2f;
+		float curOffset = barrels > 1 ? -spreadMax / 2f : 0f;
 
 		for (int i = 0; i < barrels; i++)
 		{

@@ -73,10 +73,10 @@ public class UIElementsViewer : MonoBehaviour
 	}
 	public void setActivePlayerInfoPanel(bool active) 
 	{
-		// Only acts on a real change, which keeps the flag matched to what is on screen.
+		// The flag follows every request; the panel is switched only on a real change.
+		PlayerInfoPanelShowFlag = active;
 		if (active != PlayerInfoPanel.activeSelf) 
 		{
-			PlayerInfoPanelShowFlag = active;
 			PlayerInfoPanel.SetActive(active);
 		}
 	}

@@ -188,6 +188,11 @@ public class BattleTests : EngineTest
         Assert.Equal(87.5f, yaws[0], 1);
         Assert.Equal(90f, yaws[1], 1);
         Assert.Equal(92.5f, yaws[2], 1);
+        // A single tube launches its torpedo straight along the aim.
+        var tube = ec.slots[2].weapons[0];
+        tube.barrels = 1;
+        tube.Launch(Quaternion.Euler(0, 90, 0), 5f, 0f, me);
+        Assert.Equal(2, Live<TorpedoBullet>().Count(t => Mathf.Abs(t.transform.eulerAngles.y - 90f) < 0.1f));
     }
 
     [Fact]
@@ -245,6 +250,10 @@ public class BattleTests : EngineTest
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
         var ec = me.GetComponent<EquipmentController>();
         ec.ActivateMainCannonAimongHUDDecals();
+        // Aimed 0.3 degrees left of dead ahead (a target of 359.7): the bow turret at 0 is within a degree and may fire.
+        var bow = ec.slots[0].weapons[0];
+        ec.AimTo(bow.transform.position + new Vector3(-5f, 0, 1000));
+        Assert.True(bow.ShootingAvailable);
         s.AimAt(new Vector3(0, 0, 1000), 0.5f);
         var hud = SingletonObject<HudManager>.Instance;
         Assert.True(buttons[0].gameObject.activeSelf);
@@ -286,26 +295,9 @@ public class BattleTests : EngineTest
     public void B8_CapturePoint_MeterOwnerScoreAndEvent()
     {
         var s = new BattleScene();
-        var manager = MenusScene.Add<CheckPointManager>("Points");
-        manager.blueScoreText = MenusScene.Add<Text>("blue");
-        manager.redScoreText = MenusScene.Add<Text>("red");
-        manager.fillPanel = new GameObject("fill");
-        manager.fillImage = MenusScene.Add<Image>("fillImage");
-        var map = s.Managers.AddComponent<MiniMap>();
-        map.pointDecals = new[] { MenusScene.Add<Image>("decal") };
-        var mission = s.Managers.AddComponent<CaptureMission>();
-        MissionEvents.instance = mission;
+        var (manager, map, mission) = Points(s);
         var me = s.Player(1, TeamEnum.Blue, new Vector3(0, 0, 0));
-
-        var go = new GameObject("Point");
-        go.AddComponent<PhotonView>();
-        go.AddComponent<MeshRenderer>();
-        var point = go.AddComponent<CheckPoint>();
-        point.PointGameMode = GameModeEnum.TeamDeathmatch;
-        point.CheckPointMark = new GameObject("mark");
-        point.CheckPointMark.AddComponent<UIAnimationAlpha>();
-        MenusScene.Add<Image>("icon", point.CheckPointMark.transform);
-        go.transform.position = new Vector3(0, 0, 50);
+        var point = Point(GameModeEnum.TeamDeathmatch, new Vector3(0, 0, 50));
 
         Engine.RunFor(5.5f);
         Assert.True(manager.fillPanel.activeSelf);
@@ -319,6 +311,50 @@ public class BattleTests : EngineTest
         Assert.Equal(5, manager.BluePointCount);
         Assert.Equal("5", manager.blueScoreText.text);
         Assert.Equal(SingletonObject<HudManager>.Instance.alliesColor, map.pointDecals[0].color);
+    }
+
+    [Fact]
+    public void B8_Epicenter_LinkedPointFollowsTheCapturedOne()
+    {
+        var s = new BattleScene(GameModeEnum.Epicenter);
+        Points(s);
+        s.Player(1, TeamEnum.Blue, Vector3.zero);
+        var parent = Point(GameModeEnum.Epicenter, new Vector3(0, 0, 50));
+        var child = Point(GameModeEnum.Epicenter, new Vector3(0, 0, 2000), 2);
+        parent.ChildCheckPoint = child;
+        Engine.RunFor(11.5f);
+        Assert.Equal(PointStatus.Blue, parent.Status);
+        Assert.Equal(PointStatus.Blue, child.Status);
+    }
+
+    /// <summary>The capture-point HUD, the mini-map with two point decals and the mission, as the battle scene holds them.</summary>
+    static (CheckPointManager, MiniMap, CaptureMission) Points(BattleScene s)
+    {
+        var manager = MenusScene.Add<CheckPointManager>("Points");
+        manager.blueScoreText = MenusScene.Add<Text>("blue");
+        manager.redScoreText = MenusScene.Add<Text>("red");
+        manager.fillPanel = new GameObject("fill");
+        manager.fillImage = MenusScene.Add<Image>("fillImage");
+        var map = s.Managers.AddComponent<MiniMap>();
+        map.pointDecals = new[] { MenusScene.Add<Image>("decal"), MenusScene.Add<Image>("decal2") };
+        var mission = s.Managers.AddComponent<CaptureMission>();
+        MissionEvents.instance = mission;
+        return (manager, map, mission);
+    }
+
+    /// <summary>A capture point with its scene view id.</summary>
+    static CheckPoint Point(GameModeEnum mode, Vector3 pos, int viewId = 1)
+    {
+        var go = new GameObject("Point");
+        go.AddComponent<PhotonView>().viewID = viewId;
+        go.AddComponent<MeshRenderer>();
+        var point = go.AddComponent<CheckPoint>();
+        point.PointGameMode = mode;
+        point.CheckPointMark = new GameObject("mark");
+        point.CheckPointMark.AddComponent<UIAnimationAlpha>();
+        MenusScene.Add<Image>("icon", point.CheckPointMark.transform);
+        go.transform.position = pos;
+        return point;
     }
 
     [Fact]

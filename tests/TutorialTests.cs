@@ -110,6 +110,11 @@ public class TutorialTests : EngineTest
         Assert.Equal(2, messages.CurrentTutorialStep);
         Engine.RunFor(0.5f);
         Assert.False(string.IsNullOrEmpty(messages.briefing.text.GetComponent<Text>().text));
+        // A step shown by number (as on the player's death) while step 2's timer runs: that timer no longer ends it.
+        messages.ShowMessage(1);
+        Engine.RunFor(1f);
+        Assert.Equal(1, messages.CurrentTutorialStep);
+        messages.ShowMessage(2);
         messages.TrySkipMessage();
         Assert.Equal(3, messages.CurrentTutorialStep);
         Assert.False(panel.activeSelf);
@@ -145,7 +150,11 @@ public class TutorialTests : EngineTest
         capture.triggerEvent.AddListener(mission.CheckPointSetActive);
         go.SetActive(true);
         var me = s.Player(1, TeamEnum.Blue, Vector3.zero);
-        Engine.RunFor(5.1f); // the quest's intro shows the first step
+        me.transform.position = mission.CheckPointsList[0].position;
+        Engine.RunFor(1f);
+        Assert.Equal(1, quest.GetHardReward()); // in range before any step waits for it: no star
+        me.transform.position = Vector3.zero;
+        Engine.RunFor(4.1f); // the quest's intro shows the first step
         me.transform.position = mission.CheckPointsList[0].position;
         Engine.Step();
         // In range of checkpoint 1: event done, next step, star, checkpoint 2 shown.
