@@ -79,10 +79,9 @@ public class CreateGameViewer : MonoBehaviour
         {
             MainMenuConnector.Instance.JoinPhotonAndExecute (() =>
             {
-                // The room is always created with mode F8test; the DM/TDM selection stored in
-                // gameMode is not passed here.
+                // The room is created with the DM/TDM selection stored in gameMode.
                 ServerGameSettings.CreateRoom (SingletonObject<Bralavik.SceneManager>.Instance.gameLevels [currentIndexSelectMap],
-                    GameModeEnum.F8test,
+                    gameMode,
                     roomName,
                     SingletonObject<Matchmaking>.Instance.PlayerTier,
                     passwordText.text.Trim (),

@@ -4,9 +4,9 @@ public class DestroyIfNotDeveloperOrEditor : MonoBehaviour
 {
     public void Awake()
     {
-        // Always true here, so this object is always removed as soon as it wakes.
-        bool developerMode = true;
-        if (developerMode)
+        // Kept in a development build or the editor; anywhere else it is removed as soon as it wakes.
+        bool developerMode = Debug.isDebugBuild || Application.isEditor;
+        if (!developerMode)
         {
             DestroyImmediate(gameObject);
         }

@@ -94,6 +94,8 @@ public class FindGameViewer : SingletonObject<FindGameViewer>
 
         if (currentRooms.Length > 0)
         {
+            // Rows of a longer earlier list are hidden; this list's rows come back one per frame.
+            ClearRoomList();
             roomViewer.gameObject.SwitchActive(true);
             // Content height counts all rooms, even beyond maxRoomInList, so it can be taller than
             // the drawn rows.
@@ -139,10 +141,12 @@ public class FindGameViewer : SingletonObject<FindGameViewer>
     /// <summary> event received room list when updated </summary>
     protected virtual void OnReceivedRoomListUpdate()
     {
-        // Bursts of room list updates within 2 seconds cause a single refresh, run without delay.
+        // Bursts of room list updates within 2 seconds cause a single refresh, run without delay;
+        // while another update runs, the refresh waits 2 more seconds.
         if (refresh == null)
             refresh = new TimedUpdate(2f, delegate ()
             {
+                if (updateInProgress) return;
                 StartCoroutine(UpdateRoomList(0));
                 refresh = null;
             });

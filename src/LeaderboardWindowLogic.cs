@@ -103,6 +103,9 @@ public class LeaderboardWindowLogic : MonoBehaviour
                 loadingError.SetActive(false);
 
                 RebuildWindow(leaderboardAsJSON, AnimationType.ON_WINDOW_OPEN);
+                // A response that did not parse has shown the error panel and left no records.
+                if (playerRecords == null)
+                    return;
                 int place = 1; // место может приходить в ответе, но делать это не обязательно - список уже отсортирован
                 string myPlayerMD5 = WebDatabase.PlayerGUID.MD5();
 

@@ -146,7 +146,7 @@ public class MainMenuWindowsBase : SingletonObject<MainMenuWindowsBase>
                     ui.ClosePanel(force);
 	            }
 	        }
-	        else
+	        else if (ui.GetPanelId() == panelId)
 	        {
                 // The first main-panel open appears at full alpha; every later open fades in.
                 if(ui.isMainPanel && firstLoad)

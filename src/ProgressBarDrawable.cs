@@ -31,7 +31,7 @@ public class ProgressBarDrawable : MonoBehaviour
 			// Lowering or equal targets are applied in one frame instead of animated.
 			if (deltaValue <= 0)
 			{
-				Fill.fillAmount += deltaValue;
+				Fill.fillAmount = NeedAmount;
 				StartUpdate = false;
 			}
 

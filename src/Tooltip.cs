@@ -113,7 +113,8 @@ public class Tooltip : SingletonObject<Tooltip>
         if (sound)
             SingletonObject<SoundManager>.Instance.PlayOneSound(sound);
 
-        yield return new WaitForSeconds(time);
+        // Unscaled too, so the tooltip hides on time while the game is paused.
+        yield return new WaitForSecondsRealtime(time);
         StartCoroutine("TooltipHideAnimation");
     }
 

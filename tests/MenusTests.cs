@@ -34,6 +34,12 @@ public class MenusTests : EngineTest
         Assert.Equal(I2.Loc.ScriptLocalization.Get("common/EXIT_REQUEST"), box.messageText.text);
         Press(box.okButton);
         Assert.False(Engine.IsRunning);
+
+        // A panel opened without closing the others: the others stay as they are.
+        menu.OpenPanel("Shop", false);
+        Assert.Equal("Shop", menu.GetCurrentPanel().GetPanelId());
+        Assert.True(menu.GetPanelById("MainMenu").Panel.activeSelf);
+        Assert.False(menu.GetPanelById("Profile").Panel.activeSelf);
     }
 
     /// <summary>The main menu manager with the objects its navigation reaches.</summary>
@@ -409,12 +415,13 @@ public class MenusTests : EngineTest
 
         create.gameNameText.text = "Drake room";
         create.passwordText.text = "pw";
+        create.SelectDM();
         create.StartGame();
         Engine.Run(5);
         var room = PhotonNetwork.GetRoomList().Single();
         Assert.Equal("Drake room", room.Name);
         Assert.Equal(6, room.MaxPlayers);
-        Assert.Equal((int)GameModeEnum.F8test, room.CustomProperties[ServerGameSettings.ModeKey]);
+        Assert.Equal((int)GameModeEnum.Deathmatch, room.CustomProperties[ServerGameSettings.ModeKey]);
         Assert.Equal(3, room.CustomProperties[ServerGameSettings.TierKey]);
         Assert.True(battleLoaded);
 
@@ -445,6 +452,19 @@ public class MenusTests : EngineTest
         Assert.Equal("Drake room", row.roomNameText.text);
         Assert.Equal("1/6", row.playersText.text);
         Assert.True(row.passwordIcon.activeSelf);
+        Assert.False(find.roomContent.GetChild(1).gameObject.activeSelf);
+
+        // A second room, then a refresh that lists one room fewer: its row goes.
+        PhotonNetwork.LeaveRoom();
+        Engine.Run(2);
+        PhotonNetwork.CreateRoom("Other");
+        Engine.Run(2);
+        find.UpdateRoomListButton();
+        Engine.RunFor(3f);
+        Assert.True(find.roomContent.GetChild(1).gameObject.activeSelf);
+        PhotonNetwork.room.IsVisible = false;
+        find.UpdateRoomListButton();
+        Engine.RunFor(3f);
         Assert.False(find.roomContent.GetChild(1).gameObject.activeSelf);
     }
 
