@@ -622,12 +622,7 @@ public class EconomyATests : EngineTest
             new BaseShopItem { item = fortress, cost = new CurrencyOffer { costList = new[] { new CurrencyCost(CurrencyType.Hard, 25) } } },
         };
         var inventory = Inventory(harbour, fortress);
-        var applier = Add<PortApplier>();
-        var viewer = Add<ShopPortViewer>(v =>
-        {
-            ShopWindow<PortItemDrawable>(v);
-            v.portApplier = applier;
-        }, ui: true);
+        var viewer = PortWindow();
         Engine.Step();
         Assert.NotNull(GameObject.Find("HarbourModel(Clone)"));
 
@@ -659,15 +654,21 @@ public class EconomyATests : EngineTest
         harbour = Item<PortItem>("port0", setup: p => p.prefab = new GameObject("HarbourModel"));
         Shop().ports = new[] { new BaseShopItem { item = harbour } };
         Inventory(harbour);
-        applier = Add<PortApplier>();
-        viewer = Add<ShopPortViewer>(v =>
-        {
-            ShopWindow<PortItemDrawable>(v);
-            v.portApplier = applier;
-        }, ui: true);
+        viewer = PortWindow();
         viewer.OpenWindow();
         Assert.True(viewer.buyButtonsPanel.activeSelf);
         Engine.Step();
         Assert.NotNull(GameObject.Find("HarbourModel(Clone)"));
+    }
+
+    /// <summary>The port applier and the port shop window that previews through it.</summary>
+    static ShopPortViewer PortWindow()
+    {
+        var applier = Add<PortApplier>();
+        return Add<ShopPortViewer>(v =>
+        {
+            ShopWindow<PortItemDrawable>(v);
+            v.portApplier = applier;
+        }, ui: true);
     }
 }
