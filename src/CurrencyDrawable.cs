@@ -109,10 +109,10 @@ public class CurrencyDrawable : MonoBehaviour
 
 	public virtual void Fade()
 	{
-		// Remembers the current colors so FadeOut can restore them.
-		iconColorDefault = icon.color;
+		// Remembers the colors shown before the first Fade so FadeOut can restore them.
+		if (!faded) iconColorDefault = icon.color;
 		icon.color = new Color32(200, 200, 200, 128);
-		textColorDefault = value.color;
+		if (!faded) textColorDefault = value.color;
 		value.color = new Color32(200, 200, 200, 128);
 		faded = true;
 	}

@@ -327,6 +327,11 @@ public class WeightedLootTester : MonoBehaviour
         for (int i = 1; i <= iterations; i++)
         {
             var result = lootTable.Drop();
+            if (result.content == null)
+            {
+                Debug.Log("Nothing dropped");
+                continue;
+            }
             foreach (var resultElement in result.content)
             {
                 if (resultElement.IsNothing())

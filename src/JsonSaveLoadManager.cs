@@ -27,6 +27,8 @@ public class JsonSaveLoadManager : SingletonObject<JsonSaveLoadManager> {
 		if(!string.IsNullOrEmpty(json))
 		{
 			var fromJson = Json.Deserialize(json) as Dictionary<string, object>;
+			if(fromJson == null)
+				return false;
 			foreach (var serizableObject in serizableObjects)
 			{
 				// Sections are keyed by the runtime type name, so renaming a serializable class

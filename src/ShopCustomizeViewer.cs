@@ -362,6 +362,8 @@ public class ShopCustomizeViewer : BaseShopViewer {
     {
         base.OnDestroy();
 
+        if (SingletonObject<CurrencyManager>.Instance != null)
+            SingletonObject<CurrencyManager>.Instance.eventCurrencyValueChange -= ChangeCurrency;
         Instance = null;
     }
 }
