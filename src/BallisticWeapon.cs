@@ -58,7 +58,7 @@ public class BallisticWeapon : Weapon
         double A = System.Math.Asin(s/d) * Mathf.Rad2Deg;
 
         // Example: d = 1000 and speed = 350 give B = 30000 / 245000 ≈ 0.122, so gamma ≈ 7.0°.
-        float B = (float)(d * G / (2 * speed * speed));
+        float B = d * G / (2 * speed * speed);
 
 		double gamma = System.Math.Asin(B) * Mathf.Rad2Deg;
 

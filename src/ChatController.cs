@@ -36,7 +36,7 @@ public class ChatController : Photon.MonoBehaviour {
     }
 
     public void ShowChatMessage(string chatMessage, Color color) {
-        var g = (GameObject)Instantiate(messagePrefab, messageLayer, false);
+        var g = Instantiate(messagePrefab, messageLayer, false);
         var message = g.GetComponent<ChatMessageController>();
         message.SetAsPlainText(chatMessage, color);
     }

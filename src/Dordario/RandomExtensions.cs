@@ -17,9 +17,7 @@ namespace Dordario
 			
 			var rand_std_normal = Math.Sqrt(-2.0 * Math.Log(u1)) * Math.Sin(2.0 * Math.PI * u2);
 
-			var rand_normal = mu + sigma * rand_std_normal;
-
-			return rand_normal;
+			return mu + sigma * rand_std_normal;
 		}
 		
 		/// <summary>
