@@ -16,7 +16,7 @@ public abstract class Equipment : InventoryItem
     protected float targetAngle;
     protected bool rotClockwise;
     protected bool rotBlocked;
-    protected bool curCorBlocked;
+    protected bool curRotBlocked;
     protected float trueTargetAngle;
 
     public const double ANGLE_EPSILON = 1;
@@ -38,7 +38,7 @@ public abstract class Equipment : InventoryItem
         targetAngle = angle;
         rotClockwise = clockwise;
         rotBlocked = blocked;
-        curCorBlocked = currentRotBlocked;
+        curRotBlocked = currentRotBlocked;
         trueTargetAngle = trueAngle;
     }
 
@@ -156,6 +156,6 @@ public abstract class Equipment : InventoryItem
 
     public virtual bool IsCurRotBlocked()
     {
-        return curCorBlocked;
+        return curRotBlocked;
     }
 }

@@ -40,15 +40,15 @@ public class MainCannon : BallisticWeapon
 	/// Here the parameter carries the elevation, vertical scatter included. AP mode passes its
 	/// damage multipliers to the shell; otherwise the plain Init is used.
 	/// </summary>
-	protected override void InitBullet(GameObject bullet, BaseNetworkPlayer owner, float dispersiony)
+	protected override void InitBullet(GameObject bullet, BaseNetworkPlayer owner, float angle)
 	{
 		if (APModeEanbled)
 		{
-			bullet.GetComponent<CannonBullet>().Init(owner, this, speed, CachedCharacteristics[CharacteristicsEnum.ShellDamage], dispersiony, 10f, baseDamageMult, critDamageMult, 0, 0);
+			bullet.GetComponent<CannonBullet>().Init(owner, this, speed, CachedCharacteristics[CharacteristicsEnum.ShellDamage], angle, 10f, baseDamageMult, critDamageMult, 0, 0);
 		}
 		else
 		{
-			bullet.GetComponent<CannonBullet>().Init(owner, this, speed, CachedCharacteristics[CharacteristicsEnum.ShellDamage], dispersiony, 10f);
+			bullet.GetComponent<CannonBullet>().Init(owner, this, speed, CachedCharacteristics[CharacteristicsEnum.ShellDamage], angle, 10f);
 		}
 
 	}

@@ -71,10 +71,10 @@ public class Torpedo : Weapon
 
 			// Range divided by speed. Example: 600 / 20 = 30 is passed as the shell's last Init
 			// argument.
-			var dist = CachedCharacteristics[CharacteristicsEnum.FiringRange] / CachedCharacteristics[CharacteristicsEnum.ShellSpeed];
+			var liveTime = CachedCharacteristics[CharacteristicsEnum.FiringRange] / CachedCharacteristics[CharacteristicsEnum.ShellSpeed];
 
 
-			bullet.GetComponent<TorpedoBullet>().Init(owner, this, CachedCharacteristics[CharacteristicsEnum.ShellSpeed], CachedCharacteristics[CharacteristicsEnum.ShellDamage], 0, dist);
+			bullet.GetComponent<TorpedoBullet>().Init(owner, this, CachedCharacteristics[CharacteristicsEnum.ShellSpeed], CachedCharacteristics[CharacteristicsEnum.ShellDamage], 0, liveTime);
 
 			if (effectsPrefab != null)
 			{

@@ -139,11 +139,11 @@ public class WeaponEquipmentSlot
 
 			// Picks the ready torpedo on the current side whose zone centre has the smallest
 			// angle.
-			List<Weapon> list = weapons.Where(w => w.TorpedoShootingAvailable && w.CheckCurrentSide()).ToList();
+			List<Weapon> candidates = weapons.Where(w => w.TorpedoShootingAvailable && w.CheckCurrentSide()).ToList();
 
 			float angleCenterOfZone = Mathf.Infinity;
-			int index__ = 0;
-			foreach (var weapon in list)
+			int index = 0;
+			foreach (var weapon in candidates)
 			{
 				if (weapon.AngleCenterOfZone() < angleCenterOfZone)
 				{
@@ -154,7 +154,7 @@ public class WeaponEquipmentSlot
 					}
 				}
 
-				index__++;
+				index++;
 			}
 
 			// Keeps the current torpedo when the new pick is within 10° and the current one can
