@@ -225,16 +225,16 @@ public class BoatAvatar : BaseNetworkAvatar
         float firstDistance = 0f;
 
         // Both rays start 5 units below the ship and spread slightly left and right of forward.
-        Vector3 pvector = transform.position + transform.up * -5f;
+        Vector3 rayStart = transform.position + transform.up * -5f;
 
-        if (Physics.Raycast(pvector, transform.forward - 0.05f * transform.right, out hitInfoFirst, TerrainCheckDistance, (int)TerrainLayer))
+        if (Physics.Raycast(rayStart, transform.forward - 0.05f * transform.right, out hitInfoFirst, TerrainCheckDistance, (int)TerrainLayer))
         {
             firstDistance = hitInfoFirst.distance;
         }
 
         RaycastHit hitInfoSecond;
         float secondDistance = 0f;
-        if (Physics.Raycast(pvector, transform.forward + 0.05f * transform.right, out hitInfoSecond, TerrainCheckDistance, (int)TerrainLayer))
+        if (Physics.Raycast(rayStart, transform.forward + 0.05f * transform.right, out hitInfoSecond, TerrainCheckDistance, (int)TerrainLayer))
         {
             secondDistance = hitInfoSecond.distance;
         }
@@ -310,11 +310,11 @@ public class BoatAvatar : BaseNetworkAvatar
         Vector3 centermap = transform.position - SingletonObject<CameraControl>.Instance.centerPoint.position;
         if (centermap.magnitude > SingletonObject<RespawnManager>.Instance.mapRadius)
         {
-            Vector3 centermap2 = new Vector3(centermap.x, 0, centermap.z);
-            float angle = currentSpeedRatio > 0 ? Vector3.Angle(transform.forward, centermap2) : Vector3.Angle(-transform.forward, centermap2);
+            Vector3 centermapFlat = new Vector3(centermap.x, 0, centermap.z);
+            float angle = currentSpeedRatio > 0 ? Vector3.Angle(transform.forward, centermapFlat) : Vector3.Angle(-transform.forward, centermapFlat);
             if (angle < 90)
             {
-                if (Vector3.Dot(transform.right, centermap2.normalized) < 0)
+                if (Vector3.Dot(transform.right, centermapFlat.normalized) < 0)
                 {
                     angle = -angle;
                 }
@@ -560,14 +560,14 @@ public class BoatAvatar : BaseNetworkAvatar
         }
         else
         {
-            bool boolEx = false;
+            bool lerpToNetworkState = false;
             Quaternion quat = Quaternion.AngleAxis(networkRotation, Vector3.up);
             float dt = (float)(PhotonNetwork.time - lastSendTime);
             // Extrapolates the last received position along the received heading by the time since
             // it was sent.
-            Vector3 pp = networkPosition + (quat * (Vector3.forward * (networkSpeed * dt)));
+            Vector3 predictedPosition = networkPosition + (quat * (Vector3.forward * (networkSpeed * dt)));
 
-            if (boolEx)
+            if (lerpToNetworkState)
             {
                 if (lastReceiveTime > (PhotonNetwork.time - 0.3) && lastSendTime > lastReceiveTime - 0.3)
                 {
@@ -584,12 +584,12 @@ public class BoatAvatar : BaseNetworkAvatar
             }
             else
             {
-                float dDist = Vector3.Distance(transform.position, pp);
+                float dDist = Vector3.Distance(transform.position, predictedPosition);
                 if (dDist > 0.5)
                 {
                     // Pulls toward the predicted position with a force that grows with distance,
                     // capped at topSpeed.
-                    rbody.AddForce((pp - transform.position).normalized * Mathf.Min(dDist * 2f, topSpeed));
+                    rbody.AddForce((predictedPosition - transform.position).normalized * Mathf.Min(dDist * 2f, topSpeed));
                 }
             }
             float ncurrRot = transform.rotation.eulerAngles.y;
@@ -633,9 +633,9 @@ public class BoatAvatar : BaseNetworkAvatar
             {
                 // Tags the detached model so it can be matched to the player by nickname and
                 // device id if they reconnect; Leave below unparents it.
-                DestroyOnPlayerReconnect dopd = model.AddComponent<DestroyOnPlayerReconnect>();
-                dopd.playerNickname = player.NickName;
-				dopd.playerDeviceID = player.GetPropertyDef("player.id", string.Empty) as string;
+                DestroyOnPlayerReconnect reconnectMarker = model.AddComponent<DestroyOnPlayerReconnect>();
+                reconnectMarker.playerNickname = player.NickName;
+				reconnectMarker.playerDeviceID = player.GetPropertyDef("player.id", string.Empty) as string;
             }
 
             Leave();
