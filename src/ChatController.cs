@@ -36,8 +36,8 @@ public class ChatController : Photon.MonoBehaviour {
     }
 
     public void ShowChatMessage(string chatMessage, Color color) {
-        var g = Instantiate(messagePrefab, messageLayer, false);
-        var message = g.GetComponent<ChatMessageController>();
+        var messageObject = Instantiate(messagePrefab, messageLayer, false);
+        var message = messageObject.GetComponent<ChatMessageController>();
         message.SetAsPlainText(chatMessage, color);
     }
     public void ShowInputField() {

@@ -213,34 +213,34 @@ public class CheckPoint : Photon.MonoBehaviour
 	private void CheckPlayersIn()
 	{
 
-		int PlayersTeam1 = 0;
-		int PlayersTeam2 = 0;
+		int redPlayers = 0;
+		int bluePlayers = 0;
 		// Only living players in range count; any team other than Blue is counted as red.
 		foreach (var player in NetworkManager.Instance.Players)
 		{
 			if(player.isLife && Vector3.Distance(player.transform.position, transform.position) < PointRange)
 			{
 				if(player.Team == TeamEnum.Blue)
-					PlayersTeam2++;
+					bluePlayers++;
 				else
-					PlayersTeam1++;
+					redPlayers++;
 			}
 		}
 
 		// The three checks are exclusive, so exactly one branch sets the flags each sample.
-		if(PlayersTeam2 > PlayersTeam1)
+		if(bluePlayers > redPlayers)
 		{
 			ForRed = false;
 			ForBlue = true;
 		}
 
-		if(PlayersTeam1 > PlayersTeam2)
+		if(redPlayers > bluePlayers)
 		{
 			ForRed = true;
 			ForBlue = false;
 		}
 
-		if(PlayersTeam1 == PlayersTeam2)
+		if(redPlayers == bluePlayers)
 		{
 			ForRed = false;
 			ForBlue = false;
@@ -373,11 +373,11 @@ public class CheckPoint : Photon.MonoBehaviour
 	{
 		Debug.Log("ChangeStatus");
 		ChangeStatusLocal(Status);
-	    var q = new ExitGames.Client.Photon.Hashtable();
-	    q.Add(PointStatusKey, Status);
+	    var properties = new ExitGames.Client.Photon.Hashtable();
+	    properties.Add(PointStatusKey, Status);
 		// Broadcast through the master's own player properties; other clients read it in
 		// OnPhotonPlayerPropertiesChanged.
-		PhotonNetwork.player.SetCustomProperties(q, null, false);
+		PhotonNetwork.player.SetCustomProperties(properties, null, false);
 		
 		// In Epicenter a linked child point follows the parent's status; a cycle of children would
 		// recurse without end.

@@ -70,8 +70,8 @@ void Start()
         }
 
         // Localization keys are "tutorial/" plus MessageText.
-        string s = I2.Loc.ScriptLocalization.Get("tutorial/" + CurTutorialMessage.MessageText);
-        StartBriefing(CurTutorialMessage.type, s);
+        string localizedText = I2.Loc.ScriptLocalization.Get("tutorial/" + CurTutorialMessage.MessageText);
+        StartBriefing(CurTutorialMessage.type, localizedText);
 
         if (CurTutorialMessage.HideAfterShow)
             StartCoroutine(Hide(CurTutorialMessage, CurTutorialMessage.Timer));
@@ -106,7 +106,7 @@ void Start()
             {
                 // Read time is at least one second per 10 characters; 45 characters with Timer 3
                 // gives 4.5s.
-                float sumTime = Mathf.Max(CurTutorialMessage.Timer, s.Length / 10f);
+                float sumTime = Mathf.Max(CurTutorialMessage.Timer, localizedText.Length / 10f);
                 timer = StartCoroutine(WaitAndHide(sumTime));
             }
 

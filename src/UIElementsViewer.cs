@@ -107,8 +107,8 @@ public class UIElementsViewer : MonoBehaviour
 	{
 		Debug.Log("setActiveShootButton = "+active);
 		Debug.Log("HudManager.Instance.CurrentHudMode = "+ SingletonObject<HudManager>.Instance.CurrentHudMode);
-		EquipmentController sd= SingletonObject<NetworkManager>.Instance.LocalPlayer.GetComponent<EquipmentController>(); 
-		sd.ActivateMainCannonAimongHUDDecals();
+		EquipmentController equipmentController= SingletonObject<NetworkManager>.Instance.LocalPlayer.GetComponent<EquipmentController>(); 
+		equipmentController.ActivateMainCannonAimongHUDDecals();
 
 		// The parent of the fire buttons is always switched on, even when the button itself is
 		// being hidden.
