@@ -293,7 +293,7 @@ public class BoatAvatar : BaseNetworkAvatar
             return;
         }
 
-        if(collision.gameObject.layer != LayerMask.NameToLayer("Terrain"))
+        if(collision.gameObject.layer != Layers.TerrainLayer)
         {
             return;
         }
