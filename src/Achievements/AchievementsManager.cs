@@ -86,21 +86,21 @@ namespace Achievements
         /// </summary>
         public void CallSignal(SignalParams signal)
         {
-            foreach (var a in templateList.Values)
+            foreach (var template in templateList.Values)
             {
-                if (a == null || !a.isEnabled)
+                if (template == null || !template.isEnabled)
                     continue;
 
-                if ((a.type == AchievementTemplate.AchType.challenge || a.type == AchievementTemplate.AchType.fixedChallenge) && (QuestManager.Instance == null || !QuestManager.Instance.IsActiveQuest(a)))
+                if ((template.type == AchievementTemplate.AchType.challenge || template.type == AchievementTemplate.AchType.fixedChallenge) && (QuestManager.Instance == null || !QuestManager.Instance.IsActiveQuest(template)))
                     continue;
 
-                if (signal.GetSignalLoc() != a.signalType)
+                if (signal.GetSignalLoc() != template.signalType)
                     continue;
 
-                if (!signal.CheckConditions(a.parameters))
+                if (!signal.CheckConditions(template.parameters))
                     continue;
 
-                AchievementBase achievement = GetOrCreateAchievement(a);
+                AchievementBase achievement = GetOrCreateAchievement(template);
                 // The counter before the rise is kept so the overlay can tell whether this step
                 // crossed the unlock or half-progress mark.
                 int prevCounter = achievement.GetCounter();
@@ -144,8 +144,7 @@ namespace Achievements
 
         public AchievementBase GetAchievement(AchievementTemplate template)
         {
-            var achievement = Achievements.FirstOrDefault(x => x.Key == template.id).Value;
-            return achievement;
+            return Achievements.FirstOrDefault(x => x.Key == template.id).Value;
         }
 
         public List<AchievementTemplate> GetChallengeList()
@@ -165,9 +164,9 @@ namespace Achievements
 
         private bool IsNeedToSave()
         {
-            foreach (var acc in Achievements.Values)
+            foreach (var achievement in Achievements.Values)
             {
-                if (acc.IsNeedToSave())
+                if (achievement.IsNeedToSave())
                     return true;
             }
             return false;
@@ -179,8 +178,8 @@ namespace Achievements
         /// </summary>
         public virtual void Save() {
             if (SantaClaus.HidePresents) return;
-            foreach (var acc in Achievements.Values)
-                acc.Saved();
+            foreach (var achievement in Achievements.Values)
+                achievement.Saved();
             var writer = new System.IO.StringWriter();
             new XmlSerializer(typeof(SimpledAchievementBase[])).Serialize(writer, GetAchievementsInDictonary().ToArray());
             CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString(SAVESTRING, writer.ToString());
@@ -212,16 +211,16 @@ namespace Achievements
             _achievements.Clear();
             var list = LoadList();
             if (list != null)
-                foreach (var simpl in list)
+                foreach (var saved in list)
                 {
-                    var temp = templateList.FirstOrDefault(x => x.Key == simpl.id).Value;
-                    if (temp == null)
+                    var template = templateList.FirstOrDefault(x => x.Key == saved.id).Value;
+                    if (template == null)
                         continue;
 
-                    var tmp = new AchievementBase(simpl, temp);
-                    Achievements.Add(temp.id, tmp);
+                    var achievement = new AchievementBase(saved, template);
+                    Achievements.Add(template.id, achievement);
 
-                    Debug.LogWarning("<color=green>Loaded " + tmp.GetStatus() + "</color>");
+                    Debug.LogWarning("<color=green>Loaded " + achievement.GetStatus() + "</color>");
                 }
 
             Debug.Log("<color=green>Loaded " + _achievements.Count + " achievements</color>");
@@ -340,10 +339,10 @@ namespace Achievements
         /// </summary>
         private void OnBattleStarted()
         {
-            foreach (var acc in Achievements)
+            foreach (var entry in Achievements)
             {
-                if (acc.Value.template.oneBattle && !acc.Value.IsCompleted() && acc.Value.GetCounter() > 0)
-                    acc.Value.ResetCounter();
+                if (entry.Value.template.oneBattle && !entry.Value.IsCompleted() && entry.Value.GetCounter() > 0)
+                    entry.Value.ResetCounter();
             }
             Save();
         }
