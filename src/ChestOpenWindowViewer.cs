@@ -62,9 +62,9 @@ public class ChestOpenWindowViewer : MonoBehaviour
         // Centres LootCount items around the panel: with 3 items, k is -1, 0 and 1 for Num 1 to 3,
         // so offsets are -100, 0 and +100.
         float k = Num - (LootCount + 1) / 2f;
-        var fv = LootPanel.transform.position + Vector3.right * LOOT_WIDTH * k;
+        var targetPosition = LootPanel.transform.position + Vector3.right * LOOT_WIDTH * k;
 
-        iTween.MoveTo(lootSlot, fv, .5f);
+        iTween.MoveTo(lootSlot, targetPosition, .5f);
 
         lootSlot.GetComponent<Image>().sprite = icon;
         lootSlot.GetComponentInChildren<Text>().text = amount.ToString();
@@ -79,9 +79,9 @@ public class ChestOpenWindowViewer : MonoBehaviour
         float k = BigItemNum - (LootCount + 1) / 2f;
         Debug.Log("BigItemNum = " + BigItemNum);
 
-        var fv = BigItemLootPanel.transform.position + Vector3.right * BIG_LOOT_WIDTH * k;
+        var targetPosition = BigItemLootPanel.transform.position + Vector3.right * BIG_LOOT_WIDTH * k;
 
-        iTween.MoveTo(lootSlot, fv, .5f);
+        iTween.MoveTo(lootSlot, targetPosition, .5f);
         // Grows to 1.5x over 0.3 s, then after 0.31 s eases back to 1x over 0.6 s, which gives a
         // pop.
         iTween.ScaleTo(lootSlot, new Vector3(1.5f, 1.5f, 1f), .3f);

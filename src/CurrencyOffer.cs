@@ -20,19 +20,19 @@ public class CurrencyOffer
 	public CurrencyOffer()
 	{ }
 
-	public CurrencyOffer(CurrencyOffer cost)
+	public CurrencyOffer(CurrencyOffer offer)
 	{
-		this.priceType = cost.priceType;
+		this.priceType = offer.priceType;
 		// Deep copy: each entry is a new CurrencyCost, so editing the copy leaves the source
 		// alone. A null costList stays null.
-		if (cost.costList != null)
+		if (offer.costList != null)
 		{
-			List<CurrencyCost> temp = new List<CurrencyCost>();
-			foreach (CurrencyCost resource in cost.costList)
+			List<CurrencyCost> costs = new List<CurrencyCost>();
+			foreach (CurrencyCost cost in offer.costList)
 			{
-				temp.Add(new CurrencyCost(resource.type, resource.cost));
+				costs.Add(new CurrencyCost(cost.type, cost.cost));
 			}
-			costList = temp.ToArray();
+			costList = costs.ToArray();
 		}
 	}
 
