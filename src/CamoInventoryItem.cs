@@ -8,7 +8,7 @@ public class CamoInventoryItem : InventoryItem
 
     public float ReflectPower = 1.0f;
 
-    Sprite textreToSprite = null;
+    Sprite cachedIcon = null;
 
     /// <summary>
     /// The generated sprite is cached; the fixed Icon is used only when the texture is not a
@@ -16,7 +16,7 @@ public class CamoInventoryItem : InventoryItem
     /// </summary>
     public override Sprite GetIcon()
     {
-        if (textreToSprite == null && Texture != null)
+        if (cachedIcon == null && Texture != null)
         {
             var texture = Texture as Texture2D;
             if (texture != null)
@@ -24,13 +24,13 @@ public class CamoInventoryItem : InventoryItem
                 // Takes the lower half of the camo texture as the icon, since sprite rects start
                 // at the bottom.
                 var rect = new Rect(0,0, texture.width, texture.height / 2);
-                textreToSprite = Sprite.Create(texture, rect, new Vector2(0, 0), 0.01f);
+                cachedIcon = Sprite.Create(texture, rect, new Vector2(0, 0), 0.01f);
             }
         }
 
-        if (textreToSprite != null)
+        if (cachedIcon != null)
 	    {
-		    return textreToSprite;
+		    return cachedIcon;
 	    }
 
         return Icon;

@@ -12,7 +12,7 @@ public class FlagInventoryItem : InventoryItem
     public Vector2 spriteRegularShift;
     public Vector2 spriteGridPos;
 
-    Sprite textreToSprite = null;
+    Sprite cachedIcon = null;
 
     public float GetValue(CharacteristicsEnum type, int count)
     {
@@ -36,7 +36,7 @@ public class FlagInventoryItem : InventoryItem
             return Icon;
         }
 
-        if (textreToSprite == null && flagGO != null)
+        if (cachedIcon == null && flagGO != null)
         {
             var rend = flagGO.GetComponent<MeshRenderer>();
             if (rend)
@@ -48,14 +48,14 @@ public class FlagInventoryItem : InventoryItem
                     // times cell size and spacing, e.g. start 4, size 64, spacing 2, column 3
                     // gives x 202.
                     var rect = new Rect(spriteStartShift.x + (spriteRegularShift.x + spriteSize.x) * spriteGridPos.x, spriteStartShift.y + (spriteRegularShift.y + spriteSize.y) * spriteGridPos.y, spriteSize.x, spriteSize.y);
-                    textreToSprite = Sprite.Create(texture, rect, new Vector2(0, 0), 0.01f);
+                    cachedIcon = Sprite.Create(texture, rect, new Vector2(0, 0), 0.01f);
                 }               
             }
         }
 
-        if (textreToSprite != null)
+        if (cachedIcon != null)
 	    {
-		    return textreToSprite;
+		    return cachedIcon;
 	    }
 
         return Icon;
