@@ -293,8 +293,7 @@ public class CurrencyManager: SingletonObject<CurrencyManager>, ISerializableObj
 
 	public virtual Currency GetCurrency(CurrencyType type)
 	{
-		Currency currency = currencies.FirstOrDefault(c => c.type == type);
-		return currency;
+		return currencies.FirstOrDefault(c => c.type == type);
 	}
 
 	public virtual void AddCurrencyValue(CurrencyType type, int value, bool save = true)

@@ -140,8 +140,7 @@ public class DailyManager : SingletonObject<DailyManager>, ISerializableObjectJs
 
     public virtual void LoadDailyInfo()
     {
-        string dataSer = ObscuredPrefs.GetString(DailyManagerKey, string.Empty);
-        LoadDataFromJson(dataSer);
+        LoadDataFromJson(ObscuredPrefs.GetString(DailyManagerKey, string.Empty));
         init = true;
     }
 
