@@ -117,15 +117,15 @@ namespace Achievements
                     // the queued event.
                     bool isUnlocked = achievement.CanTakeReward();
 
-                    lastCreatedAchievementInUI.FindInChildren("Icon").ForComponent<Image>(delegate (Image component)
+                    lastCreatedAchievementInUI.FindInChildren("Icon").ForComponent<Image>(delegate (Image icon)
                     {
-                        component.sprite = isUnlocked ? progressionConfig.unlockedIcon != null ? progressionConfig.unlockedIcon : defaultUnlockedIcon : progressionConfig.lockedIcon != null ? progressionConfig.lockedIcon : defaultLockedIcon;
+                        icon.sprite = isUnlocked ? progressionConfig.unlockedIcon != null ? progressionConfig.unlockedIcon : defaultUnlockedIcon : progressionConfig.lockedIcon != null ? progressionConfig.lockedIcon : defaultLockedIcon;
                     }, true);
                     lastCreatedAchievementInUI.FindInChildren("UnlockedTitle").SetActive(isUnlocked);
                     lastCreatedAchievementInUI.FindInChildren("ProgressTitle").SetActive(!isUnlocked);
-                    lastCreatedAchievementInUI.FindInChildren("Title").ForComponent<Text>(delegate (Text component)
+                    lastCreatedAchievementInUI.FindInChildren("Title").ForComponent<Text>(delegate (Text title)
                     {
-                        component.text = achievement.GetNameText();
+                        title.text = achievement.GetNameText();
                     }, true);
 
                     GameObject progressUnderlay = lastCreatedAchievementInUI.FindInChildren("ProgressUnderlay");
@@ -136,15 +136,15 @@ namespace Achievements
 
                     if (!isUnlocked)
                     {
-                        progressUnderlay.FindInChildren("ProgressOverlay").ForComponent<Image>(delegate (Image component)
+                        progressUnderlay.FindInChildren("ProgressOverlay").ForComponent<Image>(delegate (Image overlay)
                         {
                             // A zero threshold counts as full to avoid dividing by zero; the fill
                             // is not capped, so a counter above the threshold gives more than 1.
-                            component.fillAmount = progressionConfig.progressValueToUnlock != 0 ? ((float)achievement.GetCounter()) / ((float)progressionConfig.progressValueToUnlock) : 1f;
+                            overlay.fillAmount = progressionConfig.progressValueToUnlock != 0 ? ((float)achievement.GetCounter()) / ((float)progressionConfig.progressValueToUnlock) : 1f;
                         }, true);
-                        progressText.ForComponent<Text>(delegate (Text component)
+                        progressText.ForComponent<Text>(delegate (Text label)
                         {
-                            component.text = achievement.GetCounter() + "/" + progressionConfig.progressValueToUnlock;
+                            label.text = achievement.GetCounter() + "/" + progressionConfig.progressValueToUnlock;
                         }, true);
                     }
 
