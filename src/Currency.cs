@@ -28,9 +28,9 @@ public class Currency : ISerializableObjectJson
 		LoadDataFromJson(jsonData);
 	}
 
-	public Currency(object jsonList)
+	public Currency(object data)
 	{
-		LoadData(jsonList);
+		LoadData(data);
 	}
 
 	public ObscuredInt Value
@@ -80,9 +80,9 @@ public class Currency : ISerializableObjectJson
 		return jsonData;
 	}
 
-	public void LoadData(object list)
+	public void LoadData(object data)
 	{
-		var jsonData = list as System.Collections.Generic.Dictionary<string, object>;
+		var jsonData = data as System.Collections.Generic.Dictionary<string, object>;
 		if (jsonData.ContainsKey(ValueKey))
 		{
 			value = Convert.ToInt32(jsonData[ValueKey]);

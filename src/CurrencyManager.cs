@@ -218,9 +218,9 @@ public class CurrencyManager: SingletonObject<CurrencyManager>, ISerializableObj
 		return MiniJson.Json.Deserialize(GetDataInJson());
 	}
 
-	public void LoadData(object list)
+	public void LoadData(object data)
 	{
-		LoadDataFromJson(MiniJson.Json.Serialize(list));
+		LoadDataFromJson(MiniJson.Json.Serialize(data));
 	}
 
 	public virtual void LoadCurrencies()

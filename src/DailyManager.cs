@@ -133,7 +133,7 @@ public class DailyManager : SingletonObject<DailyManager>, ISerializableObjectJs
         throw new NotImplementedException();
     }
 
-    public virtual void LoadData(object list)
+    public virtual void LoadData(object data)
     {
         throw new NotImplementedException();
     }
