@@ -167,7 +167,7 @@ public class BallisticWeapon : Weapon
     /// <summary>
     /// The shop hides DispersionCoef and ShellSpeed for cannons.
     /// </summary>
-    public override СharacteristicsInfo[] GetCharacteristicsForShop()
+    public override CharacteristicsInfo[] GetCharacteristicsForShop()
     {
         var info = base.GetCharacteristicsForShop();
 

@@ -2,28 +2,28 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class ShipInventoryItem : InventoryItem, IСharacteristicsItem
+public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
 {
     public ShipClassEnum classType;
     public int tier = 1;
     public NationEnum nation;
     public int subsystemMaxLevel;
 
-    [Space(10)] public СharacteristicsInfo[] baseСharacteristics =
+    [Space(10)] public CharacteristicsInfo[] baseСharacteristics =
     {
-        new СharacteristicsInfo(CharacteristicsEnum.Armor, 10000),
-        new СharacteristicsInfo(CharacteristicsEnum.Speed, 40),
-        new СharacteristicsInfo(CharacteristicsEnum.Maneuverability, 4),
-        new СharacteristicsInfo(CharacteristicsEnum.ManeuverSpeed, 40),
-        new СharacteristicsInfo(CharacteristicsEnum.RadarRadius, 10000),
-        new СharacteristicsInfo(CharacteristicsEnum.Size, 150),
+        new CharacteristicsInfo(CharacteristicsEnum.Armor, 10000),
+        new CharacteristicsInfo(CharacteristicsEnum.Speed, 40),
+        new CharacteristicsInfo(CharacteristicsEnum.Maneuverability, 4),
+        new CharacteristicsInfo(CharacteristicsEnum.ManeuverSpeed, 40),
+        new CharacteristicsInfo(CharacteristicsEnum.RadarRadius, 10000),
+        new CharacteristicsInfo(CharacteristicsEnum.Size, 150),
     };
     
     public bool premium;
 
     public Dictionary<CharacteristicsEnum, float> CachedCharacteristics { get; protected set; }
 
-    public СharacteristicsInfo[] BaseСharacteristics
+    public CharacteristicsInfo[] BaseСharacteristics
     {
         get { return baseСharacteristics; }
         set { baseСharacteristics = value; }

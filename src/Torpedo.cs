@@ -96,7 +96,7 @@ public class Torpedo : Weapon
     /// <summary>
     /// The shop hides the dispersion stats, because torpedo launches always pass 0 dispersion.
     /// </summary>
-    public override СharacteristicsInfo[] GetCharacteristicsForShop()
+    public override CharacteristicsInfo[] GetCharacteristicsForShop()
     {
         var info = base.GetCharacteristicsForShop();
 

@@ -8,12 +8,12 @@ using UnityEngine;
 /// </summary>
 public abstract class Weapon : Equipment
 {
-    public СharacteristicsInfo[] baseСharacteristics =
+    public CharacteristicsInfo[] baseСharacteristics =
     {
-        new СharacteristicsInfo(CharacteristicsEnum.ShellDamage, 100),
-        new СharacteristicsInfo(CharacteristicsEnum.ShellSpeed, 350),
-        new СharacteristicsInfo(CharacteristicsEnum.FiringRange, 1000),
-        new СharacteristicsInfo(CharacteristicsEnum.Dispersion, 20),
+        new CharacteristicsInfo(CharacteristicsEnum.ShellDamage, 100),
+        new CharacteristicsInfo(CharacteristicsEnum.ShellSpeed, 350),
+        new CharacteristicsInfo(CharacteristicsEnum.FiringRange, 1000),
+        new CharacteristicsInfo(CharacteristicsEnum.Dispersion, 20),
     };
     public int barrels = 1;
     public float reloadTime = 5f;
@@ -84,9 +84,9 @@ public abstract class Weapon : Equipment
         return baseValue * (1f + SingletonObject<InventoryManager>.Instance.GetUpgradeValueFromInventoryItem(ship, type, upgrade, levelDelta));
     }
 
-    public virtual СharacteristicsInfo[] GetCharacteristicsForShop()
+    public virtual CharacteristicsInfo[] GetCharacteristicsForShop()
     {
-        return baseСharacteristics.Select(c => new СharacteristicsInfo(c.type, Mathf.RoundToInt(GetValueСharacteristics(c.type)))).ToArray();
+        return baseСharacteristics.Select(c => new CharacteristicsInfo(c.type, Mathf.RoundToInt(GetValueСharacteristics(c.type)))).ToArray();
     }
 
     public virtual void Shoot(BaseNetworkPlayer owner)

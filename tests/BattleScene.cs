@@ -112,7 +112,7 @@ public class BattleScene
         Sub.id = "sub"; Sub.equipmentType = EquipmentTypes.SubCannons; Sub.bulletPrefab = Bullet;
         Torp = Add<Torpedo>("Torpedo", Prefabs.transform);
         Torp.id = "torpedo"; Torp.equipmentType = EquipmentTypes.Torpedo; Torp.bulletPrefab = TorpedoShell; Torp.barrels = 3;
-        Torp.baseСharacteristics = new[] { new СharacteristicsInfo(CharacteristicsEnum.ShellDamage, 2000), new СharacteristicsInfo(CharacteristicsEnum.ShellSpeed, 20), new СharacteristicsInfo(CharacteristicsEnum.FiringRange, 600) };
+        Torp.baseСharacteristics = new[] { new CharacteristicsInfo(CharacteristicsEnum.ShellDamage, 2000), new CharacteristicsInfo(CharacteristicsEnum.ShellSpeed, 20), new CharacteristicsInfo(CharacteristicsEnum.FiringRange, 600) };
     }
 
     /// <summary>Holds the view's centre on a point on the sea for that time as the player does: feeds the view axes each frame.</summary>

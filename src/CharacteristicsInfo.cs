@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-public class СharacteristicsInfo
+public class CharacteristicsInfo
 {
     public CharacteristicsEnum type;
     public int value;
@@ -10,13 +10,13 @@ public class СharacteristicsInfo
     /// </summary>
     [NonSerialized] public bool isPercent;
 
-    public СharacteristicsInfo(CharacteristicsEnum type, int value)
+    public CharacteristicsInfo(CharacteristicsEnum type, int value)
     {
         this.type = type;
         this.value = value;
     }
 
-    public СharacteristicsInfo(CharacteristicsEnum type, int value, bool percent)
+    public CharacteristicsInfo(CharacteristicsEnum type, int value, bool percent)
     {
         this.type = type;
         this.value = value;

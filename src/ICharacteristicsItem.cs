@@ -1,0 +1,4 @@
+/// <summary>An item that has characteristics.</summary>
+public interface ICharacteristicsItem
+{
+}
