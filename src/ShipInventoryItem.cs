@@ -23,7 +23,7 @@ public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
 
     public Dictionary<CharacteristicsEnum, float> CachedCharacteristics { get; protected set; }
 
-    public CharacteristicsInfo[] BaseСharacteristics
+    public CharacteristicsInfo[] BaseCharacteristics
     {
         get { return baseСharacteristics; }
         set { baseСharacteristics = value; }
@@ -31,9 +31,9 @@ public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
 
     public int GetBaseValueСharacteristics(CharacteristicsEnum type)
     {
-        var values = BaseСharacteristics.FirstOrDefault(t => t.type == type);
-        if (values != null)
-            return values.value;
+        var info = BaseCharacteristics.FirstOrDefault(t => t.type == type);
+        if (info != null)
+            return info.value;
 
         return 0;
     }
