@@ -32,7 +32,7 @@ public class RouletteManager : SingletonObject<RouletteManager>
     private Vector3 ArrowStartPosition;
 
     public Transform ArrowRoot;
-    private Boolean flag = false;
+    private Boolean purchaseHandlerSubscribed = false;
 
     private void Start()
     {
@@ -50,16 +50,16 @@ public class RouletteManager : SingletonObject<RouletteManager>
     }
 
     /// <summary>
-    /// The purchase handler is subscribed only once, guarded by flag. PanelClose unsubscribes and
-    /// clears the flag, so repeated open/close cycles do not stack handlers.
+    /// The purchase handler is subscribed only once, guarded by purchaseHandlerSubscribed. PanelClose
+    /// unsubscribes and clears it, so repeated open/close cycles do not stack handlers.
     /// </summary>
     void UpdateParams()
     {
         Debug.Log("UpdateParams!");
-        if (flag == false)
+        if (purchaseHandlerSubscribed == false)
         {
             SingletonObject<IAPManager>.Instance.OnPurchase += OnIAPPurchase;
-            flag = true;
+            purchaseHandlerSubscribed = true;
         }
         if (SingletonObject<CurrencyManager>.Instance.HaveMoneyForCost(CurrencyType.FreeSpin, 1))
             currencyDrawable.DrawIAP(ScriptLocalization.Get("common/FREE") + " (" + SingletonObject<CurrencyManager>.Instance.GetCurrency(CurrencyType.FreeSpin).Value + ")");
@@ -71,7 +71,7 @@ public class RouletteManager : SingletonObject<RouletteManager>
     {
         Debug.Log("OnDisable!");
         SingletonObject<IAPManager>.Instance.OnPurchase -= OnIAPPurchase;
-        flag = false;
+        purchaseHandlerSubscribed = false;
     }
 
     /// <summary>
@@ -179,18 +179,18 @@ public class RouletteManager : SingletonObject<RouletteManager>
         // units from the middle.
         angle = 360f / DropList.content.Count;
         int count = 0;
-        foreach (var contetnt in DropList.content)
+        foreach (var element in DropList.content)
         {
             var gradAngle = angle * count;
             var targetAngle = gradAngle + angle / 2;
-            var targetPwectorangle = new Vector3(Mathf.Sin(targetAngle * Mathf.Deg2Rad), Mathf.Cos(targetAngle * Mathf.Deg2Rad), 0);
+            var targetDirection = new Vector3(Mathf.Sin(targetAngle * Mathf.Deg2Rad), Mathf.Cos(targetAngle * Mathf.Deg2Rad), 0);
 
             var newItem = GameObject.Instantiate(ItemPref, RuletteGO);
-            newItem.transform.localPosition = targetPwectorangle * (Radius - 18);
+            newItem.transform.localPosition = targetDirection * (Radius - 18);
             newItem.transform.rotation = Quaternion.Euler(0, 0, -targetAngle);
             // Amounts above 999 are shown in whole thousands, so 2500 shows as "2k".
-            String text = (int)contetnt.amount > 999 ? (((int)contetnt.amount)  /1000) + "k" : contetnt.amount.ToString();
-            newItem.GetComponent<Image>().sprite = contetnt.GetContent().GetIcon();
+            String text = (int)element.amount > 999 ? (((int)element.amount)  /1000) + "k" : element.amount.ToString();
+            newItem.GetComponent<Image>().sprite = element.GetContent().GetIcon();
             newItem.GetComponentInChildren<Text>().text = text;
             // Icons shrink as items are added: 6 items give scale 1, 12 give 0.75. The scale is
             // capped at 1.
@@ -259,8 +259,8 @@ public class RouletteManager : SingletonObject<RouletteManager>
     public void OnIAPPurchase(Product product, bool success, String info)
     {
         Debug.Log("OnIAPPurchase");
-        String callback;
-        if (IAPManager.OnPurchaseTest(product, success, info, out callback))
+        String productId;
+        if (IAPManager.OnPurchaseTest(product, success, info, out productId))
         {
             CompleteBuy(null);
             SingletonObject<IAPManager>.Instance.ConfirmPendingPurchase(product);
