@@ -38,9 +38,9 @@ public class ShopPortViewer : BaseShopViewer
             go.gameObject.SwitchActive(true);
             go.transform.localScale = new Vector3(1, 1, 1);
             go.gameObject.name = shopItem.item.id;
-            var bc = go.GetComponent<PortItemDrawable>();
-            bc.Draw(shopItem, this);
-            drawables.Add(bc);
+            var drawable = go.GetComponent<PortItemDrawable>();
+            drawable.Draw(shopItem, this);
+            drawables.Add(drawable);
 
             if (currentItem == null)
             {
@@ -52,10 +52,10 @@ public class ShopPortViewer : BaseShopViewer
 
         if (currentItem == null)
         {
-            foreach (var item in drawables)
+            foreach (var drawable in drawables)
             {
-                if (item.ShopItem.isDefault)
-                    currentItem = item.ShopItem;
+                if (drawable.ShopItem.isDefault)
+                    currentItem = drawable.ShopItem;
             }
         }
 
@@ -71,8 +71,8 @@ public class ShopPortViewer : BaseShopViewer
         base.Selected(item , forse);
 
         currentItem = item;
-        foreach (var ib in drawables)
-            ib.Selected(ib.ShopItem == item);
+        foreach (var drawable in drawables)
+            drawable.Selected(drawable.ShopItem == item);
         
         if (SingletonObject<InventoryManager>.Instance.HasItem(currentItem.item))
         {
@@ -104,7 +104,7 @@ public class ShopPortViewer : BaseShopViewer
 
     protected override void CompleteBuy(CurrencyCost cost)
     {
-        var portItem = SingletonObject<InventoryManager>.Instance.AddPlayerItem(currentItem.item);
+        SingletonObject<InventoryManager>.Instance.AddPlayerItem(currentItem.item);
         foreach (var port in SingletonObject<InventoryManager>.Instance.GetAllPlayerPorts())
         {
             if (port.ItemId == currentItem.item.id)
@@ -123,10 +123,10 @@ public class ShopPortViewer : BaseShopViewer
         if (switchEvent != null)
             switchEvent(currentItem);
 
-        foreach (var i in drawables)
+        foreach (var drawable in drawables)
         {
-            if (i.ShopItem == currentItem)
-                i.UpdateLock();
+            if (drawable.ShopItem == currentItem)
+                drawable.UpdateLock();
         }
 
         SingletonObject<InventoryManager>.Instance.SavePlayerItems();
