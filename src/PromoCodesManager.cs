@@ -15,11 +15,11 @@ public class PromoCodesManager : PromoCodesUIBase
 		var md5 = code.ToLower().MD5().ToLower();
 		
 		// Проверка на промо для покупки
-		foreach (var IAPItem in SingletonObject<IAPManager>.Instance.IAPItems)
+		foreach (var iapItem in SingletonObject<IAPManager>.Instance.IAPItems)
 		{
-			if (IAPItem.promoCode != string.Empty && IAPItem.promoCode.Equals(code,StringComparison.OrdinalIgnoreCase))
+			if (iapItem.promoCode != string.Empty && iapItem.promoCode.Equals(code,StringComparison.OrdinalIgnoreCase))
 			{
-				SingletonObject<IAPManager>.Instance.CallFakeOnPurchase(IAPItem);
+				SingletonObject<IAPManager>.Instance.CallFakeOnPurchase(iapItem);
 				SaveCode(code);
 				error = "ok";
 				return true;
@@ -260,7 +260,7 @@ public class PromoCodesManager : PromoCodesUIBase
 				}
 				try
 				{
-					result += (int)SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.Level);
+					result += SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.Level);
 					result += ",";
 				}
 				catch (Exception e)
@@ -269,7 +269,7 @@ public class PromoCodesManager : PromoCodesUIBase
 				}
 				try
 				{
-					result += (int)SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.Wins);
+					result += SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.Wins);
 					result += ",";
 				}
 				catch (Exception e)
@@ -278,7 +278,7 @@ public class PromoCodesManager : PromoCodesUIBase
 				}
 				try
 				{
-					result += (int)SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.Loose);
+					result += SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.Loose);
 					result += ",";
 				}
 				catch (Exception e)
@@ -287,7 +287,7 @@ public class PromoCodesManager : PromoCodesUIBase
 				}
 				try
 				{
-					result += (int)SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.PlayerKills);
+					result += SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.PlayerKills);
 					result += ",";
 				}
 				catch (Exception e)
@@ -296,7 +296,7 @@ public class PromoCodesManager : PromoCodesUIBase
 				}
 				try
 				{
-					result += (int)SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.PlayerDeaths);
+					result += SingletonObject<PlayerInfo>.Instance.GetPlayerStat(PlayerStatsEnum.PlayerDeaths);
 					result += ",";
 				}
 				catch (Exception e)
