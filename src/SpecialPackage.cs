@@ -149,9 +149,9 @@ public class SpecialPackage : MonoBehaviour
         StartCoroutine(Delay(id, seconds));
     }
 
-    IEnumerator Delay(int id, float x)
+    IEnumerator Delay(int id, float seconds)
     {
-        yield return new WaitForSecondsRealtime(x);
+        yield return new WaitForSecondsRealtime(seconds);
 
         OpenWindow(id);
     }
@@ -189,12 +189,12 @@ public class SpecialPackage : MonoBehaviour
             openedItem.window.SwitchActive(true);
             var shipDrawable = openedItem.window.GetComponentInChildren<ShipItemDrawable>();
 
-            Transform desTr = null;
+            Transform child = null;
 
-            desTr = openedItem.window.transform.FindFirstChildWithName("Description");
+            child = openedItem.window.transform.FindFirstChildWithName("Description");
 
-            if (desTr && openedItem.description != string.Empty)
-                desTr.GetComponent<Text>().text = ScriptLocalization.Get(openedItem.description);
+            if (child && openedItem.description != string.Empty)
+                child.GetComponent<Text>().text = ScriptLocalization.Get(openedItem.description);
 
             if (shipDrawable == null)
             {
@@ -208,24 +208,24 @@ public class SpecialPackage : MonoBehaviour
                     {
                         if (cost.type == CurrencyType.Soft)
                         {
-                            desTr = openedItem.window.transform.FindFirstChildWithName("softCount");
+                            child = openedItem.window.transform.FindFirstChildWithName("softCount");
                         }
                         else if (cost.type == CurrencyType.Hard)
                         {
-                            desTr = openedItem.window.transform.FindFirstChildWithName("hardCount");
+                            child = openedItem.window.transform.FindFirstChildWithName("hardCount");
                         }
                         else if (cost.type == CurrencyType.Premium)
                         {
-                            desTr = openedItem.window.transform.FindFirstChildWithName("vipCount");
+                            child = openedItem.window.transform.FindFirstChildWithName("vipCount");
                         }
                         else if (cost.type == CurrencyType.FreeSpin)
                         {
-                            desTr = openedItem.window.transform.FindFirstChildWithName("spinCount");
+                            child = openedItem.window.transform.FindFirstChildWithName("spinCount");
                         }
 
-                        if (desTr != null)
+                        if (child != null)
                         {
-                            desTr.GetComponent<CurrencyDrawable>().Draw(cost);
+                            child.GetComponent<CurrencyDrawable>().Draw(cost);
                         }
                     }
 
@@ -233,10 +233,10 @@ public class SpecialPackage : MonoBehaviour
                     // currency amount drawn above.
                     if (packIAPItem.premiumDayCount > 0)
                     {
-                        desTr = openedItem.window.transform.FindFirstChildWithName("vipCount");
-                        if (desTr != null)
+                        child = openedItem.window.transform.FindFirstChildWithName("vipCount");
+                        if (child != null)
                         {
-                            desTr.GetComponent<CurrencyDrawable>().Draw(CurrencyType.Premium, packIAPItem.premiumDayCount);
+                            child.GetComponent<CurrencyDrawable>().Draw(CurrencyType.Premium, packIAPItem.premiumDayCount);
                         }
                     }
                 }
@@ -244,31 +244,31 @@ public class SpecialPackage : MonoBehaviour
 
                 if (openedItem.item.timedHours > 0)
                 {
-                    desTr = openedItem.window.transform.FindFirstChildWithName("timer");
-                    if (desTr)
+                    child = openedItem.window.transform.FindFirstChildWithName("timer");
+                    if (child)
                     {
-                        desTr.GetComponent<Text>().text = SingletonObject<PlayerInfo>.Instance.GetRemainingStarterPackageTimerAsString(openedItem.item.IAPKey);
+                        child.GetComponent<Text>().text = SingletonObject<PlayerInfo>.Instance.GetRemainingStarterPackageTimerAsString(openedItem.item.IAPKey);
                     }
                 }
 
-                desTr = openedItem.window.transform.FindFirstChildWithName("price");
-                if (desTr)
+                child = openedItem.window.transform.FindFirstChildWithName("price");
+                if (child)
                 {
-                    desTr.GetComponent<Text>().text = SingletonObject<IAPManager>.Instance.GetProductPrice(openedItem.item.IAPKey);
+                    child.GetComponent<Text>().text = SingletonObject<IAPManager>.Instance.GetProductPrice(openedItem.item.IAPKey);
                 }
 
-                desTr = openedItem.window.transform.FindFirstChildWithName("CrossedPrice");
-                if (desTr)
+                child = openedItem.window.transform.FindFirstChildWithName("CrossedPrice");
+                if (child)
                 {
                     // The crossed price is the store price raised by fakePercent, shown next to
                     // that same percent.
-                    desTr.GetComponent<Text>().text = SingletonObject<IAPManager>.Instance.GetProductPriceIncreasedBy(openedItem.item.IAPKey, openedItem.item.fakePercent);
+                    child.GetComponent<Text>().text = SingletonObject<IAPManager>.Instance.GetProductPriceIncreasedBy(openedItem.item.IAPKey, openedItem.item.fakePercent);
                 }
 
-                desTr = openedItem.window.transform.FindFirstChildWithName("Percent");
-                if (desTr)
+                child = openedItem.window.transform.FindFirstChildWithName("Percent");
+                if (child)
                 {
-                    desTr.GetComponent<Text>().text = openedItem.item.fakePercent + "%";
+                    child.GetComponent<Text>().text = openedItem.item.fakePercent + "%";
                 }
             }
             else
@@ -285,10 +285,10 @@ public class SpecialPackage : MonoBehaviour
 
                     if (openedItem.item.timedHours > 0)
                     {
-                        desTr = openedItem.window.transform.FindFirstChildWithName("timer");
-                        if (desTr)
+                        child = openedItem.window.transform.FindFirstChildWithName("timer");
+                        if (child)
                         {
-                            desTr.GetComponent<Text>().text = SingletonObject<PlayerInfo>.Instance.GetRemainingStarterPackageTimerAsString(openedItem.item.IAPKey);
+                            child.GetComponent<Text>().text = SingletonObject<PlayerInfo>.Instance.GetRemainingStarterPackageTimerAsString(openedItem.item.IAPKey);
                         }
                     }
                 }
@@ -379,13 +379,13 @@ public class SpecialPackage : MonoBehaviour
              );
 
         Debug.LogWarning("Adding IAP: " + openedItem.item.IAPKey);
-		Dictionary<string,object> Dict = new Dictionary<string, object>();
-		Dict.Add("SCU", openedItem.item.IAPKey);
-		Dict.Add("Version", Application.version);
+		Dictionary<string,object> eventData = new Dictionary<string, object>();
+		eventData.Add("SCU", openedItem.item.IAPKey);
+		eventData.Add("Version", Application.version);
         if (forced)
         {
-            Dict.Add("forced", true);
+            eventData.Add("forced", true);
         }
-        Analytics.CustomEvent("IAP", Dict);
+        Analytics.CustomEvent("IAP", eventData);
     }
 }
