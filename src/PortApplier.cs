@@ -13,11 +13,11 @@ public class PortApplier : MonoBehaviour
     public void Load()
     {
         var ports = SingletonObject<InventoryManager>.Instance.GetAllPlayerPorts();
-        var isUsedPort = ports.FirstOrDefault(x => x.isUsed);
+        var usedPort = ports.FirstOrDefault(x => x.isUsed);
 
-        if (isUsedPort != null)
+        if (usedPort != null)
         {
-            SetPrefab(isUsedPort.item);
+            SetPrefab(usedPort.item);
         }
         else
         {

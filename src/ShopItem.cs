@@ -37,9 +37,9 @@ public class BaseShopItem
             {
                 int shipLvlCost = (int)cost.GetCost(CurrencyType.ShipLevel).cost;
 
-                int tekLvlCost = SingletonObject<InventoryManager>.Instance.GetLevelUpgradesInCurrentShip();
+                int currentShipLevel = SingletonObject<InventoryManager>.Instance.GetLevelUpgradesInCurrentShip();
 
-                enabled = enabled && shipLvlCost <= tekLvlCost;
+                enabled = enabled && shipLvlCost <= currentShipLevel;
             }
 
             // Если флаг specialization есть, то берем данные из spec данных в инвентаре, в ветке 
