@@ -132,7 +132,7 @@ public class ShopChestViewer : MonoBehaviour
 			} else if (result.currencyCost != null) {
 				tempIcon = SingletonObject<CurrencyManager>.Instance.GetCurrency (result.currencyCost.type).icon;
 
-				newRow = Instantiate( ((InfoRowPref)), InfoSpawnPanel.transform);
+				newRow = Instantiate( InfoRowPref, InfoSpawnPanel.transform);
 
 				newRow.transform.localPosition = AllPosition.GetTablePosition (false);
 
