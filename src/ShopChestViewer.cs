@@ -92,10 +92,10 @@ public class ShopChestViewer : MonoBehaviour
 		}
 		var drop = chest.LootTable.GetDropChanceList(true);
 		FloatTable AllPosition = new FloatTable();
-		float count = 0f;
+		float totalChance = 0f;
 		foreach (var result in drop.content)
         {
-			count +=result.DropChance;
+			totalChance +=result.DropChance;
         }
 		// Ships first, then items, then the rest; null content sorts into the last group.
 		foreach (var result in drop.content.OrderByDescending(x => x.content != null && x.content is WeightedLootShip).ThenByDescending(x => x.content != null && x.content is WeightedLootItem))
@@ -115,7 +115,7 @@ public class ShopChestViewer : MonoBehaviour
 				// Odds are relative to the summed DropChance of all entries, not absolute; chances
 				// 1 and 3 show as 25% and 75%. Below 3% two decimals are kept so rare drops don't
 				// round to zero.
-				float Percent = (1f / count) * result.DropChance * 100;
+				float Percent = (1f / totalChance) * result.DropChance * 100;
 				if (Percent < 3f) {
 					newRow.GetComponentInChildren<Text> ().text = Math.Round (Percent, 2) + "%";
 				} else {
@@ -137,7 +137,7 @@ public class ShopChestViewer : MonoBehaviour
 				newRow.transform.localPosition = AllPosition.GetTablePosition (false);
 
 				newRow.FindInChildren ("Icon").GetComponentInChildren<Image> ().sprite = tempIcon;
-				float Percent = (1f / count) * result.DropChance * 100;
+				float Percent = (1f / totalChance) * result.DropChance * 100;
 				if (Percent < 3f) {
 					newRow.GetComponentInChildren<Text> ().text = Math.Round (Percent, 2) + "%";
 				} else {

@@ -83,12 +83,12 @@ public class ShopCustomizeViewer : BaseShopViewer {
         items = items.OrderByDescending(x => x.isDefault).ThenByDescending(x => x.isFromChest);
         foreach (var shopItem in items)
         {
-            var item = Instantiate(drawablePrefab, content).gameObject;
-            item.SwitchActive(true);
-            item.transform.localScale = new Vector3(1f, 1f, 1f);
-            item.name = shopItem.item.id;
+            var row = Instantiate(drawablePrefab, content).gameObject;
+            row.SwitchActive(true);
+            row.transform.localScale = new Vector3(1f, 1f, 1f);
+            row.name = shopItem.item.id;
 
-            var drawItem = item.GetComponent<CamoItemDrawable>();
+            var drawItem = row.GetComponent<CamoItemDrawable>();
             drawItem.Draw(shopItem, this);
 
             drawables.Add(drawItem);

@@ -32,12 +32,12 @@ public class WeightedLootItem : WeightedLootBase
             ships.Add(ship);
         }
 
-        bool addedItemInInventory = false;
+        bool alreadyOnEveryShip = false;
         // When every ship has it, the first ship is picked only so the description has a ship
         // name; nothing is added.
         if (ships.Count == 0)
         {
-            addedItemInInventory = true;
+            alreadyOnEveryShip = true;
             ships.Add(SingletonObject<InventoryManager>.Instance.GetAllPlayerShipsItems()[0]);
         }
        
@@ -46,7 +46,7 @@ public class WeightedLootItem : WeightedLootBase
         lastAddedShip = ships.GetRandom();
         Debug.Log(GetDescription());
 
-        if (!addedItemInInventory)
+        if (!alreadyOnEveryShip)
         {
             // Installed at level 1.
             SingletonObject<InventoryManager>.Instance.AddItemToShip(lastAddedShip.item, item, level: 1);
