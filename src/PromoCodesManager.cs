@@ -11,7 +11,7 @@ public class PromoCodesManager : PromoCodesUIBase
 
 	protected override bool CheckGenerationCodes(string code, out string error)
 	{
-		tmpCode = code;
+		lastCheckedCode = code;
 		var md5 = code.ToLower().MD5().ToLower();
 		
 		// Проверка на промо для покупки

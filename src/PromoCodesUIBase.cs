@@ -16,7 +16,7 @@ public abstract class PromoCodesUIBase : MonoBehaviour
     /// <summary>MD5 of each one-time code, lower case.</summary>
     public List<string> generatedCodeHashes = new List<string>();
 
-    protected string tmpCode;
+    protected string lastCheckedCode;
 
     public abstract void OpenPromoCodes();
 

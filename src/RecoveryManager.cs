@@ -63,8 +63,8 @@ public class RecoveryManager : SingletonObject<RecoveryManager>
         IEnumerable<Type> recoveryTypes = GetTypesWith<RecoveryClassAttribute>(true);
         foreach (Type type in recoveryTypes)
         {
-            IEnumerable<UnityEngine.Object> uobj = FindObjectsOfType(type).Where(i => i is RecoveryClass);
-            foreach (var obj in uobj)
+            IEnumerable<UnityEngine.Object> typeInstances = FindObjectsOfType(type).Where(i => i is RecoveryClass);
+            foreach (var obj in typeInstances)
             {
                 // Only locally owned objects whose type has a non-null dump are restored.
                 if ((obj as RecoveryClass).NeedForRecovery && dumpClasses.ContainsKey(type) && dumpClasses[type] != null)
