@@ -39,13 +39,13 @@ public class GraphicsInfo
 
     public void GetInfo()
     {
-        using (AndroidJavaClass bas = new AndroidJavaClass("android.opengl.GLES20"))
-            using (AndroidJavaClass rb = new AndroidJavaClass("java.nio.IntBuffer"))
+        using (AndroidJavaClass gles = new AndroidJavaClass("android.opengl.GLES20"))
+            using (AndroidJavaClass intBuffer = new AndroidJavaClass("java.nio.IntBuffer"))
             {
                 // A one-int IntBuffer receives the glGetIntegerv result.
-                AndroidJavaObject java_buf = rb.CallStatic<AndroidJavaObject>("allocate", 1);
-                int onstant = bas.GetStatic<int>("GL_MAX_VERTEX_TEXTURE_IMAGE_UNITS");
-                bas.CallStatic("glGetIntegerv", new object[] { onstant, java_buf });
+                AndroidJavaObject java_buf = intBuffer.CallStatic<AndroidJavaObject>("allocate", 1);
+                int maxUnitsParam = gles.GetStatic<int>("GL_MAX_VERTEX_TEXTURE_IMAGE_UNITS");
+                gles.CallStatic("glGetIntegerv", new object[] { maxUnitsParam, java_buf });
                 GL_MAX_VERTEX_TEXTURE_IMAGE_UNITS = java_buf.Call<int>("get", 0);
 
             }
