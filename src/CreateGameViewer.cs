@@ -50,11 +50,11 @@ public class CreateGameViewer : MonoBehaviour
 	}
 
 	/// <summary> switch map </summary>
-	public virtual void SelectSwitchMap(int massa)
+	public virtual void SelectSwitchMap(int step)
 	{
 		// Wraps around at both ends, but only by one lap: steps larger than the list length are
 		// not reduced.
-		currentIndexSelectMap += massa;
+		currentIndexSelectMap += step;
 		if (currentIndexSelectMap >= SingletonObject<Bralavik.SceneManager>.Instance.gameLevels.Length)
 		{
 			currentIndexSelectMap = 0;
@@ -94,7 +94,7 @@ public class CreateGameViewer : MonoBehaviour
 	}
 
 	/// <summary> select map via config </summary>
-	protected virtual void SelectMap(int indext)
+	protected virtual void SelectMap(int index)
 	{
 		// Reads currentIndexSelectMap, not the argument, so callers set the field first.
 		GameLevelInfo currentMap = SingletonObject<Bralavik.SceneManager>.Instance.gameLevels [currentIndexSelectMap];

@@ -13,14 +13,14 @@ public class RotateWindowsManager : SingletonObject<RotateWindowsManager>
 
     private RotateWindowBase currentWindow = null;
 
-    public virtual void OpenWindowByName(string name, bool forse = false)
+    public virtual void OpenWindowByName(string name, bool force = false)
     {
         RotateWindowInfo info = rotateWindows.FirstOrDefault(w => w.window.gameObject.name == name);
         RotateWindowBase window = info != null ? info.window : null;
         if (window != null)
         {
-            // With forse, IsAvailable is skipped.
-            if ((forse) || (!forse && window.IsAvailable()))
+            // With force, IsAvailable is skipped.
+            if ((force) || (!force && window.IsAvailable()))
                 OpenWindow(window);
         }
     }
