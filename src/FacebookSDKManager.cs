@@ -176,20 +176,20 @@ public class FacebookSDKManager : SingletonPersistent<FacebookSDKManager>
 			fbEventParams["fb_description"] = iapName;
 			// FB.LogPurchase runs under the invariant culture, so the amount is formatted the same
 			// on every device locale. The previous culture is put back afterwards.
-			var cur = Thread.CurrentThread.CurrentCulture;
+			var previousCulture = Thread.CurrentThread.CurrentCulture;
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 			FB.LogPurchase(currencyAmount, currencyName, fbEventParams);
-			Thread.CurrentThread.CurrentCulture = cur;
+			Thread.CurrentThread.CurrentCulture = previousCulture;
 
 			// A second custom event records the player name and transaction id next to the
 			// standard purchase event.
-			var fbEventParams2 = new Dictionary<string, object>();
-			fbEventParams2["fb_description"] = iapName;
-			fbEventParams2["currencyName"] = currencyName;
-			fbEventParams2["nickname"] = SingletonObject<PlayerInfo>.Instance.PlayerName;
-			fbEventParams2["transaction"] = transactionId;
+			var purchaseDebugParams = new Dictionary<string, object>();
+			purchaseDebugParams["fb_description"] = iapName;
+			purchaseDebugParams["currencyName"] = currencyName;
+			purchaseDebugParams["nickname"] = SingletonObject<PlayerInfo>.Instance.PlayerName;
+			purchaseDebugParams["transaction"] = transactionId;
 
-			FB.LogAppEvent("Purchase Debug", currencyAmount, fbEventParams2);
+			FB.LogAppEvent("Purchase Debug", currencyAmount, purchaseDebugParams);
 		});
 	}
 
