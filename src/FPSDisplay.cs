@@ -12,7 +12,7 @@ public class FPSDisplay : SingletonObject<FPSDisplay>
     int vertexTextureUnits;
     float smoothing = 0.99f;
     double measurement = 30;
-    double measurement2 = 30;
+    double lastSecondFrames = 30;
 
     void Start()
     {
@@ -41,10 +41,10 @@ public class FPSDisplay : SingletonObject<FPSDisplay>
 
         ++frames;
         time += Time.unscaledDeltaTime;
-        // Counts frames over roughly one second; measurement2 holds the last full-second count.
+        // Counts frames over roughly one second; lastSecondFrames holds the last full-second count.
         if (time > 1f)
         {
-            measurement2 = frames;
+            lastSecondFrames = frames;
             frames = 0;
             time = 0f;
         }
