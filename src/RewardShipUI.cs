@@ -35,15 +35,15 @@ public class RewardShipUI : MonoBehaviour
     {
         spawnedRibbons.ForEach(x => Destroy(x));
         spawnedRibbons.Clear();
-        var dict = events.
+        var eventsByType = events.
             GroupBy(x => x.type);
-        foreach (var item in dict)
+        foreach (var typeGroup in eventsByType)
         {
             // The ribbon is parented keeping its world position. Its scale is then reset to one so
             // the parent's scale does not distort it.
             var newItem = Instantiate(baseRibbon, ribbonPanel.transform, true);
             newItem.transform.localScale = Vector3.one;
-            newItem.Create(SingletonDontDestroy<RewardManager>.Instance.GetRewardType(item.Key), item.Count());
+            newItem.Create(SingletonDontDestroy<RewardManager>.Instance.GetRewardType(typeGroup.Key), typeGroup.Count());
             spawnedRibbons.Add(newItem.gameObject);
         }
     }
@@ -58,9 +58,9 @@ public class RewardShipUI : MonoBehaviour
 		ShipInventoryItem shipInventoryItem = (ShipInventoryItem)playerItemInfo.item;
 		// Both values are experience totals, before and after adding exp. IsLevelUp decides
 		// whether the level-up badge shows.
-		int oldLevel = playerItemInfo.exp;
-		int newLevel = playerItemInfo.exp + exp;
-		levelup.gameObject.SwitchActive(shipInventoryItem.baseUpgrade.IsLevelUp(oldLevel, newLevel));
+		int oldExp = playerItemInfo.exp;
+		int newExp = playerItemInfo.exp + exp;
+		levelup.gameObject.SwitchActive(shipInventoryItem.baseUpgrade.IsLevelUp(oldExp, newExp));
 	}
 
     public void InitEmpty()
