@@ -43,7 +43,7 @@ public class RotateWindowsManager : SingletonObject<RotateWindowsManager>
     {
         // The parent is hidden before the window is told to close.
         parentWindow.gameObject.SwitchActive(false);
-        (currentWindow as RotateWindowBase).CloseWindow();
+        currentWindow.CloseWindow();
         currentWindow = null;
     }
 
