@@ -91,8 +91,7 @@ public class Constants: SingletonDontDestroy<Constants>
 
         // Side effect: calling this also marks the player as having rated the game.
         SingletonObject<PlayerInfo>.Instance.RateUs = true;
-        string url = "http://bralavik.org/" + I2.Loc.LocalizationManager.CurrentLanguageCode + "/feedback/" + gameTag + "?ver=" + Application.version + "&platform=" + platform;
-        return url;
+        return "http://bralavik.org/" + I2.Loc.LocalizationManager.CurrentLanguageCode + "/feedback/" + gameTag + "?ver=" + Application.version + "&platform=" + platform;
     }
 
     [Header("Plugins settings")]
