@@ -87,9 +87,9 @@ public class FindGameViewer : SingletonObject<FindGameViewer>
 
         yield return new WaitForSeconds(delay);
         currentRooms = PhotonNetwork.GetRoomList();
-        // Sorts by the mode stored under "C1" (0 if absent), with tutorial rooms taking the key 9.
+        // Sorts by the mode stored under ModeKey (0 if absent), with tutorial rooms taking the key 9.
         currentRooms = currentRooms
-            .OrderBy(x => x.CustomProperties.GetValue<int>("C1", 0) == (int)GameModeEnum.Tutorial ? 9 : x.CustomProperties.GetValue<int>("C1", 0))
+            .OrderBy(x => x.CustomProperties.GetValue<int>(ServerGameSettings.ModeKey, 0) == (int)GameModeEnum.Tutorial ? 9 : x.CustomProperties.GetValue<int>(ServerGameSettings.ModeKey, 0))
             .ToArray();
 
         if (currentRooms.Length > 0)
@@ -124,8 +124,8 @@ public class FindGameViewer : SingletonObject<FindGameViewer>
                     "countOfRooms", PhotonNetwork.countOfRooms.ToString() }));
         debugInfo.text = "Players: " + PhotonNetwork.countOfPlayers +
             " Rooms: " + PhotonNetwork.countOfRooms +
-            " Battles: " + currentRooms.Count(x => x.CustomProperties.GetValue<int>("C1", 0) == (int)GameModeEnum.F8test)
-            + " Tutorials: " + currentRooms.Count(x => x.CustomProperties.GetValue<int>("C1", 0) == (int)GameModeEnum.Tutorial);
+            " Battles: " + currentRooms.Count(x => x.CustomProperties.GetValue<int>(ServerGameSettings.ModeKey, 0) == (int)GameModeEnum.F8test)
+            + " Tutorials: " + currentRooms.Count(x => x.CustomProperties.GetValue<int>(ServerGameSettings.ModeKey, 0) == (int)GameModeEnum.Tutorial);
 
     }
 
