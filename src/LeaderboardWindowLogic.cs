@@ -175,7 +175,7 @@ public class LeaderboardWindowLogic : MonoBehaviour
 
             elementsRoot.transform.DestroyAllChildrens(excludeFirstChild: true);
             // The template is active only while it is being cloned, so the copies start active.
-            // Line 219 turns it off again on every path.
+            // The end of this method turns it off again on every path.
             elementPrefab.SetActive(true);
 
             var createdElementsCount = 0;
