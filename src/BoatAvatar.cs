@@ -474,7 +474,7 @@ public class BoatAvatar : BaseNetworkAvatar
     protected IEnumerator PlayDeathBubbles()
     {
         ShipEffect efPack = currentShip.shipEffect;
-        int length = currentShip.GetBaseValueСharacteristics(CharacteristicsEnum.Size);
+        int length = currentShip.GetBaseValueCharacteristics(CharacteristicsEnum.Size);
 
         yield return new WaitForSeconds(efPack.firstSpawnDelay);
 

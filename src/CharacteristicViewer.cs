@@ -18,7 +18,7 @@ public class CharacteristicViewer : MonoBehaviour
             var row = Instantiate(counterPrefab, content);
             row.SetActive(true);
             row.FindInChildren("Name").GetComponent<Text>().text = ScriptLocalization.Get("characteristics/" + value.type);
-            row.FindInChildren("Value").GetComponent<Text>().text = ship.GetValueСharacteristics(value.type, shipInfo).ToString("0.##");
+            row.FindInChildren("Value").GetComponent<Text>().text = ship.GetValueCharacteristics(value.type, shipInfo).ToString("0.##");
             row.FindInChildren("Bonus").GetComponent<Text>().text = "+" + value.valuePerCount.ToString("0.##");
         }
     }

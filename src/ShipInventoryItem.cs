@@ -29,7 +29,7 @@ public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
         set { baseСharacteristics = value; }
     }
 
-    public int GetBaseValueСharacteristics(CharacteristicsEnum type)
+    public int GetBaseValueCharacteristics(CharacteristicsEnum type)
     {
         var info = BaseCharacteristics.FirstOrDefault(t => t.type == type);
         if (info != null)
@@ -43,7 +43,7 @@ public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
     /// read from the installed main cannon, and other types are scaled by the upgrade bonus: a base
     /// of 40 with a 0.25 bonus gives 50.
     /// </summary>
-    public float GetValueСharacteristics(CharacteristicsEnum type, InventoryInfoItem itemInfo = null, UpgradeItem upgrade = null, int levelDelta = 0)
+    public float GetValueCharacteristics(CharacteristicsEnum type, InventoryInfoItem itemInfo = null, UpgradeItem upgrade = null, int levelDelta = 0)
     {
         var item = itemInfo;
         if (item == null)
@@ -52,7 +52,7 @@ public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
         }
         if (item == null)
         {
-            return GetBaseValueСharacteristics(type);
+            return GetBaseValueCharacteristics(type);
         }
 
         if (type == CharacteristicsEnum.TechUpgradeCount)
@@ -88,12 +88,12 @@ public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
             }
             if (weapon != null)
             {
-                return weapon.GetValueСharacteristics(type, null, upgrade, levelDelta);
+                return weapon.GetValueCharacteristics(type, null, upgrade, levelDelta);
             }
         }
         else
         {
-            var baseValue = GetBaseValueСharacteristics(type);
+            var baseValue = GetBaseValueCharacteristics(type);
             if (itemInfo == null)
             {
                 return baseValue * (1f + SingletonObject<InventoryManager>.Instance.GetUpgradeValueFromShip(this, type, upgrade, levelDelta));
@@ -114,7 +114,7 @@ public class ShipInventoryItem : InventoryItem, ICharacteristicsItem
         // Dictionary.Add throws if baseСharacteristics lists the same type twice.
         foreach (var characteristicsInfo in baseСharacteristics)
         {
-            CachedCharacteristics.Add(characteristicsInfo.type, GetValueСharacteristics(characteristicsInfo.type, itemInfo));
+            CachedCharacteristics.Add(characteristicsInfo.type, GetValueCharacteristics(characteristicsInfo.type, itemInfo));
         }
     }
     

@@ -8,7 +8,7 @@ public class VisualMoveVector : MonoBehaviour
 
     public void OnSpawnShip(ShipInventoryItem ship)
     {
-        transform.localScale = Vector3.one * (ship.GetBaseValueСharacteristics(CharacteristicsEnum.Size) / 100f);
+        transform.localScale = Vector3.one * (ship.GetBaseValueCharacteristics(CharacteristicsEnum.Size) / 100f);
     }
 
     public void Draw(float speed, float turn)

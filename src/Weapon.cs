@@ -66,13 +66,13 @@ public abstract class Weapon : Equipment
         }
         trueTargetAngle = targetAngle = Normalize(angleDefault);
         transform.localRotation = Quaternion.Euler(0, targetAngle, 0);
-        CachedCharacteristics = baseСharacteristics.ToDictionary(c => c.type, c => GetValueСharacteristics(c.type, eq.currentShipItemInfo));
+        CachedCharacteristics = baseСharacteristics.ToDictionary(c => c.type, c => GetValueCharacteristics(c.type, eq.currentShipItemInfo));
         // Mounted loaded.
         LastShootTime = Time.time - reloadTime;
     }
 
     /// <summary>Base value raised by the ship's upgrades (the player's current ship when none is given).</summary>
-    public float GetValueСharacteristics(CharacteristicsEnum type, InventoryInfoItem itemInfo = null, UpgradeItem upgrade = null, int levelDelta = 0)
+    public float GetValueCharacteristics(CharacteristicsEnum type, InventoryInfoItem itemInfo = null, UpgradeItem upgrade = null, int levelDelta = 0)
     {
         var info = baseСharacteristics.FirstOrDefault(c => c.type == type);
         float baseValue = info != null ? info.value : 0;
@@ -86,7 +86,7 @@ public abstract class Weapon : Equipment
 
     public virtual CharacteristicsInfo[] GetCharacteristicsForShop()
     {
-        return baseСharacteristics.Select(c => new CharacteristicsInfo(c.type, Mathf.RoundToInt(GetValueСharacteristics(c.type)))).ToArray();
+        return baseСharacteristics.Select(c => new CharacteristicsInfo(c.type, Mathf.RoundToInt(GetValueCharacteristics(c.type)))).ToArray();
     }
 
     public virtual void Shoot(BaseNetworkPlayer owner)

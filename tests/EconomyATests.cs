@@ -340,16 +340,16 @@ public class EconomyATests : EngineTest
         var inventory = Inventory(ship, other, engine, flag);
         Engine.Step();
 
-        Assert.Equal(40f, other.GetValueСharacteristics(CharacteristicsEnum.Speed));
+        Assert.Equal(40f, other.GetValueCharacteristics(CharacteristicsEnum.Speed));
         inventory.AddItemToShip(ship, engine, 2);
-        Assert.Equal(44f, ship.GetValueСharacteristics(CharacteristicsEnum.Speed), 3);
-        Assert.Equal(46f, ship.GetValueСharacteristics(CharacteristicsEnum.Speed, null, engine, 1), 3);
-        Assert.Equal(0f, ship.GetValueСharacteristics(CharacteristicsEnum.ShellDamage));
-        Assert.Equal(2f, ship.GetValueСharacteristics(CharacteristicsEnum.TechUpgradeCount));
+        Assert.Equal(44f, ship.GetValueCharacteristics(CharacteristicsEnum.Speed), 3);
+        Assert.Equal(46f, ship.GetValueCharacteristics(CharacteristicsEnum.Speed, null, engine, 1), 3);
+        Assert.Equal(0f, ship.GetValueCharacteristics(CharacteristicsEnum.ShellDamage));
+        Assert.Equal(2f, ship.GetValueCharacteristics(CharacteristicsEnum.TechUpgradeCount));
 
         inventory.AddItemToShip(ship, flag).isUsed = true;
-        Assert.Equal(1.1f, ship.GetValueСharacteristics(CharacteristicsEnum.RewardSoftBonus), 3);
-        Assert.Equal(48f, ship.GetValueСharacteristics(CharacteristicsEnum.Speed), 3);
+        Assert.Equal(1.1f, ship.GetValueCharacteristics(CharacteristicsEnum.RewardSoftBonus), 3);
+        Assert.Equal(48f, ship.GetValueCharacteristics(CharacteristicsEnum.Speed), 3);
 
         ship.Init(inventory.GetPlayerInfoItem(ship));
         Assert.Equal(48f, ship.CachedCharacteristics[CharacteristicsEnum.Speed], 3);
