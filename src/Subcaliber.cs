@@ -19,7 +19,7 @@ public class Subcaliber : MonoBehaviour {
         equipmentController = ec;
         slot = ec.GetSlotByWeaponType(EquipmentTypes.SubCannons);
         // With no sub-cannon slot, Update does nothing, and CountText is never assigned.
-        hasSubCaliber = slot != null ? true : false;
+        hasSubCaliber = slot != null;
 
         if (hasSubCaliber) {
             // The counter text sits on the shoot button whose index equals the slot id.
