@@ -42,8 +42,6 @@ public class MenusTests : EngineTest
         Assert.False(menu.GetPanelById("Profile").Panel.activeSelf);
     }
 
-    /// <summary>The main menu manager with the objects its navigation reaches.</summary>
-
     [Fact]
     public void M2_ShopTabs_OpenShopSectionAndFeedbackPage()
     {
